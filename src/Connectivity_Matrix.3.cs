@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.ComponentModel;
 using System.Windows.Forms;
-using MathWorks.MATLAB.NET.Arrays;
-using MathWorks.MATLAB.NET.Utility;
 using LibraryRalmetec;
 using System.Windows.Forms.DataVisualization.Charting;
 using MathNet.Numerics;
@@ -876,7 +874,33 @@ namespace ToolConnect
 
          }
 
-       
+         /// <summary>
+         /// Paints as draw(bitmap, CM, INIB) does and fills one pen per non-zero link of each
+         /// array, coloured and sized by its place in that array's range, for the network map.
+         /// </summary>
+         public void draw(System.Drawing.Bitmap processedBitmap2, double[] CM, double[] INIB, ref Pen[] pens, ref Pen[] pens_inib)
+         {
+             draw(processedBitmap2, CM, INIB);
+             add_on_function c1 = new add_on_function();
+             pens = link_pens(c1.nonzeros(CM), true);
+             pens_inib = link_pens(c1.nonzeros(INIB), false);
+         }
+
+         private Pen[] link_pens(double[] links, bool excitatory)
+         {
+             ColorMap map = new ColorMap();
+             double min = links.Min(), max = links.Max();
+             Pen[] pens = new Pen[links.Length];
+             for (int i = 0; i < links.Length; i++)
+             {
+                 double value = max > min ? (links[i] - min) / (max - min) : 1;
+                 double[] rgb = excitatory ? map.GetColour2(2 * value - 1, -1, 1) : map.GetColour(2 * value - 1, -1, 1);
+                 pens[i] = new Pen(Color.FromArgb(255, (int)(255 * rgb[0]), (int)(255 * rgb[1]), (int)(255 * rgb[2])), (float)(3 * value + 2));
+                 pens[i].StartCap = System.Drawing.Drawing2D.LineCap.Round;
+                 pens[i].EndCap = System.Drawing.Drawing2D.LineCap.Round;
+             }
+             return pens;
+         }
     }
    
     

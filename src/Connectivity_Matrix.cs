@@ -110,6 +110,8 @@ namespace ToolConnect
 
         public Form_main form = new Form_main();
 
+        public delegate void uplabel(Label lab, bool state, Point location);
+
         public Connectivity_Matrix()
         {
             InitializeComponent();

@@ -1813,22 +1813,6 @@ namespace ToolConnect
             current3.Show();
         }
 
-        private void grangerCausalityToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            GrangerCausality current3 = new GrangerCausality();
-
-            foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-
-                if (child_form.GetType() == current3.GetType()) {
-                    return;
-                }
-            }
-            current3.MdiParent = this;
-            current3.form = this;
-            current3.Activate();
-            current3.Show();
-        }
-
         private void crossCorrelationClassicToolStripMenuItem_Click(object sender, EventArgs e)
         {
             CC_classic current3 = new CC_classic();

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using MathNet.Iridium;
 using System.ComponentModel;
 using System.Drawing;
 using HDF5DotNet;

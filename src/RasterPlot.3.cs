@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Forms;
-using MathNet.Iridium;
 using System.Linq;
 using MathNet.Numerics.LinearAlgebra;
 using MathNet.Numerics.Statistics;
@@ -784,7 +783,7 @@ namespace ToolConnect
 
 
 
-           Point mousePos = check_array.PointToClient(Cursor.Position);
+           Point mousePos = check_array.PointToClient(System.Windows.Forms.Cursor.Position);
 
             Control c;
             int[] x_c = new int[] { -1, 0, 1 };

@@ -10,6 +10,10 @@ namespace ToolConnect
 {
     public partial class RasterPlot : Form
     {
+        private void InitializeComponent()
+        {
+        }
+
         private void button3_Click(object sender, EventArgs e)
         {
             LibraryRalmetec.add_on_function aof = new LibraryRalmetec.add_on_function();

@@ -56,6 +56,20 @@ namespace ToolConnect
     }
 
 
+    /// <summary>
+    /// An HDF5 variable-length string as a compound record holds it: the pointer to its characters.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct VariableLengthString
+    {
+        public System.IntPtr pointer;
+
+        public override string ToString()
+        {
+            return Marshal.PtrToStringAnsi(pointer);
+        }
+    }
+
     public delegate void processCHART(Chart CHART, int[] x, int k, int beginning, int standing, double fs, int number_electrodes, int dim);
     public delegate void processCHART2(Chart CHART, double[] x, double[] k, double beginning, double standing, double fs, int number_electrodes, int dim);
     public delegate void processCHARTfinal(Chart CHART, Color colorss, int beginning,int standing,double fs,int number_electrodes,string markerstyle, int sizepointer);
@@ -71,6 +85,12 @@ namespace ToolConnect
     public delegate void uplabel(Label lab, bool state);
     public delegate void uplabel2(Label lab,bool state, string text);
     public delegate void upprogressbar_marquee(ProgressBar progressbar, bool state);
+    public delegate void upcheck(CheckBox check, bool state);
+    public delegate void updateCHART_CM(Chart ch, int[] series, double bin, double min, double max, int dim);
+    public delegate void updateTextbox_Enabled(TextBox textbox, bool enabled, bool visible);
+    public delegate void uppanel(PictureBox panel, Bitmap buffer2);
+    public delegate void uppanel_size(PictureBox panel, int numchannels);
+    public delegate void uplabel_state(Label lab, bool state);
   
 
 }

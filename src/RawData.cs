@@ -1,0 +1,10 @@
+using System;
+using System.Windows.Forms;
+
+namespace ToolConnect
+{
+    public class RawData : Form
+    {
+        public Form_main form;
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ToolConnect.Tests
+{
+    /// <summary>
+    /// Runs Windows Forms code as the program does: on one STA thread with a message loop. Modal
+    /// dialogs that pop up meanwhile (message boxes, the program's own dialogs) are answered by
+    /// the test's handler, so that nothing blocks under Xvfb.
+    /// </summary>
+    public static class Ui
+    {
+        /// <summary>Texts of the message boxes answered so far in this run.</summary>
+        public static readonly List<string> Messages = new List<string>();
+
+        /// <summary>Called with each modal dialog that opens; the default closes it.</summary>
+        public static Action<Form> OnDialog = dialog => dialog.Close();
+
+        public static void Run(Action action)
+        {
+            Exception failure = null;
+            Thread thread = new Thread(() => {
+                System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer { Interval = 50 };
+                watcher.Tick += (s, e) => AnswerDialogs();
+                watcher.Start();
+                try { action(); } catch (Exception ex) { failure = ex; }
+                watcher.Stop();
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    form.Dispose();
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                throw new Exception(failure.Message, failure);
+        }
+
+        private static void AnswerDialogs()
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) {
+                if (!form.Visible || !form.Modal)
+                    continue;
+                if (form.GetType().Name == "MessageBoxForm") {
+                    string text = string.Join(" ", Controls(form).Select(c => c.Text));
+                    Messages.Add(text + " " + (string)Get(form, "msgbox_text"));
+                    form.DialogResult = DialogResult.OK;
+                    form.Close();
+                } else
+                    OnDialog(form);
+            }
+        }
+
+        private static IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control c in parent.Controls) {
+                yield return c;
+                foreach (Control child in Controls(c))
+                    yield return child;
+            }
+        }
+
+        /// <summary>Pumps messages until the condition holds; fails after the timeout.</summary>
+        public static void WaitFor(Func<bool> condition, int seconds = 60)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition()) {
+                Assert.True(DateTime.Now < end, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>Pumps messages for a while.</summary>
+        public static void Pump(int milliseconds = 200)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end) {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>A field of an object, private ones too.</summary>
+        public static object Get(object target, string name)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType) {
+                FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field != null)
+                    return field.GetValue(target);
+            }
+            return null;
+        }
+
+        public static T Get<T>(object target, string name) { return (T)Get(target, name); }
+
+        /// <summary>Calls a method of an object, private ones too.</summary>
+        public static object Call(object target, string name, params object[] args)
+        {
+            MethodInfo method = target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                null, args.Select(a => a.GetType()).ToArray(), null)
+                ?? target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return method.Invoke(target, args);
+        }
+
+        /// <summary>The main window, shown as the program starts it.</summary>
+        public static Form_main Start()
+        {
+            Form_main main = new Form_main();
+            main.Show();
+            Pump();
+            return main;
+        }
+    }
+}
