@@ -599,10 +599,10 @@ namespace ToolConnect
                 string path_name;
                 string[] child_folder;
                 try {
-                    experiment = System.IO.Directory.GetDirectories(parent_path)[0].ToString();
-                    block = System.IO.Directory.GetDirectories(experiment)[0];
-                    path_name = System.IO.Directory.GetDirectories(block)[0];
-                    child_folder = System.IO.Directory.GetFiles(path_name);
+                    experiment = sorted(System.IO.Directory.GetDirectories(parent_path))[0].ToString();
+                    block = sorted(System.IO.Directory.GetDirectories(experiment))[0];
+                    path_name = sorted(System.IO.Directory.GetDirectories(block))[0];
+                    child_folder = sorted(System.IO.Directory.GetFiles(path_name));
 
                     string family = child_folder[0].Substring(child_folder[0].Length - 4, 4);
                     namefile_check = parent_path;
@@ -623,11 +623,11 @@ namespace ToolConnect
                         open_raw_data();
                         return;
                     }
-                    experiment = System.IO.Directory.GetDirectories(parent_path)[0].ToString();
-                    block = System.IO.Directory.GetDirectories(experiment)[0];
-                    path_name = System.IO.Directory.GetDirectories(block)[0];
+                    experiment = sorted(System.IO.Directory.GetDirectories(parent_path))[0].ToString();
+                    block = sorted(System.IO.Directory.GetDirectories(experiment))[0];
+                    path_name = sorted(System.IO.Directory.GetDirectories(block))[0];
 
-                    child_folder = System.IO.Directory.GetFiles(path_name);
+                    child_folder = sorted(System.IO.Directory.GetFiles(path_name));
                 }
                 catch {
                     System.Windows.Forms.MessageBox.Show("The folder selected does not respect the input format requirements", "Input format not correct", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
@@ -648,7 +648,7 @@ namespace ToolConnect
 
                 //controllo se gli esperimenti seguono lo stesso protocollo
                 try {
-                    experiments = System.IO.Directory.GetDirectories(parent_path);
+                    experiments = sorted(System.IO.Directory.GetDirectories(parent_path));
                     number_experiments = experiments.Length;
                     Select_experiments selection_form = new Select_experiments();
                     selection_form.form = this;
@@ -658,8 +658,8 @@ namespace ToolConnect
 
 
                     //il primo nodo child è la root del primo esperimento
-                    string block3 = System.IO.Directory.GetDirectories(experiments[0])[0].ToString();
-                    string block2 = System.IO.Directory.GetDirectories(block3)[0].ToString();
+                    string block3 = sorted(System.IO.Directory.GetDirectories(experiments[0]))[0].ToString();
+                    string block2 = sorted(System.IO.Directory.GetDirectories(block3))[0].ToString();
 
                     textBox1.Text = block2;
 
@@ -727,7 +727,7 @@ namespace ToolConnect
                 }
 
 
-                if (num_check == 64 || num_check == 144 || num_check == 256) {
+                if (num_check == 64 || num_check == 144 || num_check == 256 || num_check == 4) {
                     flag_is_APS = 0;
                     picture.MouseMove -= new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseMove);
                     picture.MouseClick -= new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseClick);
@@ -791,7 +791,7 @@ namespace ToolConnect
                     label3.BringToFront();
                     label5.BringToFront();
                 }
-                if (num_check == 64 && child_length == 60) {
+                else if (num_check == 64 && child_length == 60) {
 
                     int pos_x = 0;
                     int pos_y = 0;
@@ -1039,23 +1039,23 @@ namespace ToolConnect
                     for (int i1 = 0; i1 < number_experiments; i1++) { //considero ogni singolo experimento
 
                         string t1 = experiments[i1];
-                        string t2 = System.IO.Directory.GetDirectories(t1)[0];
-                        string[] directories_paths2 = System.IO.Directory.GetDirectories(t2);
+                        string t2 = sorted(System.IO.Directory.GetDirectories(t1))[0];
+                        string[] directories_paths2 = sorted(System.IO.Directory.GetDirectories(t2));
                         for (int h = 0; h < directories_paths2.Length; h++) {// uso questo for per ridurre un livello in profindità, arriando nalla cartella dei canali 
                             string t3 = directories_paths2[h];
-                            string[] channel_files = System.IO.Directory.GetFiles(t3);
+                            string[] channel_files = sorted(System.IO.Directory.GetFiles(t3));
 
                             //creo un nuovo percorso inerente al nuovo experiment
-                            string t4 = t3.Substring(t3.LastIndexOf("\\"));//genero path dalla root channels in su
+                            string t4 = t3.Substring(t3.LastIndexOf(System.IO.Path.DirectorySeparatorChar));//genero path dalla root channels in su
                             parent_new = main_folder + "_Results" + time;
-                            string destination = parent_new + t1.Substring(t1.LastIndexOf("\\")) + t2.Substring(t2.LastIndexOf("\\")) + t4;
+                            string destination = parent_new + t1.Substring(t1.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + t2.Substring(t2.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + t4;
 
                             System.IO.Directory.CreateDirectory(destination);
                             textBox2.Text = destination;
                             //salvato il nuovo path, copio gli ultimi dati dell'experimento, contenuti nei channels, nella cartella appena creata con quel path
 
                             for (int v = 0; v < channel_files.Length; v++) {
-                                string t10 = destination + channel_files[v].Substring(channel_files[v].LastIndexOf("\\"));
+                                string t10 = destination + channel_files[v].Substring(channel_files[v].LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 
                                 System.IO.File.Copy(channel_files[v], t10, true);
                             }
@@ -1067,7 +1067,7 @@ namespace ToolConnect
                             string parent_new_save3 = System.IO.Directory.GetParent(parent_new_save2).ToString();
 
 
-                            experiments2 = System.IO.Directory.GetDirectories(parent_new_save3);
+                            experiments2 = sorted(System.IO.Directory.GetDirectories(parent_new_save3));
 
                             string[] child_folder_final = System.IO.Directory.GetFiles(destination);
                             number_child_new = child_folder_final.Length;
@@ -1385,17 +1385,17 @@ namespace ToolConnect
             for (int i1 = 0; i1 < number_experiments; i1++) { //considero ogni singolo experimento
 
                 string t1 = experiments[i1];
-                string t2 = System.IO.Directory.GetDirectories(t1)[0];
-                string[] directories_paths2 = System.IO.Directory.GetDirectories(t2);
+                string t2 = sorted(System.IO.Directory.GetDirectories(t1))[0];
+                string[] directories_paths2 = sorted(System.IO.Directory.GetDirectories(t2));
                 for (int h = 0; h < directories_paths2.Length; h++) {// uso questo for per ridurre un livello in profindità, arriando nalla cartella dei canali 
                     string t3 = directories_paths2[h];
-                    string[] child_folder = System.IO.Directory.GetFiles(t3);
+                    string[] child_folder = sorted(System.IO.Directory.GetFiles(t3));
                     int child_length_save = Int32.Parse(textBox3.Text);
 
                     //creo un nuovo percorso inerente al nuovo experiment
-                    string t4 = t3.Substring(t3.LastIndexOf("\\"));//genero path dalla root channels in su
+                    string t4 = t3.Substring(t3.LastIndexOf(System.IO.Path.DirectorySeparatorChar));//genero path dalla root channels in su
                     parent_new = main_folder + "_Results" + time;
-                    string destination = parent_new + t1.Substring(t1.LastIndexOf("\\")) + t2.Substring(t2.LastIndexOf("\\")) + t4;
+                    string destination = parent_new + t1.Substring(t1.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + t2.Substring(t2.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + t4;
 
                     System.IO.Directory.CreateDirectory(destination);
                     textBox2.Text = destination;
@@ -1410,7 +1410,7 @@ namespace ToolConnect
                                     value = aaa.find(path_electrodes, value + 1);
                                 }
 
-                                string t10 = destination + child_folder[value].Substring(child_folder[value].LastIndexOf("\\"));
+                                string t10 = destination + child_folder[value].Substring(child_folder[value].LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 
                                 System.IO.File.Copy(child_folder[value], t10, true);
                             }
@@ -1422,7 +1422,7 @@ namespace ToolConnect
                         for (int i = 0; i < 64; i = i + 1) {
                             for (int j = 0; j < 64; j = j + 1) {
                                 if (re.GetPixel(i * 3, j * 3) != gg.GetPixel(i * 3, j * 3) && (i != 0 || j != 0)) {
-                                    t10 = destination + child_folder[i + 64 * j - 1].Substring(child_folder[i + 64 * j - 1].LastIndexOf("\\"));
+                                    t10 = destination + child_folder[i + 64 * j - 1].Substring(child_folder[i + 64 * j - 1].LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 
                                     System.IO.File.Copy(child_folder[i + 64 * j - 1], t10, true);
                                 }
@@ -1440,7 +1440,7 @@ namespace ToolConnect
                     string parent_new_save3 = System.IO.Directory.GetParent(parent_new_save2).ToString();
 
 
-                    experiments2 = System.IO.Directory.GetDirectories(parent_new_save3);
+                    experiments2 = sorted(System.IO.Directory.GetDirectories(parent_new_save3));
 
                     string[] child_folder_final = System.IO.Directory.GetFiles(destination);
                     number_child_new = child_folder_final.Length;
@@ -1490,12 +1490,22 @@ namespace ToolConnect
             delete_all();
         }
 
+        /// <summary>
+        /// Directory listings in name order, as Windows gives them: the grid maps file index to
+        /// electrode and [0] is taken as the first experiment, block and set.
+        /// </summary>
+        private static string[] sorted(string[] paths)
+        {
+            Array.Sort(paths, StringComparer.OrdinalIgnoreCase);
+            return paths;
+        }
+
         private void delete_all()
         {
             if (experiments2 != null) {
                 for (int i = 0; i < number_experiments; i++) {
                     string t1 = experiments2[i];
-                    string block = System.IO.Directory.GetDirectories(t1)[0];
+                    string block = sorted(System.IO.Directory.GetDirectories(t1))[0];
                     string[] directories_paths1 = System.IO.Directory.GetDirectories(block);
                     for (int j1 = 0, number_exper = directories_paths1.Length; j1 < number_exper; j1++) {
                         var t12 = directories_paths1[j1].ToString();
@@ -1836,7 +1846,7 @@ namespace ToolConnect
 
         private void toolStripMenuItem6_Click(object sender, EventArgs e)
         {
-            string source_file = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\SpiCoDyn_Tutorial\\Tutorial_SpiCoDyn.pdf";
+            string source_file = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "SpiCoDyn_Tutorial", "Tutorial_SpiCoDyn.pdf");
             System.Diagnostics.Process.Start(source_file);
         }
         private void open_raw_data() {
