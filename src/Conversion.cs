@@ -87,7 +87,7 @@ namespace ToolConnect
                 flag = 0;
                 Boolean join_separate_phases = false;
                 String exp2 = Directory.GetDirectories(namefile_check)[exp].ToString();
-                String peak_det = Directory.GetDirectories(exp2)[0];
+                String peak_det = Form_main.sorted(Directory.GetDirectories(exp2))[0];
                 // The checks are case sensitive: lowercase "join" in the subfolder name, "Join" or
                 // "JOIN" in the experiment name.
                 if (peak_det.Contains("join") || exp2.Contains("Join") || exp2.Contains("JOIN"))
@@ -120,21 +120,21 @@ namespace ToolConnect
             System.Threading.Thread.CurrentThread.CurrentCulture = customCulture;
 
 
-            String dir = Directory.GetDirectories(peak_det)[l];
-            string[] dir2 = Directory.GetFiles(dir);
+            String dir = Form_main.sorted(Directory.GetDirectories(peak_det))[l];
+            string[] dir2 = Form_main.sorted(Directory.GetFiles(dir));
             string headers = dir2[0].Substring((dir2[0].Length) - 4, 4);
             string[] namefile_check = dir2;
             int file_to_check = namefile_check.Length;
-            // Walks up from the phase folder. Each name keeps its leading backslash, so joining
+            // Walks up from the phase folder. Each name keeps its leading separator, so joining
             // them rebuilds the tree under a sibling "_bin" root. Example: root\E1\P\Ph1\x.mat
             // gives seed "\Ph1", stimsize "\P" and mea_setup "\E1", and the output lands in
             // root_bin\E1\P\Ph1.
             String FileLocation = Directory.GetParent(namefile_check[0]).ToString();
-            String seed = FileLocation.Substring(FileLocation.LastIndexOf("\\"));
+            String seed = FileLocation.Substring(FileLocation.LastIndexOf(Path.DirectorySeparatorChar));
             FileLocation = Directory.GetParent(FileLocation).ToString();
-            String stimsize = FileLocation.Substring(FileLocation.LastIndexOf("\\"));
+            String stimsize = FileLocation.Substring(FileLocation.LastIndexOf(Path.DirectorySeparatorChar));
             FileLocation = Directory.GetParent(FileLocation).ToString();
-            String mea_setup = FileLocation.Substring(FileLocation.LastIndexOf("\\"));
+            String mea_setup = FileLocation.Substring(FileLocation.LastIndexOf(Path.DirectorySeparatorChar));
 
             byte[] data = System.IO.File.ReadAllBytes(namefile_check[0]);
             int num_variables = 0;
@@ -553,7 +553,7 @@ namespace ToolConnect
                     int samples = samples_def;
                     int spikes = 0;
                     String namefile_temp = namefile_check[i];
-                    String path4s = namefile_temp.Substring(namefile_temp.LastIndexOf("\\"));
+                    String path4s = namefile_temp.Substring(namefile_temp.LastIndexOf(Path.DirectorySeparatorChar));
                     if (join_separate_phases == true)
                     {
                         // The two characters before ".mat" name the joined file. Example:
@@ -700,8 +700,8 @@ namespace ToolConnect
 
                         if (matreader.Data.First().IsDouble)
                             samples = (int)((MLDouble)matreader.Data.First()).GetReal(1, 1);
-                        else if (matreader.Data.Last().IsCell)
-                            samples = (int)((MLDouble)matreader.Data.First()).GetReal(1, 1);
+                        else if (matreader.Data.Last().IsDouble)
+                            samples = (int)((MLDouble)matreader.Data.Last()).GetReal(1, 1);
                     }
                     catch
                     {
@@ -722,9 +722,9 @@ namespace ToolConnect
                 {
                     int spikes = 0;
                     String namefile_temp = namefile_check[0];
-                    String path4s = namefile_temp.Substring(namefile_temp.LastIndexOf("\\"));
+                    String path4s = namefile_temp.Substring(namefile_temp.LastIndexOf(Path.DirectorySeparatorChar));
                     if (join_separate_phases == true)
-                        path4s = mea_setup2 + "\\" + "channel_JOIN_phases_" + path4s.Substring(path4s.Length - 6, 2) + ".bin";
+                        path4s = mea_setup2 + "\\" + "channel_JOIN_phases_" + (obs + 1) + ".bin";
                     else
                         path4s = mea_setup2 + "\\" + "channel_" + (obs + 1) + ".bin";
                     FileStream fs5 = new FileStream(path4s, FileMode.Append);

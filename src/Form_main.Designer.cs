@@ -1494,7 +1494,7 @@ namespace ToolConnect
         /// Directory listings in name order, as Windows gives them: the grid maps file index to
         /// electrode and [0] is taken as the first experiment, block and set.
         /// </summary>
-        private static string[] sorted(string[] paths)
+        internal static string[] sorted(string[] paths)
         {
             Array.Sort(paths, StringComparer.OrdinalIgnoreCase);
             return paths;

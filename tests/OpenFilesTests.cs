@@ -11,8 +11,6 @@ namespace ToolConnect.Tests
         {
             if (dialog is Select_experiments)
                 Ui.Get<Button>(dialog, "button1").PerformClick();
-            else
-                dialog.Close();
         }
 
         private static CheckBox[] Grid(Form_main main)

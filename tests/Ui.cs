@@ -23,21 +23,44 @@ namespace ToolConnect.Tests
         /// <summary>Called with each modal dialog that opens; the default closes it.</summary>
         public static Action<Form> OnDialog = dialog => dialog.Close();
 
+        private static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
+        private static Thread thread;
+
+        /// <summary>
+        /// Runs the action on the one UI thread of the test run: Mono's Windows Forms marshals
+        /// background workers' completions to the thread that first used them, so every test
+        /// shares that thread.
+        /// </summary>
         public static void Run(Action action)
         {
+            if (thread == null) {
+                thread = new Thread(() => {
+                    System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer { Interval = 50 };
+                    watcher.Tick += (s, e) => AnswerDialogs();
+                    watcher.Start();
+                    while (true) {
+                        Action next;
+                        if (work.TryTake(out next, 10))
+                            next();
+                        Application.DoEvents();
+                    }
+                });
+                thread.IsBackground = true;
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+            }
             Exception failure = null;
-            Thread thread = new Thread(() => {
-                System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer { Interval = 50 };
-                watcher.Tick += (s, e) => AnswerDialogs();
-                watcher.Start();
+            ManualResetEvent done = new ManualResetEvent(false);
+            work.Add(() => {
+                Messages.Clear();
+                OnDialog = dialog => dialog.Close();
                 try { action(); } catch (Exception ex) { failure = ex; }
-                watcher.Stop();
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     form.Dispose();
+                done.Set();
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+            if (!done.WaitOne(TimeSpan.FromMinutes(3)))
+                throw new TimeoutException("the window did not finish; messages: " + string.Join(" | ", Messages));
             if (failure != null)
                 throw new Exception(failure.Message, failure);
         }

@@ -21,7 +21,7 @@ namespace csmatio.types
         public int Size { get { return M * N; } }
         public bool IsSparse { get { return this is MLSparse; } }
         public bool IsCell { get { return this is MLCell; } }
-        public bool IsDouble { get { return this is MLDouble; } }
+        public bool IsDouble { get { return GetType() == typeof(MLDouble); } }
     }
 
     public class MLDouble : MLArray
@@ -85,8 +85,9 @@ namespace csmatio.io
                     int type = reader.ReadInt32();
                     int size = reader.ReadInt32();
                     byte[] element = reader.ReadBytes(size);
-                    reader.BaseStream.Position += (8 - size % 8) % 8;
-                    if (type == miCOMPRESSED) {
+                    if (type != miCOMPRESSED)
+                        reader.BaseStream.Position += (8 - size % 8) % 8;
+                    else {
                         using (DeflateStream inflate = new DeflateStream(new MemoryStream(element, 2, element.Length - 2), CompressionMode.Decompress))
                         using (MemoryStream plain = new MemoryStream()) {
                             inflate.CopyTo(plain);
