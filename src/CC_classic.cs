@@ -79,37 +79,37 @@ namespace ToolConnect
         /// </summary>
         private void updatetextbox(string newText, TextBox textbox)
         {
-            if (textbox.InvokeRequired) { textbox.Invoke(new updateTextbox(updatetextbox), new object[] { newText, textbox }); }
+            if (InvokeRequired) { Invoke(new updateTextbox(updatetextbox), new object[] { newText, textbox }); }
             else { textbox.Text = newText; }
         }
 
         private void updatetextbox(bool state, TextBox textbox)
         {
-            if (textbox.InvokeRequired) { textbox.Invoke(new Action<bool, TextBox>(updatetextbox), new object[] { state, textbox }); }
+            if (InvokeRequired) { Invoke(new Action<bool, TextBox>(updatetextbox), new object[] { state, textbox }); }
             else { textbox.Visible = state; }
         }
 
         private void updateProgressbar2(bool state, ProgressBar progressbar)
         {
-            if (progressbar.InvokeRequired) { progressbar.Invoke(new Action<bool, ProgressBar>(updateProgressbar2), new object[] { state, progressbar }); }
+            if (InvokeRequired) { Invoke(new Action<bool, ProgressBar>(updateProgressbar2), new object[] { state, progressbar }); }
             else { progressbar.Visible = state; }
         }
 
 
         private void updateProgressbar(int step, ProgressBar progressbar)
         {
-            if (progressbar.InvokeRequired) { progressbar.Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar }); }
+            if (InvokeRequired) { Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar }); }
             else { progressbar.Value = step; }
         }
         private void upLabel(Label lab, bool state)
         {
-            if (lab.InvokeRequired) { lab.Invoke(new uplabel(upLabel), new object[] { lab, state }); }
+            if (InvokeRequired) { Invoke(new uplabel(upLabel), new object[] { lab, state }); }
             else { lab.Visible = state; }
         }
 
         private void upButton(Button button, bool state)
         {
-            if (button.InvokeRequired) { button.Invoke(new upbutton(upButton), new object[] { button, state }); }
+            if (InvokeRequired) { Invoke(new upbutton(upButton), new object[] { button, state }); }
             else { button.Visible = state; }
         }
 
@@ -500,21 +500,21 @@ namespace ToolConnect
 
 
                         string altro_fold = System.IO.Directory.GetParent(files_sorted[0]).ToString();
-                        // fatherf keeps its leading backslash, so it can be appended straight to
+                        // fatherf keeps its leading separator, so it can be appended straight to
                         // the path below.
-                        string fatherf = altro_fold.Substring(altro_fold.LastIndexOf("\\"));
+                        string fatherf = altro_fold.Substring(altro_fold.LastIndexOf(Path.DirectorySeparatorChar));
 
 
                         altro_fold = Directory.GetParent(altro_fold).ToString();
                         altro_fold = Directory.GetParent(altro_fold).ToString();
-                        string main_folder = altro_fold.Substring(altro_fold.LastIndexOf("\\"));
+                        string main_folder = altro_fold.Substring(altro_fold.LastIndexOf(Path.DirectorySeparatorChar));
                         // The set folder is current_exp\<first subfolder>\<set>. Surrogate k then
                         // lives in <parent of current_exp>\Exp_surr\<current_exp
                         // name>\<set>\surr_k\Peak_Detection\surr_k.
-                        string string_to_find_surrogate_files = Directory.GetParent(altro_fold) + "\\Exp_surr" + main_folder + fatherf + "\\surr_";
+                        string string_to_find_surrogate_files = Directory.GetParent(altro_fold) + "/Exp_surr" + main_folder + fatherf + "/surr_";
                         for (int cj = 0; cj < num_surr; cj++)
                         {
-                            addr[cj + 1] = string_to_find_surrogate_files + (cj + 1) + "\\Peak_Detection" + "\\surr_" + (cj + 1);
+                            addr[cj + 1] = string_to_find_surrogate_files + (cj + 1) + "/Peak_Detection" + "/surr_" + (cj + 1);
                             Directory.CreateDirectory(addr[cj + 1]);
                         }
 
@@ -525,13 +525,11 @@ namespace ToolConnect
                             for (int hjin = 0; hjin < num_surr; hjin++)
                             {
 
-                                string xing = files_sorted[ujk].Substring(files_sorted[ujk].LastIndexOf('\\'));
+                                string xing = files_sorted[ujk].Substring(files_sorted[ujk].LastIndexOf(Path.DirectorySeparatorChar));
                                 // Surrogate files take the electrode's file name with a .bin
                                 // extension.
                                 xing = xing.Substring(0, xing.Length - 4) + ".bin";
-                                // Append mode: an existing surrogate file from an earlier run is
-                                // extended, not replaced.
-                                fd_surr[hjin] = new FileStream(string_to_find_surrogate_files + (hjin + 1) + "\\Peak_Detection" + "\\surr_" + (hjin + 1) + xing, FileMode.Append);
+                                fd_surr[hjin] = new FileStream(string_to_find_surrogate_files + (hjin + 1) + "/Peak_Detection" + "/surr_" + (hjin + 1) + xing, FileMode.Create);
                                 spk_surr[hjin] = new BinaryWriter(fd_surr[hjin]);
                                 // Surrogates copy the real header: the same sample count here and
                                 // the same spike count below. Their rates therefore equal the real
@@ -615,16 +613,16 @@ namespace ToolConnect
 
 
                         string altro_fold = System.IO.Directory.GetParent(files_sorted[0]).ToString();
-                        string fatherf = altro_fold.Substring(altro_fold.LastIndexOf("\\"));
+                        string fatherf = altro_fold.Substring(altro_fold.LastIndexOf(Path.DirectorySeparatorChar));
 
 
                         altro_fold = Directory.GetParent(altro_fold).ToString();
                         altro_fold = Directory.GetParent(altro_fold).ToString();
-                        string main_folder = altro_fold.Substring(altro_fold.LastIndexOf("\\"));
-                        string string_to_find_surrogate_files = Directory.GetParent(altro_fold) + "\\Exp_surr" + main_folder + fatherf + "\\surr_";
+                        string main_folder = altro_fold.Substring(altro_fold.LastIndexOf(Path.DirectorySeparatorChar));
+                        string string_to_find_surrogate_files = Directory.GetParent(altro_fold) + "/Exp_surr" + main_folder + fatherf + "/surr_";
                         for (int cj = 0; cj < num_surr; cj++)
                         {
-                            addr[cj + 1] = string_to_find_surrogate_files + (cj + 1) + "\\Peak_Detection" + "\\surr_" + (cj + 1);
+                            addr[cj + 1] = string_to_find_surrogate_files + (cj + 1) + "/Peak_Detection" + "/surr_" + (cj + 1);
                             Directory.CreateDirectory(addr[cj + 1]);
                         }
 
@@ -635,33 +633,28 @@ namespace ToolConnect
                             for (int hjin = 0; hjin < num_surr; hjin++)
                             {
 
-                                string xing = files_sorted[ujk].Substring(files_sorted[ujk].LastIndexOf('\\'));
+                                string xing = files_sorted[ujk].Substring(files_sorted[ujk].LastIndexOf(Path.DirectorySeparatorChar));
                                 xing = xing.Substring(0, xing.Length - 4) + ".bin";
-                                fd_surr[hjin] = new FileStream(string_to_find_surrogate_files + (hjin + 1) + "\\Peak_Detection" + "\\surr_" + (hjin + 1) + xing, FileMode.Append);
+                                fd_surr[hjin] = new FileStream(string_to_find_surrogate_files + (hjin + 1) + "/Peak_Detection" + "/surr_" + (hjin + 1) + xing, FileMode.Create);
                                 spk_surr[hjin] = new BinaryWriter(fd_surr[hjin]);
                                 spk_surr[hjin].Write(n_samples);
                             }
 
-                            FileStream outputspe = new FileStream(files_sorted[ujk].Substring(0, files_sorted[ujk].Length-3) + "bin", FileMode.Create);
-                            BinaryWriter spkout = new BinaryWriter(outputspe);
                             FileStream stream = new FileStream(files_sorted[ujk], FileMode.Open);
                             BinaryReader reader = new BinaryReader(stream);
                             // Skips the sample count and reads the spike count, matching the
                             // binary header layout.
                             reader.ReadInt32();
                             num_spk_otherfile = reader.ReadInt32();
-                            spkout.Write(n_samples);
                             for (int hjin = 0; hjin < num_surr; hjin++)
                             {
                                 spk_surr[hjin].Write(num_spk_otherfile);
                             }
-                            spkout.Write(num_spk_otherfile);
                             int spk_place;
                             for (int kij = 0; kij < num_spk_otherfile; kij++)
                             {
 
                                 spk_place = reader.ReadInt32();
-                                spkout.Write(spk_place);
                                 if (spk_place - width_checked > 0 && spk_place + width_checked < n_samples)
                                     for (int sj = 0; sj < num_surr; sj++)
                                         spk_surr[sj].Write(rnd.Next(spk_place - width_checked, spk_place + width_checked));
@@ -680,9 +673,6 @@ namespace ToolConnect
 
                             reader.Dispose();
                             stream.Close();
-                            spkout.Dispose();
-                            outputspe.Close();
-                            File.Delete(files_sorted[ujk]);
                             try
                             {
                                 double per = (((double)(ujk + 1)) / number_electrodes) * 100;
@@ -1213,11 +1203,11 @@ namespace ToolConnect
                     cross[j1 * nch + silenti[i]] = 0;
                 }
 
-            FileStream stream_cross_symmetric_txt = new FileStream(dirpass + "\\" + "CC_Symmetric.txt", FileMode.OpenOrCreate);
-            FileStream stream_cross_symmetric_bin = new FileStream(dirpass + "\\" + "CC_Symmetric.bin", FileMode.OpenOrCreate);
-            FileStream stream_delay_bin = new FileStream(dirpass + "\\" + "Delay.bin", FileMode.OpenOrCreate);
-            FileStream stream_cross_directed_txt = new FileStream(dirpass + "\\" + "CC_directed.txt", FileMode.OpenOrCreate);
-            FileStream stream_cross_directed_bin = new FileStream(dirpass + "\\" + "CC_directed.bin", FileMode.OpenOrCreate);
+            FileStream stream_cross_symmetric_txt = new FileStream(dirpass + "\\" + "CC_Symmetric.txt", FileMode.Create);
+            FileStream stream_cross_symmetric_bin = new FileStream(dirpass + "\\" + "CC_Symmetric.bin", FileMode.Create);
+            FileStream stream_delay_bin = new FileStream(dirpass + "\\" + "Delay.bin", FileMode.Create);
+            FileStream stream_cross_directed_txt = new FileStream(dirpass + "\\" + "CC_directed.txt", FileMode.Create);
+            FileStream stream_cross_directed_bin = new FileStream(dirpass + "\\" + "CC_directed.bin", FileMode.Create);
             StreamWriter write_cross_sym_txt = new StreamWriter(stream_cross_symmetric_txt);
             StreamWriter write_cross_dir_txt = new StreamWriter(stream_cross_directed_txt);
             BinaryWriter write_cross_sym_bin = new BinaryWriter(stream_cross_symmetric_bin);
@@ -1514,11 +1504,11 @@ namespace ToolConnect
                     cross[j1 * nch + silenti[i]] = 0;
                 }
 
-            FileStream stream_cross_symmetric_txt = new FileStream(dirpass + "\\" + "CC_Symmetric.txt", FileMode.OpenOrCreate);
-            FileStream stream_cross_symmetric_bin = new FileStream(dirpass + "\\" + "CC_Symmetric.bin", FileMode.OpenOrCreate);
-            FileStream stream_delay_bin = new FileStream(dirpass + "\\" + "Delay.bin", FileMode.OpenOrCreate);
-            FileStream stream_cross_directed_txt = new FileStream(dirpass + "\\" + "CC_directed.txt", FileMode.OpenOrCreate);
-            FileStream stream_cross_directed_bin = new FileStream(dirpass + "\\" + "CC_directed.bin", FileMode.OpenOrCreate);
+            FileStream stream_cross_symmetric_txt = new FileStream(dirpass + "\\" + "CC_Symmetric.txt", FileMode.Create);
+            FileStream stream_cross_symmetric_bin = new FileStream(dirpass + "\\" + "CC_Symmetric.bin", FileMode.Create);
+            FileStream stream_delay_bin = new FileStream(dirpass + "\\" + "Delay.bin", FileMode.Create);
+            FileStream stream_cross_directed_txt = new FileStream(dirpass + "\\" + "CC_directed.txt", FileMode.Create);
+            FileStream stream_cross_directed_bin = new FileStream(dirpass + "\\" + "CC_directed.bin", FileMode.Create);
             StreamWriter write_cross_sym_txt = new StreamWriter(stream_cross_symmetric_txt);
             StreamWriter write_cross_dir_txt = new StreamWriter(stream_cross_directed_txt);
             BinaryWriter write_cross_sym_bin = new BinaryWriter(stream_cross_symmetric_bin);
@@ -1799,11 +1789,11 @@ namespace ToolConnect
                     cross[j1 * nch + silenti[i]] = 0;
                 }
 
-            FileStream stream_cross_symmetric_txt = new FileStream(dirpass + "\\" + "CC_Symmetric.txt", FileMode.OpenOrCreate);
-            FileStream stream_cross_symmetric_bin = new FileStream(dirpass + "\\" + "CC_Symmetric.bin", FileMode.OpenOrCreate);
-            FileStream stream_delay_bin = new FileStream(dirpass + "\\" + "Delay.bin", FileMode.OpenOrCreate);
-            FileStream stream_cross_directed_txt = new FileStream(dirpass + "\\" + "CC_directed.txt", FileMode.OpenOrCreate);
-            FileStream stream_cross_directed_bin = new FileStream(dirpass + "\\" + "CC_directed.bin", FileMode.OpenOrCreate);
+            FileStream stream_cross_symmetric_txt = new FileStream(dirpass + "\\" + "CC_Symmetric.txt", FileMode.Create);
+            FileStream stream_cross_symmetric_bin = new FileStream(dirpass + "\\" + "CC_Symmetric.bin", FileMode.Create);
+            FileStream stream_delay_bin = new FileStream(dirpass + "\\" + "Delay.bin", FileMode.Create);
+            FileStream stream_cross_directed_txt = new FileStream(dirpass + "\\" + "CC_directed.txt", FileMode.Create);
+            FileStream stream_cross_directed_bin = new FileStream(dirpass + "\\" + "CC_directed.bin", FileMode.Create);
             StreamWriter write_cross_sym_txt = new StreamWriter(stream_cross_symmetric_txt);
             StreamWriter write_cross_dir_txt = new StreamWriter(stream_cross_directed_txt);
             BinaryWriter write_cross_sym_bin = new BinaryWriter(stream_cross_symmetric_bin);
@@ -1889,6 +1879,20 @@ namespace ToolConnect
         /// Shows the Shuffling inputs: textBox1 is the surrogate count, textBox3 the jitter width
         /// in ms, and textBox13 alpha.
         /// </summary>
+        private void checkBox2_CheckedChanged(object sender, EventArgs e)
+        {
+            if (checkBox2.Checked)
+            {
+                textBox12.Visible = true;
+                label17.Visible = true;
+            }
+            else
+            {
+                textBox12.Visible = false;
+                label17.Visible = false;
+            }
+        }
+
         private void checkBox3_CheckedChanged(object sender, EventArgs e)
         {
             if (checkBox3.Checked)
@@ -2418,6 +2422,7 @@ namespace ToolConnect
             this.checkBox3.Text = "Shuffling";
             this.checkBox3.UseVisualStyleBackColor = false;
             this.checkBox3.CheckedChanged += new System.EventHandler(this.checkBox3_CheckedChanged);
+            this.checkBox2.CheckedChanged += new System.EventHandler(this.checkBox2_CheckedChanged);
             // 
             // CC_classic
             // 

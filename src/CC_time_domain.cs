@@ -66,9 +66,9 @@ namespace ToolConnect
         /// </summary>
         private void updatetextbox(String newText, TextBox textbox)
         {
-            if (textbox.InvokeRequired)
+            if (InvokeRequired)
             {
-                textbox.Invoke(new updateTextbox(updatetextbox), newText, textbox);
+                Invoke(new updateTextbox(updatetextbox), newText, textbox);
                 return;
             }
             textbox.Text = newText;
@@ -80,9 +80,9 @@ namespace ToolConnect
         /// </summary>
         private void updatetextbox(bool state, TextBox textbox)
         {
-            if (textbox.InvokeRequired)
+            if (InvokeRequired)
             {
-                textbox.Invoke(new Action<bool, TextBox>(updatetextbox), state, textbox);
+                Invoke(new Action<bool, TextBox>(updatetextbox), state, textbox);
                 return;
             }
             textbox.Visible = state;
@@ -93,9 +93,9 @@ namespace ToolConnect
         /// </summary>
         private void updateProgressbar2 (bool state, ProgressBar progressbar)
         {
-            if (progressbar.InvokeRequired)
+            if (InvokeRequired)
             {
-                progressbar.Invoke(new Action<bool, ProgressBar>(updateProgressbar2), state, progressbar);
+                Invoke(new Action<bool, ProgressBar>(updateProgressbar2), state, progressbar);
                 return;
             }
             progressbar.Visible = state;
@@ -107,9 +107,9 @@ namespace ToolConnect
         /// </summary>
         private void updateProgressbar(int step, ProgressBar progressbar)
         {
-            if (progressbar.InvokeRequired)
+            if (InvokeRequired)
             {
-                progressbar.Invoke(new updateprogressbar(updateProgressbar), step, progressbar);
+                Invoke(new updateprogressbar(updateProgressbar), step, progressbar);
                 return;
             }
             progressbar.Value = step;
@@ -117,9 +117,9 @@ namespace ToolConnect
 
         private void upLabel(Label lab, bool state)
         {
-            if (lab.InvokeRequired)
+            if (InvokeRequired)
             {
-                lab.Invoke(new uplabel(upLabel), lab, state);
+                Invoke(new uplabel(upLabel), lab, state);
                 return;
             }
             lab.Visible = state;
@@ -127,9 +127,9 @@ namespace ToolConnect
 
         private void upButton(Button button, bool state)
         {
-            if (button.InvokeRequired)
+            if (InvokeRequired)
             {
-                button.Invoke(new upbutton(upButton), button, state);
+                Invoke(new upbutton(upButton), button, state);
                 return;
             }
             button.Visible = state;
@@ -383,6 +383,9 @@ namespace ToolConnect
                     input_1.Close();
                     int numspikes_electr = 0;
                     int n_tot_peaks = 0;
+                    mfr_nonsilent = 0;
+                    mfr_max_fr = 0;
+                    most_active = 0;
                     int[] vec_of_summing_indeces = new int[nelec_todelete];
                     // Half-width of the correlogram in bins. Example: 150 ms / 0.1 ms = 1500,
                     // giving 2*1500+1 = 3001 lags.
@@ -472,17 +475,17 @@ namespace ToolConnect
                         FileStream[] OutFile = new FileStream[num_surr];
                         BinaryWriter[] W = new BinaryWriter[num_surr];
                         String dir_addr_surr = Directory.GetParent(eltodelete[0]).ToString();
-                        String daanc = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf("\\"));
+                        String daanc = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
-                        String aeety = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf("\\"));
-                        // Builds <parent of root>\Exp_surr\<root name>\<set name>\surr_. Surrogate
+                        String aeety = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
+                        // Builds <parent of root>/Exp_surr/<root name>/<set name>/surr_. Surrogate
                         // k then lives in ...\surr_k\Peak_Detection\surr_k. That last folder name
                         // becomes its set name in the compute step.
-                        String appstr = Directory.GetParent(dir_addr_surr) + "\\Exp_surr" + aeety + daanc + "\\surr_";
+                        String appstr = Directory.GetParent(dir_addr_surr) + "/Exp_surr" + aeety + daanc + "/surr_";
                         for (int i = 0; i < num_surr; i++)
                         {
-                            addr[i + 1] = appstr + (i + 1) + "\\Peak_Detection" + "\\surr_" + (i + 1);
+                            addr[i + 1] = appstr + (i + 1) + "/Peak_Detection" + "/surr_" + (i + 1);
                             Directory.CreateDirectory(addr[i + 1]);
                         }
                         // Processed one electrode at a time. Every surrogate file for that
@@ -492,11 +495,11 @@ namespace ToolConnect
                         {
                             for (int j = 0; j < num_surr; j++)
                             {
-                                String name_to_add_stw = eltodelete[i].Substring(eltodelete[i].LastIndexOf('\\'));
+                                String name_to_add_stw = eltodelete[i].Substring(eltodelete[i].LastIndexOf(Path.DirectorySeparatorChar));
                                 // Removes a four-character extension such as ".txt" and writes the
                                 // surrogate as ".bin". Compute_cross_time reads binary files only.
                                 name_to_add_stw = name_to_add_stw.Substring(0, name_to_add_stw.Length - 4) + ".bin";
-                                OutFile[j] = new FileStream(appstr + (j + 1) + "\\Peak_Detection" + "\\surr_" + (j + 1) + name_to_add_stw, FileMode.Append);
+                                OutFile[j] = new FileStream(appstr + (j + 1) + "/Peak_Detection" + "/surr_" + (j + 1) + name_to_add_stw, FileMode.Create);
                                 W[j] = new BinaryWriter(OutFile[j]);
                                 // Each surrogate file starts with the same header as the
                                 // recording: sample count, then the unchanged spike count.
@@ -574,43 +577,37 @@ namespace ToolConnect
                         FileStream[] OutFile = new FileStream[num_surr];
                         BinaryWriter[] W = new BinaryWriter[num_surr];
                         String dir_addr_surr = Directory.GetParent(eltodelete[0]).ToString();
-                        String daanc = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf("\\"));
+                        String daanc = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
-                        String aeety = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf("\\"));
-                        String appstr = Directory.GetParent(dir_addr_surr) + "\\Exp_surr" + aeety + daanc + "\\surr_";
+                        String aeety = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
+                        String appstr = Directory.GetParent(dir_addr_surr) + "/Exp_surr" + aeety + daanc + "/surr_";
                         for (int i = 0; i < num_surr; i++)
                         {
-                            addr[i + 1] = appstr + (i + 1) + "\\Peak_Detection" + "\\surr_" + (i + 1);
+                            addr[i + 1] = appstr + (i + 1) + "/Peak_Detection" + "/surr_" + (i + 1);
                             Directory.CreateDirectory(addr[i + 1]);
                         }
                         for (int i = 0; i < n; i++)
                         {
                             for (int j = 0; j < num_surr; j++)
                             {
-                                String name_to_add_stw = eltodelete[i].Substring(eltodelete[i].LastIndexOf('\\'));
+                                String name_to_add_stw = eltodelete[i].Substring(eltodelete[i].LastIndexOf(Path.DirectorySeparatorChar));
                                 name_to_add_stw = name_to_add_stw.Substring(0, name_to_add_stw.Length - 4) + ".bin";
-                                OutFile[j] = new FileStream(appstr + (j + 1) + "\\Peak_Detection" + "\\surr_" + (j + 1) + name_to_add_stw, FileMode.Append);
+                                OutFile[j] = new FileStream(appstr + (j + 1) + "/Peak_Detection" + "/surr_" + (j + 1) + name_to_add_stw, FileMode.Create);
                                 W[j] = new BinaryWriter(OutFile[j]);
                                 W[j].Write(nsamples);
                             }
-                            FileStream Input_new = new FileStream(eltodelete[i].Substring(0, eltodelete[i].Length - 4) + ".bin", FileMode.Create);
-                            BinaryWriter Win_new = new BinaryWriter(Input_new);
-
                             FileStream input = new FileStream(eltodelete[i], FileMode.Open);
                             BinaryReader reader_bin = new BinaryReader(input);
                             int readtotdatapoints = reader_bin.ReadInt32();
                             num_of_spikes = reader_bin.ReadInt32();
-                            Win_new.Write(nsamples);
                             for (int j = 0; j < num_surr; j++)
                             {
                                 W[j].Write(num_of_spikes);
                             }
-                            Win_new.Write(num_of_spikes);
                             for (int j = 0; j < num_of_spikes; j++)
                             {
                                 int ev = reader_bin.ReadInt32();
-                                Win_new.Write(ev);
                                 if (ev - window_surr > 0 && ev + window_surr < nsamples)
                                 {
                                     for (int k = 0; k < num_surr; k++)
@@ -633,9 +630,6 @@ namespace ToolConnect
                             }
                             reader_bin.Dispose();
                             input.Close();
-                            Win_new.Dispose();
-                            Input_new.Close();
-                            File.Delete(eltodelete[i]);
                             try
                             {
                                 double percentage = ((i + 1.0) / n) * 100.0;
@@ -1148,11 +1142,11 @@ namespace ToolConnect
                     vectordt2[silent[j] * n + k] = 0;
                     vectordt2[k * n + silent[j]] = 0;
                 }
-            FileStream outputtimeseriesofguanciale1 = new FileStream(params_to_save + "\\CC_Symmetric.txt", FileMode.OpenOrCreate);
-            FileStream outputcorrmat = new FileStream(params_to_save + "\\CC_Symmetric.bin", FileMode.OpenOrCreate);
-            FileStream outputcorrmat2 = new FileStream(params_to_save + "\\Delay.bin", FileMode.OpenOrCreate);
-            FileStream outputtimeseriesofguanciale12 = new FileStream(params_to_save + "\\CC_directed.txt", FileMode.OpenOrCreate);
-            FileStream outputcorrmat12 = new FileStream(params_to_save + "\\CC_directed.bin", FileMode.OpenOrCreate);
+            FileStream outputtimeseriesofguanciale1 = new FileStream(params_to_save + "\\CC_Symmetric.txt", FileMode.Create);
+            FileStream outputcorrmat = new FileStream(params_to_save + "\\CC_Symmetric.bin", FileMode.Create);
+            FileStream outputcorrmat2 = new FileStream(params_to_save + "\\Delay.bin", FileMode.Create);
+            FileStream outputtimeseriesofguanciale12 = new FileStream(params_to_save + "\\CC_directed.txt", FileMode.Create);
+            FileStream outputcorrmat12 = new FileStream(params_to_save + "\\CC_directed.bin", FileMode.Create);
             StreamWriter writerCCfile = new StreamWriter(outputtimeseriesofguanciale1);
             StreamWriter writerCCfile2 = new StreamWriter(outputtimeseriesofguanciale12);
             BinaryWriter Wcc = new BinaryWriter(outputcorrmat);
@@ -1567,15 +1561,15 @@ namespace ToolConnect
                     vectordt2[silent[j] * n + k] = 0;
                     vectordt2[k * n + silent[j]] = 0;
                 }
-            FileStream outputtimeseriesofguanciale1 = new FileStream(params_to_save + "\\CC_Symmetric.txt", FileMode.OpenOrCreate);
-            FileStream outputcorrmat = new FileStream(params_to_save + "\\CC_Symmetric.bin", FileMode.OpenOrCreate);
-            FileStream outputcorrmat2 = new FileStream(params_to_save + "\\Delay.bin", FileMode.OpenOrCreate);
-            FileStream outputtimeseriesofguanciale12 = new FileStream(params_to_save + "\\CC_directed.txt", FileMode.OpenOrCreate);
-            FileStream outputcorrmat12 = new FileStream(params_to_save + "\\CC_directed.bin", FileMode.OpenOrCreate);
+            FileStream outputtimeseriesofguanciale1 = new FileStream(params_to_save + "\\CC_Symmetric.txt", FileMode.Create);
+            FileStream outputcorrmat = new FileStream(params_to_save + "\\CC_Symmetric.bin", FileMode.Create);
+            FileStream outputcorrmat2 = new FileStream(params_to_save + "\\Delay.bin", FileMode.Create);
+            FileStream outputtimeseriesofguanciale12 = new FileStream(params_to_save + "\\CC_directed.txt", FileMode.Create);
+            FileStream outputcorrmat12 = new FileStream(params_to_save + "\\CC_directed.bin", FileMode.Create);
 
 
             //adesso salviamo i dati che non abbiamo effettivamente usato
-            FileStream outputofuselessdata = new FileStream(params_to_save + "\\fr_params.txt", FileMode.OpenOrCreate);
+            FileStream outputofuselessdata = new FileStream(params_to_save + "\\fr_params.txt", FileMode.Create);
             StreamWriter writer_fr = new StreamWriter(outputofuselessdata);
             // mfr_nonsilent holds the rate sum gathered in DoWork. Dividing here makes the written
             // value a mean. The field itself is overwritten with that mean.
@@ -1951,15 +1945,15 @@ namespace ToolConnect
                     vectordt2[silent[j] * n + k] = 0;
                     vectordt2[k * n + silent[j]] = 0;
                 }
-            FileStream outputtimeseriesofguanciale1 = new FileStream(params_to_save + "\\CC_Symmetric.txt", FileMode.OpenOrCreate);
-            FileStream outputcorrmat = new FileStream(params_to_save + "\\CC_Symmetric.bin", FileMode.OpenOrCreate);
-            FileStream outputcorrmat2 = new FileStream(params_to_save + "\\Delay.bin", FileMode.OpenOrCreate);
-            FileStream outputtimeseriesofguanciale12 = new FileStream(params_to_save + "\\CC_directed.txt", FileMode.OpenOrCreate);
-            FileStream outputcorrmat12 = new FileStream(params_to_save + "\\CC_directed.bin", FileMode.OpenOrCreate);
+            FileStream outputtimeseriesofguanciale1 = new FileStream(params_to_save + "\\CC_Symmetric.txt", FileMode.Create);
+            FileStream outputcorrmat = new FileStream(params_to_save + "\\CC_Symmetric.bin", FileMode.Create);
+            FileStream outputcorrmat2 = new FileStream(params_to_save + "\\Delay.bin", FileMode.Create);
+            FileStream outputtimeseriesofguanciale12 = new FileStream(params_to_save + "\\CC_directed.txt", FileMode.Create);
+            FileStream outputcorrmat12 = new FileStream(params_to_save + "\\CC_directed.bin", FileMode.Create);
 
 
             //adesso salviamo i dati che non abbiamo effettivamente usato
-            FileStream outputofuselessdata = new FileStream(params_to_save + "\\fr_params.txt", FileMode.OpenOrCreate);
+            FileStream outputofuselessdata = new FileStream(params_to_save + "\\fr_params.txt", FileMode.Create);
             StreamWriter writer_fr = new StreamWriter(outputofuselessdata);
             mfr_nonsilent = mfr_nonsilent / nchNS;
             writer_fr.WriteLine("number of nonsilent electrodes" + '\t' + nchNS.ToString());
@@ -2060,6 +2054,20 @@ namespace ToolConnect
         /// checked. DoWork reads count and width only when it is checked, but it parses alpha on
         /// every run.
         /// </summary>
+        private void checkBox2_CheckedChanged(object sender, EventArgs e)
+        {
+            if (checkBox2.Checked)
+            {
+                textBox12.Visible = true;
+                label17.Visible = true;
+            }
+            else
+            {
+                textBox12.Visible = false;
+                label17.Visible = false;
+            }
+        }
+
         private void checkBox3_CheckedChanged(object sender, EventArgs e)
         {
             if (checkBox3.Checked == true)
@@ -2613,6 +2621,7 @@ namespace ToolConnect
             this.checkBox3.Text = "Shuffling";
             this.checkBox3.UseVisualStyleBackColor = false;
             this.checkBox3.CheckedChanged += new System.EventHandler(this.checkBox3_CheckedChanged);
+            this.checkBox2.CheckedChanged += new System.EventHandler(this.checkBox2_CheckedChanged);
             // 
             // checkBox4
             // 

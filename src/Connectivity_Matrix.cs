@@ -128,16 +128,16 @@ namespace ToolConnect
         /// </summary>
         private void upCheck(CheckBox check, bool state)
         {
-            if (check.InvokeRequired)
-                check.Invoke(new upcheck(this.upCheck), new object[] { check, state });
+            if (InvokeRequired)
+                Invoke(new upcheck(this.upCheck), new object[] { check, state });
             else
                 check.Enabled = state;
         }
 
         private void updatetextbox(String newText, TextBox textbox)
         {
-            if (textbox.InvokeRequired)
-                textbox.Invoke(new updateTextbox(this.updatetextbox), new object[] { newText, textbox });
+            if (InvokeRequired)
+                Invoke(new updateTextbox(this.updatetextbox), new object[] { newText, textbox });
             else
                 textbox.Text = newText;
         }
@@ -149,8 +149,8 @@ namespace ToolConnect
         /// </summary>
         private void updatechart (System.Windows.Forms.DataVisualization.Charting.Chart ch, int [] series, double bin, double min, double max, int dim)
         {
-            if (ch.InvokeRequired)
-                ch.Invoke(new updateCHART_CM(this.updatechart), new object[] { ch, series, bin, min, max, dim });
+            if (InvokeRequired)
+                Invoke(new updateCHART_CM(this.updatechart), new object[] { ch, series, bin, min, max, dim });
             else
             {
 
@@ -201,8 +201,8 @@ namespace ToolConnect
 
         private void upLabel(Label lab, bool state, Point location)
         {
-            if (lab.InvokeRequired)
-                lab.Invoke(new uplabel(this.upLabel), new object[] { lab, state, location });
+            if (InvokeRequired)
+                Invoke(new uplabel(this.upLabel), new object[] { lab, state, location });
             else
             {
                 lab.Visible = state;
@@ -215,8 +215,8 @@ namespace ToolConnect
 
         private void updatetextbox_enable_and_visible(TextBox textbox, bool enabled, bool visible)
         {
-            if (textbox.InvokeRequired)
-                textbox.Invoke(new updateTextbox_Enabled(this.updatetextbox_enable_and_visible), new object[] { textbox, enabled, visible });
+            if (InvokeRequired)
+                Invoke(new updateTextbox_Enabled(this.updatetextbox_enable_and_visible), new object[] { textbox, enabled, visible });
             else
             {
                 textbox.Enabled = enabled;
@@ -227,24 +227,24 @@ namespace ToolConnect
 
         private void upButton(Button button, bool state)
         {
-            if (button.InvokeRequired)
-                button.Invoke(new upbutton(this.upButton), new object[] { button, state });
+            if (InvokeRequired)
+                Invoke(new upbutton(this.upButton), new object[] { button, state });
             else
                 button.Visible = state;
         }
 
         private void Uppanel(PictureBox panel, Bitmap buffer2)
         {
-            if (panel.InvokeRequired)
-                panel.Invoke(new uppanel(this.Uppanel), new object[] { panel, buffer2 });
+            if (InvokeRequired)
+                Invoke(new uppanel(this.Uppanel), new object[] { panel, buffer2 });
             else
                 panel.Image = buffer2;
         }
 
         private void Uppanel_size(PictureBox panel, int numchannels)
         {
-            if (panel.InvokeRequired)
-                panel.Invoke(new uppanel_size(this.Uppanel_size), new object[] { panel, numchannels });
+            if (InvokeRequired)
+                Invoke(new uppanel_size(this.Uppanel_size), new object[] { panel, numchannels });
             else
             {
                 // The panel is matched by reference against the form's own picture boxes. Any
@@ -299,8 +299,8 @@ namespace ToolConnect
 
         private void Upprogressbar_marquee(ProgressBar progressbar, bool state)
         {
-            if (progressbar.InvokeRequired)
-                progressbar.Invoke(new upprogressbar_marquee(this.Upprogressbar_marquee), new object[] { progressbar, state });
+            if (InvokeRequired)
+                Invoke(new upprogressbar_marquee(this.Upprogressbar_marquee), new object[] { progressbar, state });
             else
             {
                 // Marquee style is set even when hiding, so the bar never shows step progress
@@ -313,8 +313,8 @@ namespace ToolConnect
 
         private void upLabel_state(Label lab, bool state)
         {
-            if (lab.InvokeRequired)
-                lab.Invoke(new uplabel_state(this.upLabel_state), new object[] { lab, state });
+            if (InvokeRequired)
+                Invoke(new uplabel_state(this.upLabel_state), new object[] { lab, state });
             else
                 lab.Visible = state;
         }

@@ -43,15 +43,15 @@ namespace ToolConnect
         private void updatetextbox(string newText, TextBox textbox)
         {
             // Invoke runs the update on the UI thread and blocks the caller until it is done.
-            if (textbox.InvokeRequired)
-                textbox.Invoke(new updateTextbox(updatetextbox), new object[] { newText, textbox });
+            if (InvokeRequired)
+                Invoke(new updateTextbox(updatetextbox), new object[] { newText, textbox });
             else
                 textbox.Text = newText;
         }
         private void updateProgressbar(int step, ProgressBar progressbar)
         {
-            if (progressbar.InvokeRequired)
-                progressbar.Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar });
+            if (InvokeRequired)
+                Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar });
             else
                 progressbar.Value = step;
         }

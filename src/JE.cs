@@ -65,9 +65,9 @@ namespace ToolConnect
         private void upLabel(Label lab, bool state)
         {
 
-            if (lab.InvokeRequired)
+            if (InvokeRequired)
             {
-                lab.Invoke(new uplabel(upLabel), new object[] {lab, state});
+                Invoke(new uplabel(upLabel), new object[] {lab, state});
 
             }
             else
@@ -77,9 +77,9 @@ namespace ToolConnect
         private void upButton(Button button, bool state)
         {
 
-            if (button.InvokeRequired)
+            if (InvokeRequired)
             {
-                button.Invoke(new upbutton(upButton), new object[] {button, state});
+                Invoke(new upbutton(upButton), new object[] {button, state});
 
             }
             else
@@ -89,9 +89,9 @@ namespace ToolConnect
         private void updatetextbox(string newText, TextBox textbox)
         {
 
-            if (textbox.InvokeRequired)
+            if (InvokeRequired)
             {
-                textbox.Invoke(new updateTextbox(updatetextbox), new object[] {newText, textbox});
+                Invoke(new updateTextbox(updatetextbox), new object[] {newText, textbox});
 
             }
             else
@@ -100,9 +100,9 @@ namespace ToolConnect
 
         private void updateProgressbar(int step, ProgressBar progressbar)
         {
-            if (progressbar.InvokeRequired)
+            if (InvokeRequired)
             {
-                progressbar.Invoke(new updateprogressbar(updateProgressbar),
+                Invoke(new updateprogressbar(updateProgressbar),
                     new object[] {step, progressbar});
 
             }

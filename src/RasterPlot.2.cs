@@ -117,8 +117,8 @@ namespace ToolConnect
             // Chart controls may only be touched on the thread that created them, so calls from
             // other threads are re-sent through Invoke with the same arguments. The same pattern
             // is used in the update helpers below.
-            if (CHART.InvokeRequired)
-                CHART.Invoke(new chart_spikes_bursts_hist(Manage_bursts_histCHART), new object[] { CHART, x, y, min, max });
+            if (InvokeRequired)
+                Invoke(new chart_spikes_bursts_hist(Manage_bursts_histCHART), new object[] { CHART, x, y, min, max });
             else  
             {
                 CHART.Visible = true;
@@ -193,8 +193,8 @@ namespace ToolConnect
         /// </summary>
         private void Manage_electrode_burstCHART(Chart CHART, double[] y, double[] z, int[] spike_data, double min, double max)
         {
-            if (CHART.InvokeRequired)
-                CHART.Invoke(new chart_electrode_burst(Manage_electrode_burstCHART), 
+            if (InvokeRequired)
+                Invoke(new chart_electrode_burst(Manage_electrode_burstCHART), 
                     new object[] { CHART, y, z, spike_data, min, max });
             else
             {
@@ -317,8 +317,8 @@ namespace ToolConnect
 
         private void updatetextbox(string newText, TextBox textbox, bool state)
         {
-            if (textbox.InvokeRequired)
-                textbox.Invoke(new updateTextboxstate(updatetextbox), new object[] { newText, textbox, state });
+            if (InvokeRequired)
+                Invoke(new updateTextboxstate(updatetextbox), new object[] { newText, textbox, state });
             else
             {
                 textbox.Visible = state;
@@ -329,8 +329,8 @@ namespace ToolConnect
 
         private void upLabel(Label lab, bool state, string text)
         {
-            if (lab.InvokeRequired)
-                lab.Invoke(new uplabel2(upLabel), new object[] { lab, state, text });
+            if (InvokeRequired)
+                Invoke(new uplabel2(upLabel), new object[] { lab, state, text });
             else
             {
                 lab.Text = text;
@@ -341,24 +341,24 @@ namespace ToolConnect
 
         private void updatetextbox2(TextBox textbox, bool state)
         {
-            if (textbox.InvokeRequired)
-                textbox.Invoke(new update_textbox(updatetextbox2), new object[] { textbox, state });
+            if (InvokeRequired)
+                Invoke(new update_textbox(updatetextbox2), new object[] { textbox, state });
             else
                 textbox.Visible = state;
         }
 
         private void upChart(Chart CHART, bool state)
         {
-            if (CHART.InvokeRequired)
-                CHART.Invoke(new updateCHART(upChart), new object[] { CHART, state });
+            if (InvokeRequired)
+                Invoke(new updateCHART(upChart), new object[] { CHART, state });
             else
                 CHART.Visible = state;
         }
 
         private void upLabel(Label lab, bool state)
         {
-            if (lab.InvokeRequired)
-                lab.Invoke(new uplabel(upLabel), new object[] { lab, state });
+            if (InvokeRequired)
+                Invoke(new uplabel(upLabel), new object[] { lab, state });
             else
                 lab.Visible = state;
         }
@@ -367,16 +367,16 @@ namespace ToolConnect
 
         private void updatetextbox(string newText, TextBox textbox)
         {
-            if (textbox.InvokeRequired)
-                textbox.Invoke(new updateTextbox(updatetextbox), new object[] { newText, textbox });
+            if (InvokeRequired)
+                Invoke(new updateTextbox(updatetextbox), new object[] { newText, textbox });
             else
                 textbox.Text = newText;
         }
 
         private void updateProgressbar(int step, ProgressBar progressbar)
         {
-            if (progressbar.InvokeRequired)
-                progressbar.Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar });
+            if (InvokeRequired)
+                Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar });
             else
                 progressbar.Value = step;
         }

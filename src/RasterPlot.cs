@@ -145,9 +145,9 @@ namespace ToolConnect
         {
             // Chart points may only be added on the UI thread. A call from a worker re-enters this
             // method through Invoke with the same arguments.
-            if(CHART.InvokeRequired)
+            if(InvokeRequired)
             {
-                CHART.Invoke(new processCHART(upChartprocess), new object[]{CHART,x,k,beginning,standing,fs,number_electrodes,dim});
+                Invoke(new processCHART(upChartprocess), new object[]{CHART,x,k,beginning,standing,fs,number_electrodes,dim});
             }
             else
             {
@@ -179,9 +179,9 @@ namespace ToolConnect
         /// </summary>
         private void upChartprocess2(Chart CHART, double[] x, double[] k, double beginning, double standing, double fs, int number_electrodes, int dim)
         {
-            if (CHART.InvokeRequired)
+            if (InvokeRequired)
             {
-                CHART.Invoke(new processCHART2(upChartprocess2), new object[] { CHART, x, k, beginning, standing, fs, number_electrodes, dim });
+                Invoke(new processCHART2(upChartprocess2), new object[] { CHART, x, k, beginning, standing, fs, number_electrodes, dim });
             }
             else
             {
@@ -198,9 +198,9 @@ namespace ToolConnect
         private void upChartprocessfinal2(Chart CHART, Color colorss, double y_max, double beginning, double standing, double fs,
                                         string markerstyle, int sizepointer)
         {
-            if (CHART.InvokeRequired)
+            if (InvokeRequired)
             {
-                CHART.Invoke(new processCHARTfinal2(upChartprocessfinal2), new object[] { CHART, colorss, y_max, beginning, standing, fs,
+                Invoke(new processCHARTfinal2(upChartprocessfinal2), new object[] { CHART, colorss, y_max, beginning, standing, fs,
                                                                                         markerstyle, sizepointer});
             }
             else
@@ -271,9 +271,9 @@ namespace ToolConnect
         /// </summary>
         private void Upprogressbar_marquee(ProgressBar progressbar, bool state)
         {
-            if (progressbar.InvokeRequired)
+            if (InvokeRequired)
             {
-                progressbar.Invoke(new upprogressbar_marquee(Upprogressbar_marquee), new object[] { progressbar, state });
+                Invoke(new upprogressbar_marquee(Upprogressbar_marquee), new object[] { progressbar, state });
             }
             else
             {
@@ -292,9 +292,9 @@ namespace ToolConnect
         private void upChartprocessfinal(Chart CHART, Color colorss, int beginning, int standing, 
                                         double fs, int number_electrodes, string markerstyle, int sizepointer)
         {
-            if (CHART.InvokeRequired)
+            if (InvokeRequired)
             {
-                CHART.Invoke(new processCHARTfinal(upChartprocessfinal), new object[] { CHART, colorss, beginning, standing, fs, number_electrodes,
+                Invoke(new processCHARTfinal(upChartprocessfinal), new object[] { CHART, colorss, beginning, standing, fs, number_electrodes,
                                                                                         markerstyle, sizepointer});
             }
             else
@@ -373,9 +373,9 @@ namespace ToolConnect
         /// </summary>
         private void Manage_ibi_histCHART(Chart CHART, double[] x, double[] y, double min, double max)
         {
-            if (CHART.InvokeRequired)
+            if (InvokeRequired)
             {
-                 CHART.Invoke(new chart_ibi_hist(Manage_ibi_histCHART), new object[] { CHART,x,y, min,max});
+                 Invoke(new chart_ibi_hist(Manage_ibi_histCHART), new object[] { CHART,x,y, min,max});
             }
             else
             {
@@ -446,9 +446,9 @@ namespace ToolConnect
         /// </summary>
         private void Manage_isi_histCHART(Chart CHART, double[] x, double[] y, double min, double max)
         {
-            if (CHART.InvokeRequired)
+            if (InvokeRequired)
             {
-                CHART.Invoke(new chart_ibi_hist(Manage_isi_histCHART), new object[] { CHART, x, y, min, max});
+                Invoke(new chart_ibi_hist(Manage_isi_histCHART), new object[] { CHART, x, y, min, max});
             }
             else
             {

@@ -104,16 +104,16 @@ namespace ToolConnect
 
         private void upButton(Button button, bool state)
         {
-            if (button.InvokeRequired)
-                button.Invoke(new upbutton(upButton), new object[] { button, state });
+            if (InvokeRequired)
+                Invoke(new upbutton(upButton), new object[] { button, state });
             else
                 button.Visible = state;
         }
 
         private void updateProgressbar(int step, ProgressBar progressbar)
         {
-            if (progressbar.InvokeRequired)
-                progressbar.Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar });
+            if (InvokeRequired)
+                Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar });
             else
                 progressbar.Value = step;
         }

@@ -92,9 +92,9 @@ namespace ToolConnect
         /// </summary>
         private void updatetextbox(string newText, TextBox textbox)
         {
-            if (textbox.InvokeRequired)
+            if (InvokeRequired)
             {
-                textbox.Invoke(new updateTextbox(updatetextbox), new object[] { newText, textbox });
+                Invoke(new updateTextbox(updatetextbox), new object[] { newText, textbox });
             }
             else
             {
@@ -106,9 +106,9 @@ namespace ToolConnect
 
         private void updateProgressbar(int step, ProgressBar progressbar)
         {
-            if (progressbar.InvokeRequired)
+            if (InvokeRequired)
             {
-                progressbar.Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar });
+                Invoke(new updateprogressbar(updateProgressbar), new object[] { step, progressbar });
             }
             else
             {
@@ -119,9 +119,9 @@ namespace ToolConnect
 
         private void upLabel(Label lab, bool state)
         {
-            if (lab.InvokeRequired)
+            if (InvokeRequired)
             {
-                lab.Invoke(new uplabel(upLabel), new object[] { lab, state });
+                Invoke(new uplabel(upLabel), new object[] { lab, state });
             }
             else
             {
@@ -132,9 +132,9 @@ namespace ToolConnect
 
         private void upButton(Button button, bool state)
         {
-            if (button.InvokeRequired)
+            if (InvokeRequired)
             {
-                button.Invoke(new upbutton(upButton), new object[] { button, state });
+                Invoke(new upbutton(upButton), new object[] { button, state });
             }
             else
             {
@@ -153,9 +153,9 @@ namespace ToolConnect
         /// </summary>
         private void ManageChart(System.Windows.Forms.DataVisualization.Charting.Chart CHART, double[] t, double[] x, int el1, int el2)
         {
-            if (CHART.InvokeRequired)
+            if (InvokeRequired)
             {
-                CHART.Invoke(new chart(ManageChart), new object[] { CHART, t, x, el1, el2 });
+                Invoke(new chart(ManageChart), new object[] { CHART, t, x, el1, el2 });
             }
             else
             {

@@ -132,6 +132,41 @@ namespace ToolConnect.Tests
             return method.Invoke(target, args);
         }
 
+        /// <summary>
+        /// The main window with a Results folder laid out as Selection Completed leaves it: one
+        /// experiment, one block, the given sets; the fields the analysis windows read are set.
+        /// </summary>
+        public static Form_main StartWithResults(string results, params string[] sets)
+        {
+            Form_main main = Start();
+            string experiment = System.IO.Path.Combine(results, "exp1");
+            string last = System.IO.Path.Combine(experiment, "block1", sets.Last());
+            main.textBox1.Text = System.IO.Path.Combine(experiment, "block1", sets[0]);
+            main.textBox2.Text = last;
+            main.textBox4.Text = System.IO.Directory.GetFiles(last).Length.ToString();
+            main.correct_folder_selected = 1;
+            main.number_experiments = 1;
+            main.experiments2 = new[] { experiment };
+            return main;
+        }
+
+        /// <summary>Opens an analysis window from the main window's menu, as the user does.</summary>
+        public static T Open<T>(Form_main main, string menuItem) where T : Form
+        {
+            Get<ToolStripMenuItem>(main, menuItem).PerformClick();
+            Pump();
+            return main.MdiChildren.OfType<T>().Single();
+        }
+
+        /// <summary>Presses the window's button1 (COMPUTE) and waits for its worker.</summary>
+        public static void Compute(Form window)
+        {
+            System.ComponentModel.BackgroundWorker worker = Get<System.ComponentModel.BackgroundWorker>(window, "backgroundWorker1");
+            Get<Button>(window, "button1").PerformClick();
+            WaitFor(() => !worker.IsBusy, 300);
+            Pump();
+        }
+
         /// <summary>The main window, shown as the program starts it.</summary>
         public static Form_main Start()
         {
