@@ -482,7 +482,7 @@ namespace ToolConnect
                    try
                    {
                         // The folder name keeps the first three characters of the bin text, e.g.
-                        // "JE10000Hz-0,3msec". A shorter text such as "1" makes Substring throw,
+                        // "JE10000Hz-0.3msec". A shorter text such as "1" makes Substring throw,
                         // and the catch then uses the whole text.
                         spikes_a_post = address + "/JE"+frequency_recording.ToString()+@"Hz-"+(bin_selected.ToString()).Substring(0,3)+@"msec";
                    }
@@ -845,7 +845,7 @@ namespace ToolConnect
             this.textBox3.Name = "textBox3";
             this.textBox3.Size = new Size(165, 22);
             this.textBox3.TabIndex = 98;
-            this.textBox3.Text = "0,3";
+            this.textBox3.Text = "0.3";
             // 
             // textBox2
             // 
@@ -960,7 +960,7 @@ namespace ToolConnect
             this.textBox1.Name = "textBox1";
             this.textBox1.Size = new Size(168, 22);
             this.textBox1.TabIndex = 112;
-            this.textBox1.Text = "0,1";
+            this.textBox1.Text = "0.1";
             // 
             // label1
             // 

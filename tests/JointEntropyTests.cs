@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ToolConnect.Tests
+{
+    public class JointEntropyTests
+    {
+        private static int Sample(int bin) { return 3 * bin + 1; }
+
+        /// <summary>
+        /// 0.3 ms bins of 3 samples at 10 kHz. Electrode 1 fires in bins 10, 30, 50, 70, 90;
+        /// electrode 2 always 2 bins later; electrode 3 1, 2, 1, 2, 1 bins later; electrode 4 is
+        /// silent. The window skips each train's first and last spike, so each starts and ends
+        /// with one far from the others.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Joint_entropy_of_the_waits_between_electrodes(bool binary)
+        {
+            int[] a = { 10, 30, 50, 70, 90 };
+            Func<int[], int[]> train = bins => new[] { 1 }.Concat(bins.Select(Sample)).Concat(new[] { 59990 }).ToArray();
+            string results = Path.Combine(SpikeData.NewRoot(), "data_Results");
+            string set = Path.Combine(results, "exp1", "block1", "set1");
+            SpikeData.Write(set, new Dictionary<int, int[]> {
+                { 1, train(a) }, { 2, train(a.Select(b => b + 2).ToArray()) },
+                { 3, train(new[] { 11, 32, 51, 72, 91 }) }, { 4, new int[0] } }, 60000, binary);
+            Ui.Run(() => {
+                Form_main main = Ui.StartWithResults(results, "set1");
+                JE window = Ui.Open<JE>(main, "jointEntropyToolStripMenuItem");
+                Ui.Compute(window);
+            });
+            string[][] je = File.ReadAllLines(Path.Combine(set, "JE10000Hz-0.3msec", "JE.txt"))
+                .Select(l => l.Split(new[] { '\t' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
+            Func<int, int, double> at = (r, c) => double.Parse(je[r][c], System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Equal(0, at(0, 1));
+            Assert.Equal(-(0.6 * Math.Log(0.6, 2) + 0.4 * Math.Log(0.4, 2)), at(0, 2), 10);
+            Assert.Equal(0, at(0, 0));
+            foreach (int k in new[] { 0, 1, 2, 3 }) {
+                Assert.Equal("Inf", je[3][k]);
+                Assert.Equal("Inf", je[k][3]);
+            }
+            Assert.True(File.Exists(Path.Combine(results, "Log_JE.txt")));
+        }
+    }
+}
