@@ -524,6 +524,8 @@ namespace ToolConnect
             this.chart1.TabIndex = 18;
             this.chart1.Text = "chart1";
             this.chart1.Visible = false;
+            this.chart1.MouseEnter += new System.EventHandler(this.chart1_MouseEnter);
+            this.chart1.MouseLeave += new System.EventHandler(this.chart1_MouseLeave);
             // 
             // checkBox2
             // 

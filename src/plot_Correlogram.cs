@@ -165,21 +165,14 @@ namespace ToolConnect
                 if (hold_on == 0)
                 {
                     CHART.Series.Clear();
-                    number_Series = -1;
                 }
+                number_Series = CHART.Series.Count - 1;
                 // y is the half-width in bins. For an odd count n, y = (n - 1) / 2 exactly and
                 // center equals it, so 101 bins give center 50 and 2 * center + 1 equals n. The
                 // tail and window indices below rely on that.
                 double y = (x.Length - 1) / 2.0;
                 int center = (int)Math.Round(y);
 
-                if (flag_for_axis_limits == 1)
-                {
-                    if (x_lim_min != "") CHART.ChartAreas[0].AxisX.Minimum = double.Parse(x_lim_min);
-                    if (x_lim_max != "") CHART.ChartAreas[0].AxisX.Maximum = double.Parse(x_lim_max);
-                    if (y_lim_min != "") CHART.ChartAreas[0].AxisY.Minimum = double.Parse(y_lim_min);
-                    if (y_lim_max != "") CHART.ChartAreas[0].AxisY.Maximum = double.Parse(y_lim_max);
-                }
                 CHART.ChartAreas[0].AxisX.MajorGrid.Enabled = false;
                 CHART.ChartAreas[0].AxisX.Crossing = 0;
                 CHART.ChartAreas[0].AxisY.Crossing = 0;
@@ -188,6 +181,13 @@ namespace ToolConnect
                 // The cast drops fractions, so 101 bins of 0.25 ms give -12..12.
                 CHART.ChartAreas[0].AxisX.Minimum = (int)(-y * bin_size);
                 CHART.ChartAreas[0].AxisX.Maximum = (int)(y * bin_size);
+                if (flag_for_axis_limits == 1)
+                {
+                    if (x_lim_min != "") CHART.ChartAreas[0].AxisX.Minimum = double.Parse(x_lim_min);
+                    if (x_lim_max != "") CHART.ChartAreas[0].AxisX.Maximum = double.Parse(x_lim_max);
+                    if (y_lim_min != "") CHART.ChartAreas[0].AxisY.Minimum = double.Parse(y_lim_min);
+                    if (y_lim_max != "") CHART.ChartAreas[0].AxisY.Maximum = double.Parse(y_lim_max);
+                }
                 CHART.Legends.Clear();
                 CHART.Legends.Add("");
                 CHART.Legends[0].Font = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -622,10 +622,8 @@ namespace ToolConnect
             int count = 1;
             int samples = 0;
             double temp = 0;
-            // Decimal points in the file are turned into commas before parsing. Parsing therefore
-            // relies on the current culture using a comma as the decimal separator, and the bin
-            // size is read the same way.
-            temp = Double.Parse(sr.ReadLine().Replace(".", ","));
+            // The files are written with '.' decimals and parsed as such, as is the bin size.
+            temp = Double.Parse(sr.ReadLine().Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
             // Reads line by line until a value equals prec2, the header of the pair's block. count
             // ends as the number of lines read including that header, which is 1 if the first line
             // matches. At end of file ReadLine returns null, Replace throws, and the catch reports
@@ -635,7 +633,7 @@ namespace ToolConnect
                 count++;
                 try
                 {
-                    temp = Double.Parse(sr.ReadLine().Replace(".", ","));
+                    temp = Double.Parse(sr.ReadLine().Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -647,7 +645,7 @@ namespace ToolConnect
                     return;
                 }
             }
-            temp = Double.Parse(sr.ReadLine().Replace(".", ","));
+            temp = Double.Parse(sr.ReadLine().Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
             // The block runs while values are 0 or have a fractional part. The first nonzero whole
             // number is taken as the next header and ends it, so a sample that is an exact nonzero
             // whole number ends the block there. End of file also ends it through the catch.
@@ -657,7 +655,7 @@ namespace ToolConnect
                 samples++;
                 try
                 {
-                    temp = Double.Parse(sr.ReadLine().Replace(".", ","));
+                    temp = Double.Parse(sr.ReadLine().Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -675,7 +673,7 @@ namespace ToolConnect
             for (int k = 0; k < count; k++) sr2.ReadLine();
             for (int k = 0; k < samples; k++)
             {
-                arr_corr[k] = Double.Parse(sr2.ReadLine().Replace(".", ","));
+                arr_corr[k] = Double.Parse(sr2.ReadLine().Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
             }
             fs2.Close();
             sr2.Dispose();
@@ -684,7 +682,7 @@ namespace ToolConnect
             double[] et = new double[samples];
             try
             {
-                bin_size = Double.Parse(textBox4.Text.Replace(".", ","));
+                bin_size = Double.Parse(textBox4.Text.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {

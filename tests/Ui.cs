@@ -80,7 +80,7 @@ namespace ToolConnect.Tests
             }
         }
 
-        private static IEnumerable<Control> Controls(Control parent)
+        public static IEnumerable<Control> Controls(Control parent)
         {
             foreach (Control c in parent.Controls) {
                 yield return c;
