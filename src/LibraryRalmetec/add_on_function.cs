@@ -1394,8 +1394,8 @@ namespace LibraryRalmetec
                 }
                 );
                 to_return[0] = cc.Average();
-                // The second mean leaves out nodes whose coefficient is exactly 0.
-                to_return[4]=library.nonzeros(cc).Average();
+                // The second mean leaves out nodes whose coefficient is exactly 0 (0 when no node has one).
+                to_return[4]=library.nonzeros(cc).DefaultIfEmpty(0).Average();
             }
 
 
@@ -1583,11 +1583,14 @@ namespace LibraryRalmetec
                 // index is (C / C_random) / (L / L_random), using sums rather than means of the
                 // random results.
                 TCM_random = random_net_WattsStrogatz(numchannels, L_real);
+                // The random runs write their files in a folder of their own beside the real ones.
+                string random_address = Path.Combine(Directory.GetParent(address).ToString(), "random_network", Path.GetFileName(address));
+                Directory.CreateDirectory(Directory.GetParent(random_address).ToString());
                 double C_ru = (double)0;
                 double L_ru = (double)0;
                 for (int i = 0; i < num_random; i++)
                 {
-                    double[] result1 = statistic_computing(address, TCM_random, numchannels, true, true, false, false, false, false, false, num_random);
+                    double[] result1 = statistic_computing(random_address, TCM_random, numchannels, true, true, false, false, false, false, false, num_random);
                     C_ru += result1[0];
                     L_ru += result1[1];
                 }
@@ -1622,13 +1625,13 @@ namespace LibraryRalmetec
             int j1 = 0;
 
             // Pair indices are shuffled by sorting on random keys, and the first num_links are
-            // kept. Each pair is taken at most once, and every kept pair is set in both
-            // directions.
+            // kept (all of them when there are fewer). Each pair is taken at most once, and every
+            // kept pair is set in both directions.
             var myRandBytes =  (from x in Enumerable.Range(0, sizeconnection) orderby rand.Next() select x).Take((int)(num_links));
             int[] generator12 = myRandBytes.ToArray<int>();
 
             int id1 = 0;
-            for (int j = 0; j < num_links; j++)
+            for (int j = 0; j < generator12.Length; j++)
             {
                 id1 = generator12[j];
                 i1 = connection_pos[id1] / numchannels;
