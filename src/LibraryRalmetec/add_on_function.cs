@@ -82,9 +82,9 @@ namespace LibraryRalmetec
             Matrix<Complex> WColMatrix = new MathNet.Numerics.LinearAlgebra.Complex.DenseMatrix(prova.RowCount, prova.ColumnCount);
             Matrix<Complex> V = sv.U;
             Matrix<Complex> W1 = sv.VT;
-            // Singular values at or below ColumnCount times float.Epsilon are treated as zero when
-            // counting the rank r.
-            double tol = prova.ColumnCount * float.Epsilon;
+            // Singular values at or below max(rows, columns) times the largest one times the double
+            // precision are treated as zero when counting the rank r.
+            double tol = Math.Max(prova.RowCount, prova.ColumnCount) * W[0].Magnitude * MathNet.Numerics.Precision.DoublePrecision;
 
             int r = 0;
 
@@ -117,13 +117,13 @@ namespace LibraryRalmetec
             if (r == 1)
             {
                 Complex S = S1[0, 0];
-                Matrix<Complex> res4 = W1.SubMatrix(0, r, 0, prova.ColumnCount).Transpose() * V.SubMatrix(0, prova.ColumnCount, 0, r).Transpose() * S;  
+                Matrix<Complex> res4 = W1.SubMatrix(0, r, 0, prova.ColumnCount).ConjugateTranspose() * V.SubMatrix(0, prova.ColumnCount, 0, r).ConjugateTranspose() * S;  
                 return res4;
             }
 
             else
             {
-                Matrix<Complex> res = W1.SubMatrix(0, r, 0, prova.ColumnCount).Transpose() * S1 * V.SubMatrix(0, prova.RowCount, 0, r).Transpose();
+                Matrix<Complex> res = W1.SubMatrix(0, r, 0, prova.ColumnCount).ConjugateTranspose() * S1 * V.SubMatrix(0, prova.RowCount, 0, r).ConjugateTranspose();
                 return res;
             }
         }
