@@ -203,7 +203,7 @@ namespace ToolConnect
 
                 // Active trains, binned into 0/1 bins.
                 int samples = 0;
-                int[][] values = sorted.Select(read_spike_file).ToArray();
+                int[][] values = sorted.Select(library.read_spike_file).ToArray();
                 int[] nonsilent = Enumerable.Range(0, n).Where(i => values[i][1] / (values[i][0] / fs) >= mfr).ToArray();
                 int nchNS = nonsilent.Length;
                 samples = values[0][0];
@@ -304,15 +304,6 @@ namespace ToolConnect
                     }
                 }
             }
-        }
-
-        private static int[] read_spike_file(string file)
-        {
-            if (file.EndsWith(".bin")) {
-                byte[] bytes = File.ReadAllBytes(file);
-                return Enumerable.Range(0, bytes.Length / 4).Select(i => BitConverter.ToInt32(bytes, 4 * i)).ToArray();
-            }
-            return File.ReadAllLines(file).Where(l => l.Trim() != "").Select(l => int.Parse(l.Trim())).ToArray();
         }
 
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

@@ -160,7 +160,7 @@ namespace ToolConnect
                 bool[] active = new bool[n];
                 int samples = 0;
                 for (int i = 0; i < n; i++) {
-                    int[] values = read_spike_file(sorted[i]);
+                    int[] values = library.read_spike_file(sorted[i]);
                     samples = values[0];
                     int[] spikes = values.Skip(2).Take(values[1]).ToArray();
                     active[i] = spikes.Length / (samples / fs) >= mfr;
@@ -196,15 +196,6 @@ namespace ToolConnect
                 foreach (int id in id_el)
                     log.WriteLine(id);
             }
-        }
-
-        private static int[] read_spike_file(string file)
-        {
-            if (file.EndsWith(".bin")) {
-                byte[] bytes = File.ReadAllBytes(file);
-                return Enumerable.Range(0, bytes.Length / 4).Select(i => BitConverter.ToInt32(bytes, 4 * i)).ToArray();
-            }
-            return File.ReadAllLines(file).Where(l => l.Trim() != "").Select(l => int.Parse(l.Trim())).ToArray();
         }
 
         /// <summary>

@@ -642,6 +642,19 @@ namespace LibraryRalmetec
             }
             return ds;
         }
+        /// <summary>
+        /// The values of a spike file: samples, spikes, the 1-based spike samples and the trailing
+        /// 0; Int32s in a .bin file, one per line otherwise.
+        /// </summary>
+        public int[] read_spike_file(string file)
+        {
+            if (file.EndsWith(".bin")) {
+                byte[] bytes = File.ReadAllBytes(file);
+                return Enumerable.Range(0, bytes.Length / 4).Select(i => BitConverter.ToInt32(bytes, 4 * i)).ToArray();
+            }
+            return File.ReadAllLines(file).Where(l => l.Trim() != "").Select(l => int.Parse(l.Trim())).ToArray();
+        }
+
         public int electrode_find_file_position(string[] name_electrodes_file, string key)
         {
             for (int i = 0; i < name_electrodes_file.Length; i++)
