@@ -213,16 +213,16 @@ namespace ToolConnect
                         file.Close();
                         for (int iAy = 0; iAy < numchannels; iAy++)
                         {
-                            // Text line iAy fills TCM[iAy + jAy*numchannels], so text rows land at
-                            // column-major positions. The file must have at least numchannels
-                            // lines with numchannels tab-separated values each.
+                            // Text line iAy fills TCM[iAy*numchannels + jAy], row-major as the .bin
+                            // files. The file must have at least numchannels lines with
+                            // numchannels tab-separated values each.
                             string[] values = y[iAy].Split('\t');
                             for (int jAy = 0; jAy < numchannels; jAy++)
                             {
                                 if (values[jAy] == "Inf")
-                                    TCM[iAy + jAy * numchannels] = Double.PositiveInfinity;
+                                    TCM[iAy * numchannels + jAy] = Double.PositiveInfinity;
                                 else
-                                    TCM[iAy + jAy * numchannels] = double.Parse(values[jAy]);
+                                    TCM[iAy * numchannels + jAy] = double.Parse(values[jAy]);
 
                             }
                         }
@@ -258,7 +258,7 @@ namespace ToolConnect
                             string[] values = y[iA].Split('\t');
                             for (int jA = 0; jA < numchannels; jA++)
                             {
-                                TCM[iA + jA * numchannels] = double.Parse(values[jA]);
+                                TCM[iA * numchannels + jA] = double.Parse(values[jA]);
 
                             }
                         }

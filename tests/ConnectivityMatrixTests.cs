@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ToolConnect.Tests
+{
+    public class ConnectivityMatrixTests
+    {
+        /// <summary>Open File as the user does it: the file dialog answered with the path.</summary>
+        private static Connectivity_Matrix Open(Form_main main, string file)
+        {
+            Connectivity_Matrix window = Ui.Open<Connectivity_Matrix>(main, "computeThreshCMToolStripMenuItem");
+            Ui.OnDialog = dialog => {
+                if (dialog is CM_threshed)
+                    return;
+                ComboBox name = Ui.Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                name.Text = file;
+                Ui.Controls(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
+            };
+            Ui.Get<ToolStripMenuItem>(window, "openFileToolStripMenuItem").PerformClick();
+            return window;
+        }
+
+        private static double[] Doubles(string file)
+        {
+            byte[] bytes = File.ReadAllBytes(file);
+            return Enumerable.Range(0, bytes.Length / 8).Select(i => BitConverter.ToDouble(bytes, 8 * i)).ToArray();
+        }
+
+        [Fact]
+        public void A_text_matrix_is_thresholded_at_mean_plus_n_SD()
+        {
+            string folder = SpikeData.NewRoot();
+            string file = Path.Combine(folder, "matrix.txt");
+            // Row = source. The nonzero values are 0.1 (x4), 0.2 and 0.9: mean 0.25, SD 0.3146.
+            double[,] m = new double[5, 5];
+            m[0, 1] = 0.9; m[1, 2] = 0.2; m[2, 3] = 0.1; m[3, 4] = 0.1; m[4, 0] = 0.1; m[1, 0] = 0.1;
+            File.WriteAllLines(file, Enumerable.Range(0, 5).Select(r => string.Concat(Enumerable.Range(0, 5).Select(c => m[r, c].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t"))));
+            Ui.Run(() => {
+                Form_main main = Ui.Start();
+                Connectivity_Matrix window = Open(main, file);
+                Ui.Get<TextBox>(window, "textBox11").Text = "5";
+                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Ui.Compute(window);
+                Assert.Empty(Ui.Messages);
+                Assert.NotNull(window.buffer3);
+            });
+            double[] tcm = Doubles(Path.Combine(folder, "TCM_n=1.bin"));
+            Assert.Equal(25, tcm.Length);
+            Assert.Equal(0.9, tcm[0 * 5 + 1]);
+            Assert.Equal(1, tcm.Count(v => v != 0));
+        }
+    }
+}
