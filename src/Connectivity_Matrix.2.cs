@@ -1202,7 +1202,9 @@ namespace ToolConnect
                 }
 
                 // The arrays are compacted to their surviving entries. The graph loops below pair
-                // TCM[il] with ov[il] by position, so both must keep the same index order.
+                // TCM[il] with ov[il] by position, so both must keep the same index order; the
+                // layouts that walk the cells read TCM_cells.
+                double[] TCM_cells = TCM;
                 if (!address.Contains("JE"))
                 {
                     TCM = k.nonzeros(TCM);
@@ -1622,7 +1624,7 @@ namespace ToolConnect
                         {
                             for (w = 0; w < numchannels; w++)
                             {
-                                if (TCM[w + fl * numchannels] != 0)
+                                if (TCM_cells[w + fl * numchannels] != 0)
                                 {
                                     mat = k2.ind2sub(size_vec, w + fl * numchannels + 1);
                                     int xw = mat[1];
@@ -1636,7 +1638,7 @@ namespace ToolConnect
                                     int y2 = int.Parse(names[yw].Substring(names[yw].LastIndexOf("_") + 1)) - 1;
                                     if (xw != yw)
                                     {
-                                        nonz_first_elems = (int)((TCM[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
+                                        nonz_first_elems = (int)((TCM_cells[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                         Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]));
                                         Pen pen_link_HR = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (int)(1.2f * resolution / screen_Dpi));
                                         pen_link.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
@@ -1716,7 +1718,7 @@ namespace ToolConnect
                         {
                             for (w = 0; w < numchannels; w++)
                             {
-                                if (TCM[w + fl * numchannels] != 0)
+                                if (TCM_cells[w + fl * numchannels] != 0)
                                 {
                                     mat = k2.ind2sub(size_vec, w + fl * numchannels + 1);
                                     int xw = mat[1];
@@ -1727,7 +1729,7 @@ namespace ToolConnect
                                     int y2 = int.Parse(names[yw].Substring(names[yw].LastIndexOf("_") + 1)) - 1;
                                     if (xw != yw)
                                     {
-                                        nonz_first_elems = (int)((TCM[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
+                                        nonz_first_elems = (int)((TCM_cells[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                         Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]));
                                         Pen pen_link_HR = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (int)(1.2f * resolution / screen_Dpi));
                                         pen_link.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
@@ -1925,14 +1927,14 @@ namespace ToolConnect
                             {
                                 for (w = 0; w < numchannels; w++)
                                 {
-                                    if (TCM[w + fl * numchannels] != 0)
+                                    if (TCM_cells[w + fl * numchannels] != 0)
                                     {
                                         mat = k2.ind2sub(size_vec, w + fl * numchannels + 1);
                                         int xw = mat[1];
                                         int yw = mat[0];
                                         if (xw != yw)
                                         {
-                                            nonz_first_elems = (int)((TCM[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
+                                            nonz_first_elems = (int)((TCM_cells[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                             Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]));
                                             Pen pen_link_HR = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (int)(1.2f * resolution / screen_Dpi));
                                             pen_link.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
@@ -1998,7 +2000,7 @@ namespace ToolConnect
                         Uppanel(pictureBox3, buffer3);
                         upLabel(label7, true, new Point(pictureBox3.Location.X + (int)Math.Truncate((double)(pictureBox3.Width - label7.Size.Width) / 2), pictureBox3.Location.Y - 20));
                     }
-                    else if (numchannels < 60 && numchannels > 20)
+                    else if (numchannels < 60 && numchannels >= 20)
                     {
                         using (formGraphics = Graphics.FromImage(buffer3))
                         {
@@ -2046,14 +2048,14 @@ namespace ToolConnect
                             {
                                 for (w = 0; w < numchannels; w++)
                                 {
-                                    if (TCM[w + fl * numchannels] != 0)
+                                    if (TCM_cells[w + fl * numchannels] != 0)
                                     {
                                         mat = k2.ind2sub(size_vec, w + fl * numchannels + 1);
                                         int xw = mat[1];
                                         int yw = mat[0];
                                         if (xw != yw)
                                         {
-                                            nonz_first_elems = (int)((TCM[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
+                                            nonz_first_elems = (int)((TCM_cells[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                             Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]));
                                             Pen pen_link_HR = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (int)(1.2f * resolution / screen_Dpi));
                                             pen_link.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
@@ -2167,8 +2169,7 @@ namespace ToolConnect
                             int[] size_vec = new int[] { numchannels, numchannels };
                             for (int il = 0; il < TCM.Length; il++)
                             {
-                                // Unlike the other layouts, ov[il] is passed here without +1.
-                                mat = k2.ind2sub(size_vec, ov[il]);
+                                mat = k2.ind2sub(size_vec, ov[il] + 1);
                                 int xw = mat[1];
                                 int yw = mat[0];
                                 if (xw != yw)

@@ -45,7 +45,8 @@ namespace ToolConnect.Tests
                 Ui.Get<TextBox>(window, "textBox12").Text = "1";
                 Ui.Compute(window);
                 Assert.Empty(Ui.Messages);
-                Assert.NotNull(window.buffer3);
+                // The network map of the small set-up is drawn and shown.
+                Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
             });
             double[] tcm = Doubles(Path.Combine(folder, "TCM_n=1.bin"));
             Assert.Equal(25, tcm.Length);
