@@ -585,8 +585,8 @@ namespace ToolConnect
                 }
                 else
                 {
-                    // Without the speed filter, inhibitory links are kept on limit11 alone. Only
-                    // US is counted here, not MPL.
+                    // Without the speed filter, inhibitory links are kept on limit11 alone; US and
+                    // MPL count them.
                     for (w = 0; w < numchannels * numchannels; w++)
                     {
                         if (TCM1[w] > limit11)
@@ -595,6 +595,7 @@ namespace ToolConnect
                             c_inh[w] = (int)(w - r_inh[w] * numchannels);
                             ov_inh[w] = w;
                             US = US + 1;
+                            MPL = MPL + 1;
                             sum_del2 += Math.Abs(delay_one[w]);
                             profile_pos[(int)delay_one[w] + exp2] = profile_pos[(int)delay_one[w] + exp2] + 1;
                         }
@@ -609,10 +610,11 @@ namespace ToolConnect
 
             // This is the percentage of inhibitory links dropped by the speed filter. The counters
             // are reset on the next line so the excitatory pass can reuse them.
-            prop_sign = (float)oks / (float)US * 100;
+            // With no link examined or kept the shares and means are 0, not 0/0.
+            prop_sign = US > 0 ? (float)oks / (float)US * 100 : 0;
             // The mean inhibitory delay is converted to time units by ucmes.
-            mean_length_ex = sum_del2 / MPL * ucmes;
-            Sum_del = Sum_del / MPL;
+            mean_length_ex = MPL > 0 ? sum_del2 / MPL * ucmes : 0;
+            Sum_del = MPL > 0 ? Sum_del / MPL : 0;
             oks = 0; MPL = 0; US = 0; sum_del2 = 0;
 
             // For JE matrices a smaller value is the stronger link. Kept cells are those below
@@ -812,6 +814,7 @@ namespace ToolConnect
                             c[w] = (int)(w - r[w] * numchannels);
                             ov[w] = w;
                             US = US + 1;
+                            MPL = MPL + 1;
                             sum_del2 += Math.Abs(delay_one[w]);
                             profile[(int)delay_one[w] + exp2] = profile[(int)delay_one[w] + exp2] + 1;
                         }
@@ -970,9 +973,9 @@ namespace ToolConnect
 
             // This is the percentage of excitatory links dropped by the speed filter. US counts
             // every cell examined in that pass.
-            prop_length = (float)oks / (float)US * 100;
-            sum_del2 = sum_del2 / MPL * ucmes;
-            Sum_del_ex = Sum_del_ex / MPL;
+            prop_length = US > 0 ? (float)oks / (float)US * 100 : 0;
+            sum_del2 = MPL > 0 ? sum_del2 / MPL * ucmes : 0;
+            Sum_del_ex = MPL > 0 ? Sum_del_ex / MPL : 0;
 
             if (numchannels == 4095 || numchannels == 60)
             {

@@ -53,5 +53,43 @@ namespace ToolConnect.Tests
             Assert.Equal(0.9, tcm[0 * 5 + 1]);
             Assert.Equal(1, tcm.Count(v => v != 0));
         }
+    
+
+        [Fact]
+        public void A_60_electrode_CC_matrix_with_its_delays()
+        {
+            string folder = Path.Combine(SpikeData.NewRoot(), "NormCorr_TD_0.1-0.1-150msec", "NormCorrset1");
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "CC_Symmetric.bin");
+            double[] m = new double[3600];
+            int[] delay = new int[3600];
+            for (int k = 0; k < 30; k++) {
+                m[k * 61 + 1] = 0.1;
+                delay[k * 61 + 1] = 5;
+            }
+            foreach (int cell in new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41 }) {
+                m[cell] = 0.9;
+                delay[cell] = 10;
+            }
+            using (BinaryWriter writer = new BinaryWriter(File.Create(file)))
+                foreach (double v in m) writer.Write(v);
+            using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(folder, "Delay.bin"))))
+                foreach (int d in delay) writer.Write(d);
+            Ui.Run(() => {
+                Form_main main = Ui.Start();
+                Connectivity_Matrix window = Open(main, file);
+                Ui.Get<TextBox>(window, "textBox11").Text = "60";
+                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Ui.Compute(window);
+                Assert.Empty(Ui.Messages);
+                Assert.True(Ui.Get<System.Windows.Forms.DataVisualization.Charting.Chart>(window, "CHART").Visible);
+                Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
+            });
+            double[] tcm = Doubles(Path.Combine(folder, "TCM_n=1.bin"));
+            Assert.Equal(new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41 }, Enumerable.Range(0, 3600).Where(i => tcm[i] != 0));
+            Assert.Equal(tcm, Doubles(Path.Combine(folder, "TCM_exc_n=1.bin")));
+            Assert.True(File.Exists(Path.Combine(folder, "TCM_inh_n=1.bin")));
+            Assert.DoesNotContain("NaN", File.ReadAllText(Path.Combine(folder, "par_func_analyis.txt")));
+        }
     }
 }
