@@ -488,10 +488,9 @@ namespace ToolConnect
             double Sum_del = 0;
             double sum_del2 = 0;
             double mean_length_ex = 0;
-            int[] ix = new int[2];
             // ix is the electrode grid shape passed to ind2sub: 64x64 for 4095 channels and 8x8
-            // for 60. For any other count it stays {0,0}, which is why the distance code only runs
-            // for those two counts.
+            // for 60. Any other count has no grid: its electrodes stand in one column.
+            int[] ix = new int[] { numchannels, 1 };
             if (numchannels == 4095)
             {
                 ix = new int[] { 64, 64 };
@@ -946,11 +945,13 @@ namespace ToolConnect
                 {
                     FileStream s_tcm = new FileStream(Directory.GetParent(address).ToString() + "\\TCM" + "_n=" + n_dev.ToString() + ".txt", FileMode.Create);
                     StreamWriter sw_tcm = new StreamWriter(s_tcm);
+                    // The text copy holds what the .bin holds: 0 for the JE rejection markers.
+                    double marker = address.Contains("JE") ? TCM.Max() : double.NaN;
                     for (int row = 0; row < numchannels; row++)
                     {
                         for (int col = 0; col < numchannels; col++)
                         {
-                            sw_tcm.Write((TCM[row * numchannels + col] + "\t").Replace(",", "."));
+                            sw_tcm.Write(((TCM[row * numchannels + col] == marker ? 0d : TCM[row * numchannels + col]) + "\t").Replace(",", "."));
                         }
                         sw_tcm.WriteLine();
                     }
@@ -1110,7 +1111,7 @@ namespace ToolConnect
                             {
                                 for (w = 0; w < numchannels; w++)
                                 {
-                                    if (TCM[w + fl * numchannels] != 0)
+                                    if (TCM[w + fl * numchannels] != 0 && TCM[w + fl * numchannels] <= nonzTCM_max)
                                     {
                                         nonz_first_elems = (int)((TCM[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                         Brush brush_cell = new SolidBrush(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]));
@@ -1151,7 +1152,7 @@ namespace ToolConnect
                             {
                                 for (w = 0; w < numchannels; w++)
                                 {
-                                    if (TCM[w + fl * numchannels] != 0)
+                                    if (TCM[w + fl * numchannels] != 0 && TCM[w + fl * numchannels] <= nonzTCM_max)
                                     {
                                         nonz_first_elems = (int)((TCM[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                         Brush brush_cell = new SolidBrush(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]));
@@ -1627,7 +1628,7 @@ namespace ToolConnect
                         {
                             for (w = 0; w < numchannels; w++)
                             {
-                                if (TCM_cells[w + fl * numchannels] != 0)
+                                if (TCM_cells[w + fl * numchannels] != 0 && TCM_cells[w + fl * numchannels] <= nonzTCM_max)
                                 {
                                     mat = k2.ind2sub(size_vec, w + fl * numchannels + 1);
                                     int xw = mat[1];
@@ -1721,7 +1722,7 @@ namespace ToolConnect
                         {
                             for (w = 0; w < numchannels; w++)
                             {
-                                if (TCM_cells[w + fl * numchannels] != 0)
+                                if (TCM_cells[w + fl * numchannels] != 0 && TCM_cells[w + fl * numchannels] <= nonzTCM_max)
                                 {
                                     mat = k2.ind2sub(size_vec, w + fl * numchannels + 1);
                                     int xw = mat[1];
@@ -1930,7 +1931,7 @@ namespace ToolConnect
                             {
                                 for (w = 0; w < numchannels; w++)
                                 {
-                                    if (TCM_cells[w + fl * numchannels] != 0)
+                                    if (TCM_cells[w + fl * numchannels] != 0 && TCM_cells[w + fl * numchannels] <= nonzTCM_max)
                                     {
                                         mat = k2.ind2sub(size_vec, w + fl * numchannels + 1);
                                         int xw = mat[1];
@@ -2051,7 +2052,7 @@ namespace ToolConnect
                             {
                                 for (w = 0; w < numchannels; w++)
                                 {
-                                    if (TCM_cells[w + fl * numchannels] != 0)
+                                    if (TCM_cells[w + fl * numchannels] != 0 && TCM_cells[w + fl * numchannels] <= nonzTCM_max)
                                     {
                                         mat = k2.ind2sub(size_vec, w + fl * numchannels + 1);
                                         int xw = mat[1];

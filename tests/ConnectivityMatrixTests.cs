@@ -91,5 +91,32 @@ namespace ToolConnect.Tests
             Assert.True(File.Exists(Path.Combine(folder, "TCM_inh_n=1.bin")));
             Assert.DoesNotContain("NaN", File.ReadAllText(Path.Combine(folder, "par_func_analyis.txt")));
         }
+    
+
+        [Fact]
+        public void A_JE_matrix_keeps_the_smallest_values()
+        {
+            string folder = Path.Combine(SpikeData.NewRoot(), "JE10000Hz-0.3msec");
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "JE.txt");
+            string[] rows = {
+                "0\t0.5\t3\t3\tInf\t", "3\t0\t3\t3\tInf\t", "3\t3\t0\t0.4\tInf\t", "3\t3\t3\t0\tInf\t", "Inf\tInf\tInf\tInf\tInf\t" };
+            File.WriteAllLines(file, rows);
+            Ui.Run(() => {
+                Form_main main = Ui.Start();
+                Connectivity_Matrix window = Open(main, file);
+                Ui.Get<TextBox>(window, "textBox11").Text = "5";
+                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Ui.Get<ToolStripMenuItem>(window, "txtToolStripMenuItem").PerformClick();
+                Ui.Compute(window);
+                Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+                Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
+            });
+            double[] tcm = Doubles(Path.Combine(folder, "TCM_n=1.bin"));
+            Assert.Equal(0.5, tcm[0 * 5 + 1]);
+            Assert.Equal(0.4, tcm[2 * 5 + 3]);
+            Assert.Equal(tcm.Select(v => v.ToString(System.Globalization.CultureInfo.InvariantCulture)),
+                File.ReadAllText(Path.Combine(folder, "TCM_n=1.txt")).Split(new[] { '\t', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
+        }
     }
 }

@@ -162,9 +162,12 @@ namespace ToolConnect.Tests
         public static void Compute(Form window)
         {
             System.ComponentModel.BackgroundWorker worker = Get<System.ComponentModel.BackgroundWorker>(window, "backgroundWorker1");
+            System.ComponentModel.RunWorkerCompletedEventHandler failed = (s, e) => { if (e.Error != null) Messages.Add("worker failed: " + e.Error); };
+            worker.RunWorkerCompleted += failed;
             Get<Button>(window, "button1").PerformClick();
             WaitFor(() => !worker.IsBusy, 300);
             Pump();
+            worker.RunWorkerCompleted -= failed;
         }
 
         /// <summary>The main window, shown as the program starts it.</summary>
