@@ -1100,11 +1100,11 @@ namespace ToolConnect
                         {
                             add_on_function k2 = new add_on_function();
                             Graphics controlGraphics2 = this.CreateGraphics();
-                            // For the two-scale heatmap, the high-resolution buffers are widened
-                            // to 450 to make room for the second legend. This replaces the
-                            // 400-wide bitmaps allocated earlier.
-                            buffer_HR = new Bitmap((int)(450 * resolution / controlGraphics2.DpiX), (int)(320 * resolution / controlGraphics2.DpiY));
+                            // For the two-scale heatmap, the high-resolution thresholded buffer is
+                            // widened to 450 to make room for the second legend, and drawn into.
                             buffer2_HR = new Bitmap((int)(450 * resolution / controlGraphics2.DpiX), (int)(320 * resolution / controlGraphics2.DpiY));
+                            formGraphics2 = Graphics.FromImage(buffer2_HR);
+                            formGraphics2.Clear(Color.White);
                             nonzTCM_max = k2.nonzeros(TCM).Max();
                             nonzTCM_min = k2.nonzeros(TCM).Min();
                             for (int fl = 0; fl < numchannels; fl++)
@@ -1188,7 +1188,6 @@ namespace ToolConnect
                     if (k.nonzeros(TCM1).Length > 3)
                     {
                         Graphics gt = this.CreateGraphics();
-                        buffer_HR = new Bitmap((int)(450 * resolution / gt.DpiX), (int)(320 * resolution / gt.DpiY));
                         buffer2_HR = new Bitmap((int)(450 * resolution / gt.DpiX), (int)(320 * resolution / gt.DpiY));
                         draw(bmp, TCM, TCM1, ref myBrush2, ref myBrush3);
 

@@ -118,5 +118,50 @@ namespace ToolConnect.Tests
             Assert.Equal(tcm.Select(v => v.ToString(System.Globalization.CultureInfo.InvariantCulture)),
                 File.ReadAllText(Path.Combine(folder, "TCM_n=1.txt")).Split(new[] { '\t', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
         }
+    
+
+        [Fact]
+        public void Save_writes_the_pictures_with_inhibitory_links()
+        {
+            string folder = Path.Combine(SpikeData.NewRoot(), "FCCH_TD_0.1-0.1-150msec", "NormCorrset1");
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "CC_Symmetric.bin");
+            double[] m = new double[3600];
+            int[] delay = new int[3600];
+            for (int k = 0; k < 30; k++) {
+                m[k * 61 + 1] = 0.1;
+                m[k * 61 + 2] = -0.1;
+                delay[k * 61 + 1] = delay[k * 61 + 2] = 5;
+            }
+            foreach (int cell in new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41, 50 * 60 + 3, 55 * 60 + 30 }) {
+                m[cell] = 0.9;
+                m[cell + 1] = -0.9;
+                delay[cell] = delay[cell + 1] = 10;
+            }
+            using (BinaryWriter writer = new BinaryWriter(File.Create(file)))
+                foreach (double v in m) writer.Write(v);
+            using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(folder, "Delay.bin"))))
+                foreach (int d in delay) writer.Write(d);
+            string picture = Path.Combine(folder, "cm.png");
+            Ui.Run(() => {
+                Form_main main = Ui.Start();
+                Connectivity_Matrix window = Open(main, file);
+                Ui.Get<TextBox>(window, "textBox11").Text = "60";
+                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Ui.Get<TextBox>(window, "textBox10").Text = "1";
+                Ui.Compute(window);
+                Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+                Ui.OnDialog = dialog => {
+                    Ui.Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = picture;
+                    Ui.Controls(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
+                };
+                Ui.Get<SaveFileDialog>(window, "saveFileDialog1").FilterIndex = 6;
+                Ui.Get<ToolStripMenuItem>(window, "saveToolStripMenuItem").PerformClick();
+            });
+            foreach (string name in new[] { "cm.png", "cm_thresh.png", "cm_Connectivity_Map.png", "cm_Delay_Histogram.png" })
+                using (System.Drawing.Bitmap saved = new System.Drawing.Bitmap(Path.Combine(folder, name)))
+                    Assert.Contains(Enumerable.Range(0, saved.Width / 3).SelectMany(x => Enumerable.Range(0, saved.Height / 3).Select(y => saved.GetPixel(3 * x, 3 * y))),
+                        p => p.A != 0 && (p.R != 255 || p.G != 255 || p.B != 255));
+        }
     }
 }
