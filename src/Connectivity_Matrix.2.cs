@@ -1325,9 +1325,9 @@ namespace ToolConnect
                                         int t1 = int.Parse(des[xw].ToString().Substring(0, 1)) - 1;
                                         int t2 = int.Parse(des[xw].ToString().Substring(1, 1)) - 1;
                                         int x2 = int.Parse(des[yw].ToString().Substring(0, 1)) - 1; int y2 = int.Parse(des[yw].ToString().Substring(1, 1)) - 1;
-                                        // Self links and JE rejection markers (the maximum) are
-                                        // not drawn.
-                                        if (xw != yw && TCM[w + fl * numchannels] != nonzTCM_max)
+                                        // Self links and JE rejection markers (the matrix maximum,
+                                        // above the kept values) are not drawn.
+                                        if (xw != yw && TCM[w + fl * numchannels] <= nonzTCM_max)
                                         {
                                             nonz_first_elems = (int)((TCM[w + fl * numchannels] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                             Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (float)1.2);
@@ -1349,19 +1349,20 @@ namespace ToolConnect
 
                         if (address.Contains("JE"))
                         {
-                            for (int i1i = 0; i1i < TCM.Length; i1i++)
+                            for (int i1i = 0; i1i < ov.Length; i1i++)
                             {
-                                // ov holds flat indices. ind2sub takes them 1-based, hence the +1,
-                                // and returns the two channel numbers of the link.
+                                // ov holds the flat indices of the kept links (TCM is not compacted
+                                // for JE). ind2sub takes them 1-based, hence the +1, and returns the
+                                // two channel numbers of the link.
                                 mat = k2.ind2sub(size_vec, ov[i1i] + 1);
                                 int xw = mat[1];
                                 int yw = mat[0];
                                 int t1 = int.Parse(des[xw].ToString().Substring(0, 1)) - 1;
                                 int t2 = int.Parse(des[xw].ToString().Substring(1, 1)) - 1;
                                 int x2 = int.Parse(des[yw].ToString().Substring(0, 1)) - 1; int y2 = int.Parse(des[yw].ToString().Substring(1, 1)) - 1;
-                                if (xw != yw && TCM[i1i] != nonzTCM_max)
+                                if (xw != yw && TCM[ov[i1i]] != nonzTCM_max)
                                 {
-                                    nonz_first_elems = (int)((TCM[i1i] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
+                                    nonz_first_elems = (int)((TCM[ov[i1i]] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                     Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (float)1.2);
                                     Pen pen_link_HR = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (int)(1.2f * resolution / screen_Dpi));
                                     pen_link.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
@@ -1498,7 +1499,7 @@ namespace ToolConnect
 
                         if (address.Contains("JE"))
                         {
-                            for (int il = 0; il < TCM.Length; il++)
+                            for (int il = 0; il < ov.Length; il++)
                             {
                                 mat = k2.ind2sub(size_vec, ov[il] + 1);
                                 int xw = mat[1];
@@ -1506,9 +1507,9 @@ namespace ToolConnect
                                 int t1 = int.Parse(des[xw].ToString().Substring(0, 1)) - 1;
                                 int t2 = int.Parse(des[xw].ToString().Substring(1, 1)) - 1;
                                 int x2 = int.Parse(des[yw].ToString().Substring(0, 1)) - 1; int y2 = int.Parse(des[yw].ToString().Substring(1, 1)) - 1;
-                                if (xw != yw && TCM[il] != nonzTCM_max)
+                                if (xw != yw && TCM[ov[il]] != nonzTCM_max)
                                 {
-                                    nonz_first_elems = (int)((TCM[il] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
+                                    nonz_first_elems = (int)((TCM[ov[il]] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                     Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (float)1.2);
                                     Pen pen_link_HR = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (int)(1.2f * resolution / screen_Dpi));
                                     pen_link.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
