@@ -1500,6 +1500,32 @@ namespace ToolConnect
             return paths;
         }
 
+        /// <summary>The set folders of the first block of each experiment, in name order.</summary>
+        internal static string[] sets_of(System.Collections.Generic.IEnumerable<string> experiment_folders)
+        {
+            return experiment_folders.SelectMany(experiment => sorted(System.IO.Directory.GetDirectories(sorted(System.IO.Directory.GetDirectories(experiment))[0]))).ToArray();
+        }
+
+        /// <summary>
+        /// The check the analysis windows make before COMPUTE: a selection has been completed, and
+        /// an unknown set-up is confirmed by the user.
+        /// </summary>
+        internal bool results_ready()
+        {
+            if (textBox1.Text == "" || textBox2.Text == "" || correct_folder_selected == 0) {
+                MessageBox.Show("You must choose a folder data: use Open Files from the menu", "Folder Selection Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
+            }
+            return correct_folder_selected != 2 || MessageBox.Show("The experimental Set-Up is Unknown, do you want to proceed?",
+                "Experimental set-up Unknown", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.Cancel;
+        }
+
+        /// <summary>Re-applies the layout chosen in View to the open windows.</summary>
+        public void apply_layout(EventArgs e)
+        {
+            Form_main_Resize(this, e);
+        }
+
         private void delete_all()
         {
             if (experiments2 != null) {

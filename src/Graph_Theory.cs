@@ -142,12 +142,7 @@ namespace ToolConnect
 
         private void Graph_Theory_Load(object sender, EventArgs e)
         {
-            if (form.flag == 0 || form.flag == 3)
-                form.fullWindowToolStripMenuItem_CheckedChanged(form, e);
-            else if (form.flag == 1)
-                form.tileVerticallyToolStripMenuItem_Click(form, e);
-            else if (form.flag == 2)
-                form.tileHorizzontallyToolStripMenuItem_Click(form, e);
+            form.apply_layout(e);
         }
 
         private void openFileToolStripMenuItem_Click(object sender, EventArgs e)

@@ -135,8 +135,7 @@ namespace ToolConnect
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
             string parent = form.namefile_check;
-            string[] recordings = (from experiment in Form_main.sorted(Directory.GetDirectories(parent))
-                                   from set in Form_main.sorted(Directory.GetDirectories(Form_main.sorted(Directory.GetDirectories(experiment))[0]))
+            string[] recordings = (from set in Form_main.sets_of(Form_main.sorted(Directory.GetDirectories(parent)))
                                    from file in Form_main.sorted(Directory.GetFiles(set))
                                    where H5F.is_hdf5(file)
                                    select file).ToArray();

@@ -95,12 +95,7 @@ namespace ToolConnect
 
         private void Transfer_Entropy_Load(object sender, EventArgs e)
         {
-            if (form.flag == 0 || form.flag == 3)
-                form.fullWindowToolStripMenuItem_CheckedChanged(form, e);
-            else if (form.flag == 1)
-                form.tileVerticallyToolStripMenuItem_Click(form, e);
-            else if (form.flag == 2)
-                form.tileHorizzontallyToolStripMenuItem_Click(form, e);
+            form.apply_layout(e);
         }
 
         private void Transfer_Entropy_FormClosed(object sender, FormClosedEventArgs e)
@@ -120,14 +115,7 @@ namespace ToolConnect
 
         private void button1_Click(object sender, EventArgs e)
         {
-            if (form.textBox1.Text == "" || form.textBox2.Text == "" || form.correct_folder_selected == 0) {
-                MessageBox.Show("You must choose a folder data: use Open Files from the menu", "Folder Selection Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
-            if (form.correct_folder_selected == 2 && MessageBox.Show("The experimental Set-Up is Unknown, do you want to proceed?",
-                "Experimental set-up Unknown", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
-                return;
-            if (backgroundWorker1.IsBusy)
+            if (!form.results_ready() || backgroundWorker1.IsBusy)
                 return;
             button1.Visible = false;
             label14.Visible = false;
@@ -143,8 +131,7 @@ namespace ToolConnect
             double fs = p[0], bin = p[1], mfr = p[2];
             int x_order = (int)p[3], y_order = (int)p[4], max_delay = (int)p[5];
             int bin_samples = Math.Max(1, (int)Math.Truncate(bin * fs / 1000));
-            string[] sets = form.experiments2.Take(form.number_experiments)
-                .SelectMany(experiment => Form_main.sorted(Directory.GetDirectories(Form_main.sorted(Directory.GetDirectories(experiment))[0]))).ToArray();
+            string[] sets = Form_main.sets_of(form.experiments2.Take(form.number_experiments));
             for (int s = 0; s < sets.Length; s++) {
                 if (backgroundWorker1.CancellationPending) {
                     e.Cancel = true;
@@ -153,8 +140,7 @@ namespace ToolConnect
                 address = sets[s];
                 string[] files = Directory.GetFiles(address);
                 add_on_function library = new add_on_function();
-                id_el = files.Select(f => int.Parse(Path.GetFileNameWithoutExtension(f.Substring(f.LastIndexOf("_") + 1)))).OrderBy(n => n).ToArray();
-                string[] sorted = id_el.Select(id => files[library.electrode_find_file_position(files, id.ToString())]).ToArray();
+                string[] sorted = library.files_by_electrode(files, out id_el);
                 int n = sorted.Length;
                 int[][] trains = new int[n][];
                 bool[] active = new bool[n];

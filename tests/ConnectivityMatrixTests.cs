@@ -23,6 +23,15 @@ namespace ToolConnect.Tests
             return window;
         }
 
+        /// <summary>A CC matrix (doubles) and its Delay.bin (Int32 bins), row-major.</summary>
+        private static void WriteMatrix(string file, double[] m, int[] delay)
+        {
+            using (BinaryWriter writer = new BinaryWriter(File.Create(file)))
+                foreach (double v in m) writer.Write(v);
+            using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(Path.GetDirectoryName(file), "Delay.bin"))))
+                foreach (int d in delay) writer.Write(d);
+        }
+
         private static double[] Doubles(string file)
         {
             byte[] bytes = File.ReadAllBytes(file);
@@ -71,10 +80,7 @@ namespace ToolConnect.Tests
                 m[cell] = 0.9;
                 delay[cell] = 10;
             }
-            using (BinaryWriter writer = new BinaryWriter(File.Create(file)))
-                foreach (double v in m) writer.Write(v);
-            using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(folder, "Delay.bin"))))
-                foreach (int d in delay) writer.Write(d);
+            WriteMatrix(file, m, delay);
             Ui.Run(() => {
                 Form_main main = Ui.Start();
                 Connectivity_Matrix window = Open(main, file);
@@ -138,10 +144,7 @@ namespace ToolConnect.Tests
                 m[cell + 1] = -0.9;
                 delay[cell] = delay[cell + 1] = 10;
             }
-            using (BinaryWriter writer = new BinaryWriter(File.Create(file)))
-                foreach (double v in m) writer.Write(v);
-            using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(folder, "Delay.bin"))))
-                foreach (int d in delay) writer.Write(d);
+            WriteMatrix(file, m, delay);
             string picture = Path.Combine(folder, "cm.png");
             Ui.Run(() => {
                 Form_main main = Ui.Start();

@@ -655,6 +655,14 @@ namespace LibraryRalmetec
             return File.ReadAllLines(file).Where(l => l.Trim() != "").Select(l => int.Parse(l.Trim())).ToArray();
         }
 
+        /// <summary>The files in ascending order of the electrode number after their last '_'.</summary>
+        public string[] files_by_electrode(string[] files, out int[] electrodes)
+        {
+            int[] ids = files.Select(f => int.Parse(Path.GetFileNameWithoutExtension(f.Substring(f.LastIndexOf("_") + 1)))).OrderBy(n => n).ToArray();
+            electrodes = ids;
+            return ids.Select(id => files[electrode_find_file_position(files, id.ToString())]).ToArray();
+        }
+
         public int electrode_find_file_position(string[] name_electrodes_file, string key)
         {
             for (int i = 0; i < name_electrodes_file.Length; i++)
