@@ -166,5 +166,30 @@ namespace ToolConnect.Tests
                     Assert.Contains(Enumerable.Range(0, saved.Width / 3).SelectMany(x => Enumerable.Range(0, saved.Height / 3).Select(y => saved.GetPixel(3 * x, 3 * y))),
                         p => p.A != 0 && (p.R != 255 || p.G != 255 || p.B != 255));
         }
+        [Fact]
+        public void A_60_electrode_JE_matrix_is_mapped_on_the_grid()
+        {
+            string folder = Path.Combine(SpikeData.NewRoot(), "JE10000Hz-0.3msec");
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "JE.txt");
+            Random random = new Random(3);
+            double[] m = Enumerable.Range(0, 3600).Select(i => i % 61 == 0 ? 0 : i % 60 == 59 ? double.PositiveInfinity : 1 + random.NextDouble()).ToArray();
+            File.WriteAllLines(file, Enumerable.Range(0, 60).Select(r => string.Concat(Enumerable.Range(0, 60).Select(c =>
+                (double.IsInfinity(m[r * 60 + c]) ? "Inf" : m[r * 60 + c].ToString("R", System.Globalization.CultureInfo.InvariantCulture)) + "\t"))));
+            Ui.Run(() => {
+                Form_main main = Ui.Start();
+                Connectivity_Matrix window = Open(main, file);
+                Ui.Get<TextBox>(window, "textBox11").Text = "60";
+                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Ui.Compute(window);
+                Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+                Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
+            });
+            // Inf stands for the largest finite value; kept are the nonzero cells below mean + SD.
+            double[] finite = m.Select(v => double.IsInfinity(v) ? m.Where(x => !double.IsInfinity(x)).Max() : v).ToArray();
+            double mean = finite.Average(), limit = mean + Math.Sqrt(finite.Sum(v => (v - mean) * (v - mean)) / (finite.Length - 1));
+            double[] tcm = Doubles(Path.Combine(folder, "TCM_n=1.bin"));
+            Assert.Equal(Enumerable.Range(0, 3600).Where(i => finite[i] != 0 && finite[i] < limit), Enumerable.Range(0, 3600).Where(i => tcm[i] != 0));
+        }
     }
 }
