@@ -67,4 +67,15 @@ namespace ToolConnect
             plot.resolution = resolution;
         }
     }
+
+    /// <summary>Sets the export resolution of Dynamics Analysis.</summary>
+    public class Choose_resolution_Raster : Resolution_Dialog
+    {
+        public RasterPlot plot;
+
+        protected override void Apply(int resolution)
+        {
+            plot.resolution = resolution;
+        }
+    }
 }

@@ -413,16 +413,13 @@ namespace ToolConnect
             cyanToolStripMenuItem.Checked = false;
         }
 
-        /// <summary>
-        /// Unlike the black and red handlers, this one does not store the colour in colorss, so
-        /// later charts keep whatever colour was chosen before.
-        /// </summary>
         private void blueToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if(chart1.Series.Count > 0)
                 chart1.Series[0].Color = Color.Blue;
             if(chart2.Series.Count > 0)
                 chart2.Series[0].Color = Color.Blue;
+            colorss = Color.Blue;
             redToolStripMenuItem.Checked = false;
             blackToolStripMenuItem.Checked = false;
             blueToolStripMenuItem.Checked = true;
@@ -435,6 +432,7 @@ namespace ToolConnect
                 chart1.Series[0].Color = Color.DarkCyan;
             if(chart2.Series.Count > 0)
                 chart2.Series[0].Color = Color.DarkCyan;
+            colorss = Color.DarkCyan;
             redToolStripMenuItem.Checked = false;
             blackToolStripMenuItem.Checked = false;
             blueToolStripMenuItem.Checked = false;

@@ -86,13 +86,13 @@ namespace ToolConnect
       
 
             int count_mfr = 0; // counts how many elements have a mfr higher than the threshold image selected
-            string[] files = Directory.GetFiles(address); //address contains the directory provided by the user
+            string[] files = Form_main.sorted(Directory.GetFiles(address)); //address contains the directory provided by the user
             // Every file in the folder is counted as a channel, so the folder must hold only spike
             // files; nr_channels also decides the grid layout in visualize_selection.
             nr_channels = files.Length;         // nr of active electrodes is the total nr of electrodes (active or not) in the dataset
           
-            mfr_all = new double[nr_channels];
-            double[] fr_single = new double[nr_channels];
+            // The rates of the electrodes are kept in mfr_all for ISI_mean_channels.txt.
+            double[] fr_single = mfr_all = new double[nr_channels];
  
             int n_spikes = 0;   // number of spikes n
 
@@ -142,7 +142,6 @@ namespace ToolConnect
             int sliding_window = 0;
             double[] IFR = new double[0];
             double[] time_IFR = new double[0];
-            int init_samp = 0;
             IFR = new double[sliding_window];
            
             //flag_silence is used to labels electrodes for which the mfr is below the mfr threshold defined by user
@@ -186,14 +185,11 @@ namespace ToolConnect
                 // An end time of 0 means up to the end of the recording.
                 if (n1 == 0) n1 = n_samples;
 
-                // Rounds the window count up so the last partial window is kept, e.g. (10000 - 0)
-                // / 3000 + 0.5 = 3.83, giving 4 windows.
-                sliding_window =(int) Math.Round((double)(n1 - n2) / nr_bins+ 0.5);
+                // Windows start at n2; the last one holds n1, e.g. (10000 - 0) / 3000 + 1 = 4
+                // windows.
+                sliding_window = (n1 - n2) / nr_bins + 1;
                 time_IFR = new double[sliding_window];
                 IFR = new double[sliding_window];
-                // Index of the window containing the first sample; it is subtracted from each
-                // spike's window index so that IFR starts at position 0.
-                init_samp = n2 / nr_bins;
                 for (int k1 = 0; k1 < sliding_window; k1++)
                 {
                     // Start time of each window in ms, e.g. window 2 with 3000-sample windows at
@@ -242,9 +238,9 @@ namespace ToolConnect
 
                     for (int j = 0; j < del_el.Length; j++)
                     {
-                        // A channel is silenced when its file path contains any listed id as a
+                        // A channel is silenced when its file name contains any listed id as a
                         // substring, so a short id can match several file names.
-                        if (files[k].Contains(del_el[j]))
+                        if (Path.GetFileName(files[k]).Contains(del_el[j]))
                         {
                             flag_silence = 1;
                         }
@@ -308,7 +304,7 @@ namespace ToolConnect
                         count_mfr = count_mfr + 1;
                         if (checkBox1.Checked == true)
                         {
-                            int start_index = 0;
+                            int start_index = n_spikes;
                             int j = 0;
 
                             // Spike indices are assumed ascending: the search finds the first
@@ -329,9 +325,9 @@ namespace ToolConnect
 
                                 if (spikes_elektrode[h] > n1) break;
 
-                                // The window index counts from the first window, e.g. spike 7500
-                                // with 3000-sample windows and n2 = 3000 gives 2 - 1 = 1.
-                                IFR[spikes_elektrode[h] / nr_bins - init_samp]++;
+                                // The window index counts from n2, e.g. spike 7500 with
+                                // 3000-sample windows and n2 = 3000 gives 1.
+                                IFR[(spikes_elektrode[h] - n2) / nr_bins]++;
                             }
 
                         }
@@ -388,7 +384,7 @@ namespace ToolConnect
                     upChart(chart2,true);
 
                     // Written next to the data folder, with the folder name as prefix.
-                    FileStream fs23 = new FileStream(Directory.GetParent(address_files) + "/" + address_files.Substring(address_files.LastIndexOf('\\') + 1) + "IFR" + ".txt", FileMode.Create);
+                    FileStream fs23 = new FileStream(Directory.GetParent(address_files) + "/" + Path.GetFileName(address_files) + "IFR" + ".txt", FileMode.Create);
                     StreamWriter sw1 = new StreamWriter(fs23);
                     sw1.WriteLine("time" + '\t' + "IFR");
                     for (int j = 0; j < IFR.Length; j++)
@@ -434,7 +430,7 @@ namespace ToolConnect
                     n_spikes = sw3.ReadInt32();
                     for (int j = 0; j < del_el.Length; j++)
                     {
-                        if (files[k].Contains(del_el[j]))
+                        if (Path.GetFileName(files[k]).Contains(del_el[j]))
                         {
                             flag_silence = 1;
                         }
@@ -486,7 +482,7 @@ namespace ToolConnect
                         if (checkBox1.Checked == true)
                         {
 
-                            int start_index = 0;
+                            int start_index = n_spikes;
                             int j = 0;
 
                             while (j < n_spikes)
@@ -503,7 +499,7 @@ namespace ToolConnect
                             {
 
                                 if (spikes_elektrode[h] > n1) break;
-                                IFR[spikes_elektrode[h] / nr_bins - init_samp]++;
+                                IFR[(spikes_elektrode[h] - n2) / nr_bins]++;
                             }
 
                         }
@@ -551,7 +547,7 @@ namespace ToolConnect
                     upChartprocessfinal2(chart2, colorss, IFR.Max(), n2, n1 + 1, fs, markerstyle, sizepointer);
                     upChart(chart2, true);
 
-                    FileStream fs23 = new FileStream(Directory.GetParent(address_files) + "/" + address_files.Substring(address_files.LastIndexOf('\\') + 1) + "IFR" + ".txt", FileMode.Create);
+                    FileStream fs23 = new FileStream(Directory.GetParent(address_files) + "/" + Path.GetFileName(address_files) + "IFR" + ".txt", FileMode.Create);
                     StreamWriter sw1 = new StreamWriter(fs23);
                     sw1.WriteLine("time" + '\t' + "IFR");
                     for (int j = 0; j < IFR.Length; j++)
@@ -576,15 +572,14 @@ namespace ToolConnect
             }
 
      
-            // These averages divide by all channels, including channels below threshold whose ISI
-            // contributions are 0.
-            temp = ((isi_cum_mean / (double)nr_channels)).ToString();
+            // These averages divide by the active channels, the ones whose ISI were summed.
+            temp = ((isi_cum_mean / (double)count_mfr)).ToString();
             // Cuts the text to 5 characters for display instead of rounding, so large values lose
             // digits.
             if (temp.Length > 5) temp = temp.Substring(0, 5);
             this.updatetextbox(temp,textBox11,true);
        
-            temp = ((isi_ste / nr_channels)).ToString();
+            temp = ((isi_ste / count_mfr)).ToString();
             if (temp.Length > 5) temp = temp.Substring(0, 5);
             this.updatetextbox(temp, textBox12, true);
            
@@ -616,7 +611,7 @@ namespace ToolConnect
             }
             v[0] = MathNet.Numerics.Statistics.Statistics.Mean(mfr_mea);
             v[1] = MathNet.Numerics.Statistics.Statistics.StandardDeviation(mfr_mea);
-            FileStream fs4 = new FileStream(Directory.GetParent(address_files) + "/" + address_files.Substring(address_files.LastIndexOf('\\') + 1) + "Spikes" + ".txt", FileMode.Create);
+            FileStream fs4 = new FileStream(Directory.GetParent(address_files) + "/" + Path.GetFileName(address_files) + "Spikes" + ".txt", FileMode.Create);
             StreamWriter sw2 = new StreamWriter(fs4);
 
             sw2.WriteLine("mfr" + '\t' + "std_fr" + '\t' + "isi" + '\t' + "std_isi" + '\t');
@@ -634,10 +629,8 @@ namespace ToolConnect
             upLabel(label4,true);
 
             
-            // The values are taken from the text boxes, so they carry the 5-character truncation;
-            // the ISI column holds the std and the std_isi column the mean, as the boxes are
-            // ordered.
-            sw2.WriteLine(textBox5.Text + '\t' + textBox4.Text + '\t' + textBox12.Text + '\t' + textBox11.Text + '\t');
+            // The values are taken from the text boxes, so they carry the 5-character truncation.
+            sw2.WriteLine(textBox5.Text + '\t' + textBox4.Text + '\t' + textBox11.Text + '\t' + textBox12.Text + '\t');
        
             sw2.Dispose();
             fs4.Close();
@@ -894,6 +887,68 @@ namespace ToolConnect
 
 
         /// <summary>
+        /// COMPUTE: needs an open folder; clears the previous plots, shows the progress and starts
+        /// the analysis.
+        /// </summary>
+        private void button1_Click(object sender, EventArgs e)
+        {
+            if (address_files == "")
+            {
+                System.Windows.Forms.MessageBox.Show("You must open a folder of spike files before", "Folder selection error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                return;
+            }
+            chart1.Series[0].Points.Clear();
+            chart2.Series[0].Points.Clear();
+            chart2.Visible = false;
+            progressBar1.Value = 0;
+            progressBar1.Visible = true;
+            textBox10.Visible = true;
+            label7.Visible = true;
+            backgroundWorker1.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// Saves the raster at resolution dpi, as Plot Correlogram saves its chart; it needs a
+        /// finished analysis (flag 1).
+        /// </summary>
+        private void saveToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (flag != 1)
+            {
+                MessageBox.Show("you must run the analysis before", "No raster to save", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return;
+            }
+            saveFileDialog1.Filter = "JPeg Image|*.jpg|Bitmap Image|*.bmp|Gif Image|*.gif|Emf Image|*.Emf|Tiff Image|*.tiff|Png Image|*.png| Emf Plus Image|.EmfPlus";
+            if (saveFileDialog1.ShowDialog() == DialogResult.Cancel) return;
+            System.Drawing.Imaging.ImageFormat[] formats = { System.Drawing.Imaging.ImageFormat.Jpeg, System.Drawing.Imaging.ImageFormat.Bmp, System.Drawing.Imaging.ImageFormat.Gif,
+                System.Drawing.Imaging.ImageFormat.Emf, System.Drawing.Imaging.ImageFormat.Tiff, System.Drawing.Imaging.ImageFormat.Png, System.Drawing.Imaging.ImageFormat.Wmf };
+            Size size;
+            using (Graphics screen = chart1.CreateGraphics())
+                size = new Size((int)(chart1.Width * resolution / screen.DpiX), (int)(chart1.Height * resolution / screen.DpiY));
+            using (Bitmap bitmap = new Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb))
+            {
+                bitmap.SetResolution(resolution, resolution);
+                using (Graphics gfx = Graphics.FromImage(bitmap))
+                    chart1.Printing.PrintPaint(gfx, new Rectangle(Point.Empty, size));
+                bitmap.Save(saveFileDialog1.FileName, formats[saveFileDialog1.FilterIndex - 1]);
+            }
+        }
+
+        private void autoToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            autoToolStripMenuItem.Checked = true;
+            manualToolStripMenuItem.Checked = false;
+            resolution = 300;
+        }
+
+        private void manualToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            autoToolStripMenuItem.Checked = false;
+            manualToolStripMenuItem.Checked = true;
+            new Choose_resolution_Raster { plot = this }.ShowDialog();
+        }
+
+        /// <summary>
         /// open folder with files to process
         /// </summary>
         private void openToolStripMenuItem1_Click(object sender, EventArgs e)
@@ -981,7 +1036,7 @@ namespace ToolConnect
 
             Manage_isi_histCHART(chart_isi, ISI_all_plot, ISI_all, 0, ISI_all_plot[posizione_ultimo - 1] + (double)isi_bin / 2.0);
 
-            FileStream fs = new FileStream(Directory.GetParent(address_files) + "/" + address_files.Substring(address_files.LastIndexOf('\\') + 1) + "ISI_bin=" + isi_bin.ToString() + "ms_max=" + max_isi.ToString()+ "ms"  + ".txt", FileMode.Create);
+            FileStream fs = new FileStream(Directory.GetParent(address_files) + "/" + Path.GetFileName(address_files) + "ISI_bin=" + isi_bin.ToString() + "ms_max=" + max_isi.ToString()+ "ms"  + ".txt", FileMode.Create);
             StreamWriter sw = new StreamWriter(fs);
 
             sw.WriteLine("bin(from t-1[ms] to t[ms]):" + '\t' + "occurences count:" + "\n");
@@ -996,7 +1051,7 @@ namespace ToolConnect
             sw.Close();
             fs.Dispose();
 
-            FileStream fs1 = new FileStream(Directory.GetParent(address_files) + "/" + address_files.Substring(address_files.LastIndexOf('\\') + 1) + "ISI_mean_channels" + ".txt", FileMode.Create);
+            FileStream fs1 = new FileStream(Directory.GetParent(address_files) + "/" + Path.GetFileName(address_files) + "ISI_mean_channels" + ".txt", FileMode.Create);
             StreamWriter sw1 = new StreamWriter(fs1);
 
             sw1.WriteLine("channel" + "\t" + "FR" + "\t" + "ISI_mean [s]" + "\n");
@@ -1043,7 +1098,7 @@ namespace ToolConnect
             add_on_function add1 = new add_on_function();
 
             //calculate IBI    
-            FileStream fs = new FileStream(Directory.GetParent(address_files) + "/" + address_files.Substring(address_files.LastIndexOf('\\') + 1) + "IBI_bin=" + ibi_bin.ToString() + "ms_max=" + max_ibi.ToString() + "ms" + ".txt", FileMode.Create);
+            FileStream fs = new FileStream(Directory.GetParent(address_files) + "/" + Path.GetFileName(address_files) + "IBI_bin=" + ibi_bin.ToString() + "ms_max=" + max_ibi.ToString() + "ms" + ".txt", FileMode.Create);
             StreamWriter sw = new StreamWriter(fs);
             sw.WriteLine("bin(from t-1[ms] to t[ms]):" + '\t' + "occurences count:" + "\n");
             for (int k = 0; k < cumulative_ibi.Length; k++)
@@ -1057,7 +1112,7 @@ namespace ToolConnect
 
             //calculate mean burst rate and duration 
 
-            FileStream fs1 = new FileStream(Directory.GetParent(address_files) + "\\" + address_files.Substring(address_files.LastIndexOf('\\') + 1) + "MBR_MBD" + ".txt", FileMode.Create);
+            FileStream fs1 = new FileStream(Directory.GetParent(address_files) + "\\" + Path.GetFileName(address_files) + "MBR_MBD" + ".txt", FileMode.Create);
             StreamWriter sw1 = new StreamWriter(fs1);
             sw1.WriteLine("channel_id" + "\t" + "flag_silent" + "\t" + "MBR [bursts/s]" + "\t" + "Mean_Burst_Duration [ms]" + "\n");
             double mbr = 0;

@@ -151,12 +151,14 @@ namespace ToolConnect
             }
             else
             {
-                // x must contain an index above beginning, because nothing bounds this skip loop.
+                // A channel with no spike after beginning adds no point.
                 int c = 0;
-                while (x[c] <= beginning)
+                while (c < x.Length && x[c] <= beginning)
                 {
                     c++;
                 }
+                if (c == x.Length)
+                    return;
 
                 while (x[c] <= standing)
                 {
