@@ -213,6 +213,7 @@ namespace ToolConnect
                 ((ISupportInitialize)chart).BeginInit();
                 chart.ChartAreas.Add(new ChartArea("ChartArea1"));
                 chart.Visible = false;
+                chart.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                 this.Controls.Add(chart);
             }
             this.chart1.Series.Add(new Series("Raster") { ChartType = SeriesChartType.Point, MarkerStyle = MarkerStyle.Circle, MarkerSize = 2, Color = Color.Blue });

@@ -55,10 +55,12 @@ namespace ToolConnect.Tests
                 RasterPlot window = Open(set);
                 Ui.Get<TextBox>(window, "textBox2").Text = "150";
                 Ui.Get<TextBox>(window, "textBox3").Text = "350";
+                Ui.Get<ToolStripMenuItem>(window, "cyanToolStripMenuItem").PerformClick();
                 Ui.Compute(window);
                 Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
                 Chart raster = Ui.Get<Chart>(window, "chart1");
                 Assert.True(raster.Visible);
+                Assert.Equal(System.Drawing.Color.DarkCyan, raster.Series[0].Color);
                 Assert.Equal(new[] { "0.2 1", "0.3 1", "0.35 2" }, raster.Series[0].Points.Select(p => p.XValue + " " + p.YValues[0]));
                 Assert.Equal("0.35", Ui.Get<TextBox>(window, "textBox5").Text.Substring(0, 4));
             });
