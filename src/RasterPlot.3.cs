@@ -892,11 +892,7 @@ namespace ToolConnect
         /// </summary>
         private void button1_Click(object sender, EventArgs e)
         {
-            if (address_files == "")
-            {
-                System.Windows.Forms.MessageBox.Show("You must open a folder of spike files before", "Folder selection error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
-                return;
-            }
+            if (!folder_open()) return;
             chart1.Series[0].Points.Clear();
             chart2.Series[0].Points.Clear();
             chart2.Visible = false;
@@ -905,6 +901,154 @@ namespace ToolConnect
             textBox10.Visible = true;
             label7.Visible = true;
             backgroundWorker1.RunWorkerAsync();
+        }
+
+        private bool folder_open()
+        {
+            if (address_files == "")
+                System.Windows.Forms.MessageBox.Show("You must open a folder of spike files before", "Folder selection error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+            return address_files != "";
+        }
+
+        /// <summary>
+        /// Burst Analysis: shows the burst parameters and its start button in place of the spike
+        /// analysis and the phase split.
+        /// </summary>
+        private void bursAnalysisToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            foreach (Control c in new Control[] { label9, textBox7, label2, textBox2, textBox3, label27, textBox9, label28, textBox26, checkBox1, label39, textBox34,
+                label36, textBox32, button3, button1, button2, label38, textBox33, button5, progressBar2, chart1, chart2, chart_isi, label3, textBox4, label4, textBox5,
+                label10, textBox11, label11, textBox12, label12, textBox13, label13, textBox14, label14, textBox15, label6 })
+                c.Visible = false;
+            foreach (Control c in new Control[] { label16, textBox16, label17, textBox17, label18, textBox18, label19, textBox19, label21, textBox20, label22, textBox21, button8 })
+                c.Visible = true;
+        }
+
+        private void button8_Click(object sender, EventArgs e)
+        {
+            if (!folder_open()) return;
+            label31.Visible = false;
+            progressBar1.Visible = true;
+            Upprogressbar_marquee(progressBar1, true);
+            backgroundWorker2.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// Burst detection. For each electrode at or above mfr a burst is a run of at least
+        /// min_nr_spikes spikes whose intervals are at most max_isi ms; its start is the first
+        /// spike's sample and its duration runs to the last spike, in samples. The interval between
+        /// two bursts runs from the end of one to the start of the next, in ms. The duration and IBI
+        /// histograms gather the bursts of every electrode.
+        /// </summary>
+        private void backgroundWorker2_DoWork(object sender, DoWorkEventArgs e)
+        {
+            CultureInfo customCulture = new CultureInfo("en-US");
+            Thread.CurrentThread.CurrentCulture = customCulture;
+            add_on_function add = new add_on_function();
+            try
+            {
+                fs = fc = double.Parse(textBox6.Text);
+                max_isi = double.Parse(textBox16.Text);
+                min_nr_spikes = int.Parse(textBox17.Text);
+                max_ibi = double.Parse(textBox18.Text);
+                ibi_bin = double.Parse(textBox19.Text);
+                BD_bin = double.Parse(textBox20.Text);
+                mfr = float.Parse(textBox21.Text);
+            }
+            catch
+            {
+                System.Windows.Forms.MessageBox.Show("check the inserted values of the burst parameters", "Entry data error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                e.Cancel = true;
+                return;
+            }
+
+            string[] files = Form_main.sorted(Directory.GetFiles(address_files));
+            nr_channels = files.Length;
+            // visualize_selection walks the 60-electrode grid row by row and names each place
+            // column then row; the electrodes are taken in that order, so place n is electrode n.
+            if (nr_channels == 60)
+                files = (from i in Enumerable.Range(1, 8) from j in Enumerable.Range(1, 8) where !((i == 1 || i == 8) && (j == 1 || j == 8))
+                         select files[add.electrode_find_file_position(files, j.ToString() + i.ToString())]).ToArray();
+
+            electrodes_bursts = new int[nr_channels][];
+            electrodes_ibi = new double[nr_channels][];
+            bursts_times = new double[nr_channels][];
+            bursts_durations = new double[nr_channels][];
+            nonsilent = new int[nr_channels];
+            cumulative_ibi = new double[(int)Math.Ceiling(max_ibi / ibi_bin)];
+            System.Collections.Generic.List<double> durations = new System.Collections.Generic.List<double>();
+            int max_isi_samples = (int)(max_isi * fc / 1000);
+
+            for (int k = 0; k < nr_channels; k++)
+            {
+                int[] values = add.read_spike_file(files[k]);
+                samples = values[0];
+                electrodes_bursts[k] = values.Skip(2).Take(values[1]).ToArray();
+                int[] s = electrodes_bursts[k];
+                System.Collections.Generic.List<double> starts = new System.Collections.Generic.List<double>(), lengths = new System.Collections.Generic.List<double>(), ibis = new System.Collections.Generic.List<double>();
+                if (s.Length / (samples / fc) >= mfr)
+                {
+                    nonsilent[k] = 1;
+                    for (int first = 0, last = 0; first < s.Length; first = last + 1)
+                    {
+                        last = first;
+                        while (last + 1 < s.Length && s[last + 1] - s[last] <= max_isi_samples) last++;
+                        if (last - first + 1 < min_nr_spikes) continue;
+                        if (starts.Count > 0) ibis.Add((s[first] - starts.Last() - lengths.Last()) / fc * 1000);
+                        starts.Add(s[first]);
+                        lengths.Add(s[last] - s[first]);
+                        durations.Add((s[last] - s[first]) / fc * 1000);
+                    }
+                }
+                foreach (double interval in ibis)
+                    if (interval < max_ibi) cumulative_ibi[(int)(interval / ibi_bin)]++;
+                // A zero start closes each list, as Manage_electrode_burstCHART and button4 expect.
+                bursts_times[k] = starts.Concat(new[] { 0.0 }).ToArray();
+                bursts_durations[k] = lengths.Concat(new[] { 0.0 }).ToArray();
+                electrodes_ibi[k] = ibis.ToArray();
+            }
+
+            int nr_bins = (int)((durations.Count > 0 ? durations.Max() : 0) / BD_bin) + 1;
+            double[] durations_hist = new double[nr_bins];
+            foreach (double duration in durations) durations_hist[(int)(duration / BD_bin)]++;
+            Manage_bursts_histCHART(bursts, Enumerable.Range(0, nr_bins).Select(i => BD_bin * i + BD_bin / 2).ToArray(), durations_hist, 0, BD_bin * nr_bins);
+            Manage_ibi_histCHART(ibi, Enumerable.Range(0, cumulative_ibi.Length).Select(i => ibi_bin * i + ibi_bin / 2).ToArray(), cumulative_ibi, 0, max_ibi);
+        }
+
+        /// <summary>
+        /// Draws the grid and the bursts of the first active electrode, and offers the electrode
+        /// choice and the export.
+        /// </summary>
+        private void backgroundWorker2_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            Upprogressbar_marquee(progressBar1, false);
+            progressBar1.Visible = false;
+            if (e.Cancelled || e.Error != null) return;
+            visualize_selection();
+            textBox24.Visible = button9.Visible = button4.Visible = true;
+            int first = Array.IndexOf(nonsilent, 1);
+            if (first >= 0)
+                Manage_electrode_burstCHART(chart_isi, bursts_times[first], bursts_durations[first], electrodes_bursts[first], 0, samples / fc);
+        }
+
+        /// <summary>
+        /// Draws the bursts of the electrode picked on the grid or typed in textBox24: its name on
+        /// the 60-electrode grid, "row,col" for 4095 electrodes, else its place from 1.
+        /// </summary>
+        private void button9_Click(object sender, EventArgs e)
+        {
+            int k;
+            try
+            {
+                string[] row_col = textBox24.Text.Split(',');
+                k = nr_channels == 60 ? inverse_mea_electrodes[int.Parse(textBox24.Text)]
+                    : nr_channels == 4095 ? (int.Parse(row_col[0]) - 1) * 64 + int.Parse(row_col[1]) - 1 : int.Parse(textBox24.Text) - 1;
+                Manage_electrode_burstCHART(chart_isi, bursts_times[k], bursts_durations[k], electrodes_bursts[k], 0, samples / fc);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException)
+            {
+                System.Windows.Forms.MessageBox.Show("choose an electrode on the map, or type it", "Electrode selection error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+            }
         }
 
         /// <summary>

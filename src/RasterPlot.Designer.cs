@@ -70,6 +70,7 @@ namespace ToolConnect
             this.toolStripMenuRaster.CheckOnClick = true;
             this.toolStripMenuRaster.Text = "Raster Plot";
             this.bursAnalysisToolStripMenuItem.Text = "Burst Analysis";
+            this.bursAnalysisToolStripMenuItem.Click += new EventHandler(this.bursAnalysisToolStripMenuItem_Click);
             this.splitPhasesToolStripMenuItem.Text = "Split Phases";
             this.splitPhasesToolStripMenuItem.Click += new EventHandler(this.splitPhasesToolStripMenuItem_Click);
             this.optionsToolStripMenuItem.Text = "Options";
@@ -191,19 +192,22 @@ namespace ToolConnect
             Place(this.label19, this.textBox19, "IBI histogram bin (ms)", "5", 20, 240, false);
             Place(this.label21, this.textBox20, "Burst duration bin (ms)", "5", 20, 270, false);
             Place(this.label22, this.textBox21, "MFR threshold (spikes/s)", "0.1", 20, 300, false);
-            Place(this.label5, this.textBox24, "(#electrode)", "", 20, 400, false);
+            Place(this.label5, this.textBox24, "(#electrode)", "", 20, 370, false);
             this.textBox24.TextChanged += new EventHandler(this.textBox24_TextChanged);
             this.button8.Location = new Point(20, 335);
-            this.button9.Location = new Point(20, 430);
-            this.button4.Location = new Point(20, 470);
-            foreach (Button button in new[] { this.button8, this.button9, this.button4 }) {
-                button.Size = new Size(330, 30);
-                button.Visible = false;
-            }
+            this.button8.Size = new Size(330, 30);
             this.button8.Text = "BURST ANALYSIS";
+            this.button8.Click += new EventHandler(this.button8_Click);
+            this.button9.Location = new Point(20, 400);
             this.button9.Text = "SHOW";
+            this.button9.Click += new EventHandler(this.button9_Click);
+            this.button4.Location = new Point(190, 400);
             this.button4.Text = "EXPORT";
-            this.label31.Location = new Point(20, 505);
+            this.button4.Click += new EventHandler(this.button4_Click);
+            foreach (Button button in new[] { this.button8, this.button9, this.button4 })
+                button.Visible = false;
+            this.button9.Size = this.button4.Size = new Size(160, 30);
+            this.label31.Location = new Point(20, 435);
             this.label31.Text = "Exported";
             this.Controls.Add(this.label31);
             // 
@@ -230,6 +234,9 @@ namespace ToolConnect
             // 
             this.backgroundWorker1.DoWork += new DoWorkEventHandler(this.backgroundWorker1_DoWork);
             this.backgroundWorker1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.backgroundWorker1_RunWorkCompleted);
+            this.backgroundWorker2.WorkerSupportsCancellation = true;
+            this.backgroundWorker2.DoWork += new DoWorkEventHandler(this.backgroundWorker2_DoWork);
+            this.backgroundWorker2.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.backgroundWorker2_RunWorkerCompleted);
             this.backgroundWorker3.DoWork += new DoWorkEventHandler(this.backgroundWorker3_DoWork);
             this.backgroundWorker3.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.backgroundWorker3_RunWorkerCompleted);
             // 
