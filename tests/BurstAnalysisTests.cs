@@ -13,12 +13,7 @@ namespace ToolConnect.Tests
         /// <summary>Dynamics Analysis on the folder, in burst mode, the burst analysis run.</summary>
         private static RasterPlot Analyse(string set, Action<RasterPlot> parameters = null)
         {
-            RasterPlot window = Ui.Open<RasterPlot>(Ui.Start(), "rasterPlotToolStripMenuItem");
-            Ui.OnDialog = dialog => {
-                ((FolderBrowserDialog)Ui.Get(dialog, "owner")).SelectedPath = set;
-                Ui.Controls(dialog).OfType<Button>().First(b => b.Text == "OK").PerformClick();
-            };
-            Ui.Get<ToolStripMenuItem>(window, "openToolStripMenuItem1").PerformClick();
+            RasterPlot window = RasterPlotTests.Open(set);
             Ui.Get<ToolStripMenuItem>(window, "bursAnalysisToolStripMenuItem").PerformClick();
             Assert.True(Ui.Get<Button>(window, "button8").Visible);
             parameters?.Invoke(window);

@@ -23,7 +23,7 @@ namespace ToolConnect.Tests
         }
 
         /// <summary>Dynamics Analysis opened from the menu, Open Folder answered with the folder.</summary>
-        private static RasterPlot Open(string folder)
+        internal static RasterPlot Open(string folder)
         {
             RasterPlot window = Ui.Open<RasterPlot>(Ui.Start(), "rasterPlotToolStripMenuItem");
             Ui.OnDialog = dialog => {
