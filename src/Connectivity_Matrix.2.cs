@@ -659,9 +659,11 @@ namespace ToolConnect
                         }
                         else
                         {
-                            // Rejected JE cells become nonzTCM_max. Later, nonMAX drops them from
-                            // the range, the drawing skips them, and they are written out as 0.
-                            TCM[i] = nonzTCM_max;
+                            // Rejected JE cells become the matrix maximum, or limit1 when the
+                            // maximum is kept, so the marker stays above every kept cell. Later,
+                            // nonMAX drops them from the range, the drawing skips them, and they
+                            // are written out as 0.
+                            TCM[i] = Math.Max(nonzTCM_max, limit1);
                             r[i] = (int)(i / numchannels);
                             c[i] = (int)(i - r[i] * numchannels);
                             ov[i] = -1;

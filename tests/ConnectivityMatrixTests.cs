@@ -176,20 +176,23 @@ namespace ToolConnect.Tests
             double[] m = Enumerable.Range(0, 3600).Select(i => i % 61 == 0 ? 0 : i % 60 == 59 ? double.PositiveInfinity : 1 + random.NextDouble()).ToArray();
             File.WriteAllLines(file, Enumerable.Range(0, 60).Select(r => string.Concat(Enumerable.Range(0, 60).Select(c =>
                 (double.IsInfinity(m[r * 60 + c]) ? "Inf" : m[r * 60 + c].ToString("R", System.Globalization.CultureInfo.InvariantCulture)) + "\t"))));
-            Ui.Run(() => {
-                Form_main main = Ui.Start();
-                Connectivity_Matrix window = Open(main, file);
-                Ui.Get<TextBox>(window, "textBox11").Text = "60";
-                Ui.Get<TextBox>(window, "textBox12").Text = "1";
-                Ui.Compute(window);
-                Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
-                Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
-            });
-            // Inf stands for the largest finite value; kept are the nonzero cells below mean + SD.
+            // Inf stands for the largest finite value; kept are the nonzero cells below mean + n SD:
+            // with n = 5 that includes the largest.
             double[] finite = m.Select(v => double.IsInfinity(v) ? m.Where(x => !double.IsInfinity(x)).Max() : v).ToArray();
-            double mean = finite.Average(), limit = mean + Math.Sqrt(finite.Sum(v => (v - mean) * (v - mean)) / (finite.Length - 1));
-            double[] tcm = Doubles(Path.Combine(folder, "TCM_n=1.bin"));
-            Assert.Equal(Enumerable.Range(0, 3600).Where(i => finite[i] != 0 && finite[i] < limit), Enumerable.Range(0, 3600).Where(i => tcm[i] != 0));
+            double mean = finite.Average(), sd = Math.Sqrt(finite.Sum(v => (v - mean) * (v - mean)) / (finite.Length - 1));
+            foreach (int n in new[] { 1, 5 }) {
+                Ui.Run(() => {
+                    Form_main main = Ui.Start();
+                    Connectivity_Matrix window = Open(main, file);
+                    Ui.Get<TextBox>(window, "textBox11").Text = "60";
+                    Ui.Get<TextBox>(window, "textBox12").Text = n.ToString();
+                    Ui.Compute(window);
+                    Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+                    Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
+                });
+                double[] tcm = Doubles(Path.Combine(folder, "TCM_n=" + n + ".bin"));
+                Assert.Equal(Enumerable.Range(0, 3600).Where(i => finite[i] != 0 && finite[i] < mean + n * sd), Enumerable.Range(0, 3600).Where(i => tcm[i] != 0));
+            }
         }
     }
 }
