@@ -1062,20 +1062,9 @@ namespace ToolConnect
                 MessageBox.Show("you must run the analysis before", "No raster to save", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            saveFileDialog1.Filter = "JPeg Image|*.jpg|Bitmap Image|*.bmp|Gif Image|*.gif|Emf Image|*.Emf|Tiff Image|*.tiff|Png Image|*.png| Emf Plus Image|.EmfPlus";
+            saveFileDialog1.Filter = plot_Correlogram.picture_filter;
             if (saveFileDialog1.ShowDialog() == DialogResult.Cancel) return;
-            System.Drawing.Imaging.ImageFormat[] formats = { System.Drawing.Imaging.ImageFormat.Jpeg, System.Drawing.Imaging.ImageFormat.Bmp, System.Drawing.Imaging.ImageFormat.Gif,
-                System.Drawing.Imaging.ImageFormat.Emf, System.Drawing.Imaging.ImageFormat.Tiff, System.Drawing.Imaging.ImageFormat.Png, System.Drawing.Imaging.ImageFormat.Wmf };
-            Size size;
-            using (Graphics screen = chart1.CreateGraphics())
-                size = new Size((int)(chart1.Width * resolution / screen.DpiX), (int)(chart1.Height * resolution / screen.DpiY));
-            using (Bitmap bitmap = new Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb))
-            {
-                bitmap.SetResolution(resolution, resolution);
-                using (Graphics gfx = Graphics.FromImage(bitmap))
-                    chart1.Printing.PrintPaint(gfx, new Rectangle(Point.Empty, size));
-                bitmap.Save(saveFileDialog1.FileName, formats[saveFileDialog1.FilterIndex - 1]);
-            }
+            plot_Correlogram.save_chart(chart1, resolution, saveFileDialog1.FileName, saveFileDialog1.FilterIndex);
         }
 
         private void autoToolStripMenuItem_Click(object sender, EventArgs e)

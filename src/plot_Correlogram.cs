@@ -878,65 +878,64 @@ namespace ToolConnect
             ptToolStripMenuItem5.Checked = true;
         }
 
+        /// <summary>The picture formats of the Save dialogs, in the order of formats below.</summary>
+        internal const string picture_filter = "JPeg Image|*.jpg|Bitmap Image|*.bmp|Gif Image|*.gif|Emf Image|*.Emf|Tiff Image|*.tiff|Png Image|*.png| Emf Plus Image|.EmfPlus";
+
         /// <summary>
-        /// Export needs a drawn chart, which means flag is 1. The bitmap is made at resolution dpi,
-        /// so a 1500 px chart on a 96 dpi screen at 300 dpi becomes 4687 px wide. Line widths are
-        /// scaled the same way for the print, so 2 becomes 6, and they are restored afterwards.
+        /// Draws the chart into a picture file at resolution dpi and returns the picture's size,
+        /// so a 1500 px chart on a 96 dpi screen at 300 dpi becomes 4687 px wide. filter_index is
+        /// the Save dialog's FilterIndex, 1-based in the order of picture_filter; any other value
+        /// gives a bitmap. Line widths are scaled the same way for the print, so 2 becomes 6, and
+        /// they are restored afterwards.
+        /// </summary>
+        internal static Size save_chart(System.Windows.Forms.DataVisualization.Charting.Chart chart, int resolution, string path, int filter_index)
+        {
+            System.Drawing.Imaging.ImageFormat[] formats = { System.Drawing.Imaging.ImageFormat.Jpeg, System.Drawing.Imaging.ImageFormat.Bmp,
+                System.Drawing.Imaging.ImageFormat.Gif, System.Drawing.Imaging.ImageFormat.Emf, System.Drawing.Imaging.ImageFormat.Tiff,
+                System.Drawing.Imaging.ImageFormat.Png, System.Drawing.Imaging.ImageFormat.Wmf };
+            using (Graphics newgraph = chart.CreateGraphics())
+            {
+                Size size = new Size((int)(chart.Width * resolution / newgraph.DpiX), (int)(chart.Height * resolution / newgraph.DpiY));
+                int[] widths = new int[chart.Series.Count];
+                for (int k = 0; k < chart.Series.Count; k++)
+                {
+                    widths[k] = chart.Series[k].BorderWidth;
+                    chart.Series[k].BorderWidth = (int)(chart.Series[k].BorderWidth / newgraph.DpiX * resolution);
+                }
+                using (Bitmap bitmap = new Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb))
+                {
+                    bitmap.SetResolution(resolution, resolution);
+                    using (Graphics gfx = Graphics.FromImage(bitmap))
+                    {
+                        gfx.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                        gfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
+                        chart.Printing.PrintPaint(gfx, new Rectangle(Point.Empty, size));
+                    }
+                    bitmap.Save(path, filter_index >= 1 && filter_index <= formats.Length ? formats[filter_index - 1] : System.Drawing.Imaging.ImageFormat.Bmp);
+                }
+                for (int k = 0; k < chart.Series.Count; k++)
+                {
+                    chart.Series[k].BorderWidth = widths[k];
+                }
+                return size;
+            }
+        }
+
+        /// <summary>
+        /// Export needs a drawn chart, which means flag is 1. wid and heig keep the size of the
+        /// picture.
         /// </summary>
         private void saveToolStripMenuItem1_Click(object sender, EventArgs e)
         {
             if (flag == 1)
             {
-                System.Drawing.Imaging.ImageFormat format = System.Drawing.Imaging.ImageFormat.Bmp;
-                saveFileDialog1.Filter = "JPeg Image|*.jpg|Bitmap Image|*.bmp|Gif Image|*.gif|Emf Image|*.Emf|Tiff Image|*.tiff|Png Image|*.png| Emf Plus Image|.EmfPlus";
+                saveFileDialog1.Filter = picture_filter;
                 DialogResult result = saveFileDialog1.ShowDialog();
-                // FilterIndex is 1-based and follows the order of the filter string.
-                switch (saveFileDialog1.FilterIndex)
-                {
-                    case 1: format = System.Drawing.Imaging.ImageFormat.Jpeg;
-                        break;
-                    case 2: format = System.Drawing.Imaging.ImageFormat.Bmp;
-                        break;
-                    case 3: format = System.Drawing.Imaging.ImageFormat.Gif;
-                        break;
-                    case 4:
-                        format = System.Drawing.Imaging.ImageFormat.Emf;
-                        break;
-                    case 5: format = System.Drawing.Imaging.ImageFormat.Tiff;
-                        break;
-                    case 6: format = System.Drawing.Imaging.ImageFormat.Png;
-                        break;
-                    case 7: format = System.Drawing.Imaging.ImageFormat.Wmf;
-                        break;
-                    default: break;
-                }
                 if (result.ToString() != "Cancel")
                 {
-                    using (Graphics newgraph = chart1.CreateGraphics())
-                    {
-                        wid = (int)(chart1.Width * resolution / newgraph.DpiX);
-                        heig = (int)(chart1.Height * resolution / newgraph.DpiY);
-                        int[] widths = new int[chart1.Series.Count];
-                        for (int k = 0; k < chart1.Series.Count; k++)
-                        {
-                            widths[k] = chart1.Series[k].BorderWidth;
-                            chart1.Series[k].BorderWidth = (int)(chart1.Series[k].BorderWidth / newgraph.DpiX * resolution);
-                        }
-                        Bitmap bitmap = new Bitmap(wid, heig, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
-                        bitmap.SetResolution(resolution, resolution);
-                        using (Graphics gfx = Graphics.FromImage(bitmap))
-                        {
-                            gfx.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-                            gfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
-                            chart1.Printing.PrintPaint(gfx, new Rectangle(0, 0, wid, heig));
-                        }
-                        string path = saveFileDialog1.FileName;
-                        bitmap.Save(path, format);
-                        for (int k = 0; k < chart1.Series.Count; k++)
-                        {
-                            chart1.Series[k].BorderWidth = widths[k];
-                        }
-                    }
+                    Size size = save_chart(chart1, resolution, saveFileDialog1.FileName, saveFileDialog1.FilterIndex);
+                    wid = size.Width;
+                    heig = size.Height;
                 }
                 else return;
             }
