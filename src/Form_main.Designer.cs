@@ -96,6 +96,7 @@ namespace ToolConnect
             this.rasterPlotToolStripMenuItem,
             this.infoToolStripMenuItem,
             this.toolStripMenuItem5});
+            this.menuStrip1.AllowMerge = false;
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
             this.menuStrip1.MdiWindowListItem = this.openWindowToolStripMenuItem;
             this.menuStrip1.Name = "menuStrip1";
@@ -459,6 +460,7 @@ namespace ToolConnect
             this.Controls.Add(this.menuStrip1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Fixed3D;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.MainMenuStrip = this.menuStrip1;
             this.Name = "Form_main";
             this.Text = "SpiCoDyn complete";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
@@ -807,7 +809,7 @@ namespace ToolConnect
                             button[pos_y] = new System.Windows.Forms.CheckBox();
                             button[pos_y].Location = new System.Drawing.Point((pos_x) * (20) + (int)Math.Round((check_array.Size.Width - 160) / 2.0), position_x);
                             button[pos_y].Size = new System.Drawing.Size(4, 4);
-                            if (child_folder[59].Contains("87") || child_folder[49].Contains("75")) button[pos_y].Name = (j + 1).ToString() + (i+1).ToString();
+                            if (System.IO.Path.GetFileName(child_folder[59]).Contains("87") || System.IO.Path.GetFileName(child_folder[49]).Contains("75")) button[pos_y].Name = (j + 1).ToString() + (i+1).ToString();
                             else button[pos_y].Name = (pos_y + 1).ToString();
                             button[pos_y].Appearance = System.Windows.Forms.Appearance.Button;
                             button[pos_y].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
@@ -1405,7 +1407,7 @@ namespace ToolConnect
                         foreach (System.Windows.Forms.CheckBox control in check_array.Controls.OfType<System.Windows.Forms.CheckBox>()) {
                             if (control.Checked) {
                                 int value = Int32.Parse(control.Name) - 1;
-                                if (child_length_save == 60 && (child_folder[59].Contains("87") && child_folder[49].Contains("74"))) {
+                                if (child_length_save == 60 && (System.IO.Path.GetFileName(child_folder[59]).Contains("87") && System.IO.Path.GetFileName(child_folder[49]).Contains("74"))) {
                                     LibraryRalmetec.add_on_function aaa = new LibraryRalmetec.add_on_function();
                                     value = aaa.find(path_electrodes, value + 1);
                                 }
@@ -1529,7 +1531,7 @@ namespace ToolConnect
         private void delete_all()
         {
             if (experiments2 != null) {
-                for (int i = 0; i < number_experiments; i++) {
+                for (int i = 0; i < experiments2.Length; i++) {
                     string t1 = experiments2[i];
                     string block = sorted(System.IO.Directory.GetDirectories(t1))[0];
                     string[] directories_paths1 = System.IO.Directory.GetDirectories(block);

@@ -111,5 +111,47 @@ namespace ToolConnect.Tests
                 Assert.Empty(Grid(main));
             });
         }
+
+        [Fact]
+        public void Numbered_file_names_keep_their_numbers_whatever_the_path_holds()
+        {
+            string root = SpikeData.NewRoot();
+            string parent = Path.Combine(root, "run87");
+            SpikeData.Write(Path.Combine(parent, "exp1", "block1", "set1"), SpikeData.Few(Enumerable.Range(1, 60)), 1000, true, "el_");
+            Ui.Run(() => {
+                Ui.OnDialog = Confirm;
+                Form_main main = Ui.Start();
+                main.textBox6.Text = parent;
+                Assert.Equal(Enumerable.Range(1, 60).Select(i => i.ToString()), Grid(main).Select(b => b.Name).OrderBy(int.Parse));
+                Grid(main).Single(b => b.Name == "2").Checked = true;
+                Grid(main).Single(b => b.Name == "3").Checked = true;
+                SelectionCompleted(main);
+                Assert.Equal(2, Directory.GetFiles(main.textBox2.Text).Length);
+            });
+        }
+
+        [Fact]
+        public void New_selection_after_a_folder_with_more_experiments_clears_the_last_results()
+        {
+            string root = SpikeData.NewRoot();
+            SpikeData.Write(Path.Combine(root, "one", "exp1", "block1", "set1"), SpikeData.Few(new[] { 1, 2, 3, 4 }), 1000, true);
+            foreach (string experiment in new[] { "exp1", "exp2" })
+                SpikeData.Write(Path.Combine(root, "two", experiment, "block1", "set1"), SpikeData.Few(new[] { 1, 2, 3, 4 }), 1000, true);
+            Ui.Run(() => {
+                Ui.OnDialog = Confirm;
+                Form_main main = Ui.Start();
+                main.textBox6.Text = Path.Combine(root, "one");
+                Grid(main).Single(b => b.Name == "1").Checked = true;
+                Grid(main).Single(b => b.Name == "2").Checked = true;
+                SelectionCompleted(main);
+                string results = main.textBox2.Text;
+                Assert.Equal(2, Directory.GetFiles(results).Length);
+
+                main.textBox6.Text = Path.Combine(root, "two");
+                Assert.Equal(2, main.number_experiments);
+                Ui.Get<ContextMenuStrip>(main, "contextMenuStrip1").Items[3].PerformClick();
+                Assert.Empty(Directory.GetFiles(results));
+            });
+        }
     }
 }
