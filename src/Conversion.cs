@@ -338,7 +338,12 @@ namespace ToolConnect
                                                     sparse = (MLSparse)matreader.Data.First();
 
                                                 val = sparse.IR;
-                                                bw.Write((int)(val[0] + 1 + (int)(samples_fin - samples)));
+                                                // An all-zero column is stored with nzmax 1 and
+                                                // no row index: the channel has no spike.
+                                                if (val.Length == 0)
+                                                    dimensions[poz-1] = dimensions[poz-1] - 1;
+                                                else
+                                                    bw.Write((int)(val[0] + 1 + (int)(samples_fin - samples)));
                                             });
                                             // Lancio il thread 
                                             read.Start();

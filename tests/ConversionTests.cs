@@ -93,7 +93,8 @@ namespace ToolConnect.Tests
                     for (int j2 = 1; j2 <= 64; j2++) {
                         if (j == 1 && j2 == 1) continue;
                         int[] rows = j == 1 && j2 == 2 ? new[] { 3, 40 } : j == 10 && j2 == 10 ? new[] { 77 } : j == 64 && j2 == 64 ? new[] { 0, 999 } : new int[0];
-                        WriteSparse(mat, "Ch" + j.ToString("00") + "_" + j2.ToString("00"), 1000, rows);
+                        // A silent channel as MATLAB stores it: nzmax 1, no row index.
+                        WriteSparse(mat, "Ch" + j.ToString("00") + "_" + j2.ToString("00"), 1000, rows, j == 20 && j2 == 20 ? 1 : rows.Length);
                     }
                 WriteScalar(mat, "fs", 10000);
                 WriteScalar(mat, "x", 0);
@@ -107,6 +108,7 @@ namespace ToolConnect.Tests
                 Assert.Equal(new[] { 1000, 1, 78, 0 }, SpikeData.Read(Path.Combine(set, "Ch_1010.bin")));
                 Assert.Equal(new[] { 1000, 2, 1, 1000, 0 }, SpikeData.Read(Path.Combine(set, "Ch_6464.bin")));
                 Assert.Equal(new[] { 1000, 0, 0 }, SpikeData.Read(Path.Combine(set, "Ch_3030.bin")));
+                Assert.Equal(new[] { 1000, 0, 0 }, SpikeData.Read(Path.Combine(set, "Ch_2020.bin")));
                 Assert.Equal(1, main.correct_folder_selected);
             });
         }
@@ -130,10 +132,10 @@ namespace ToolConnect.Tests
 
         private static byte[] Ints(params int[] values) { return Bytes(w => { foreach (int v in values) w.Write(v); }); }
 
-        private static void WriteSparse(BinaryWriter mat, string name, int m, int[] rows)
+        private static void WriteSparse(BinaryWriter mat, string name, int m, int[] rows, int nzmax)
         {
             Tag(mat, 14, Bytes(w => {
-                Tag(w, 6, Ints(5, rows.Length));
+                Tag(w, 6, Ints(5, nzmax));
                 Tag(w, 5, Ints(m, 1));
                 Tag(w, 1, Encoding.ASCII.GetBytes(name));
                 Tag(w, 5, Ints(rows));
