@@ -546,9 +546,12 @@ namespace ToolConnect
                             reader.ReadLine();
                             num_spk_otherfile = Int32.Parse(reader.ReadLine());
                             spkout.Write(n_samples);
+                            // The jittered trains are kept and written sorted, as the format asks.
+                            int[][] jittered = new int[num_surr][];
                             for (int hjin = 0; hjin < num_surr; hjin++)
                             {
                                 spk_surr[hjin].Write(num_spk_otherfile);
+                                jittered[hjin] = new int[num_spk_otherfile];
                             }
                             spkout.Write(num_spk_otherfile);
                             int spk_place;
@@ -563,11 +566,11 @@ namespace ToolConnect
                                 // 800..1199, while a spike at 150 is copied unchanged.
                                 if (spk_place - width_checked > 0 && spk_place + width_checked < n_samples)
                                     for (int sj = 0; sj < num_surr; sj++)
-                                        spk_surr[sj].Write(rnd.Next(spk_place - width_checked, spk_place + width_checked));
+                                        jittered[sj][kij] = rnd.Next(spk_place - width_checked, spk_place + width_checked);
                                 else
                                 {
                                     for (int sj = 0; sj < num_surr; sj++)
-                                        spk_surr[sj].Write(spk_place);
+                                        jittered[sj][kij] = spk_place;
                                 }
 
                             }
@@ -575,6 +578,9 @@ namespace ToolConnect
                             // electrode opens its own files in the same slots.
                             for (int sj = 0; sj < num_surr; sj++)
                             {
+                                Array.Sort(jittered[sj]);
+                                foreach (int spike in jittered[sj])
+                                    spk_surr[sj].Write(spike);
                                 spk_surr[sj].Dispose();
                                 fd_surr[sj].Close();
                             }
@@ -646,9 +652,12 @@ namespace ToolConnect
                             // binary header layout.
                             reader.ReadInt32();
                             num_spk_otherfile = reader.ReadInt32();
+                            // The jittered trains are kept and written sorted, as the format asks.
+                            int[][] jittered = new int[num_surr][];
                             for (int hjin = 0; hjin < num_surr; hjin++)
                             {
                                 spk_surr[hjin].Write(num_spk_otherfile);
+                                jittered[hjin] = new int[num_spk_otherfile];
                             }
                             int spk_place;
                             for (int kij = 0; kij < num_spk_otherfile; kij++)
@@ -657,16 +666,19 @@ namespace ToolConnect
                                 spk_place = reader.ReadInt32();
                                 if (spk_place - width_checked > 0 && spk_place + width_checked < n_samples)
                                     for (int sj = 0; sj < num_surr; sj++)
-                                        spk_surr[sj].Write(rnd.Next(spk_place - width_checked, spk_place + width_checked));
+                                        jittered[sj][kij] = rnd.Next(spk_place - width_checked, spk_place + width_checked);
                                 else
                                 {
                                     for (int sj = 0; sj < num_surr; sj++)
-                                        spk_surr[sj].Write(spk_place);
+                                        jittered[sj][kij] = spk_place;
                                 }
 
                             }
                             for (int sj = 0; sj < num_surr; sj++)
                             {
+                                Array.Sort(jittered[sj]);
+                                foreach (int spike in jittered[sj])
+                                    spk_surr[sj].Write(spike);
                                 spk_surr[sj].Dispose();
                                 fd_surr[sj].Close();
                             }
@@ -1045,6 +1057,9 @@ namespace ToolConnect
             string dirpass = address + "/NormCorr_TD_" + mfr + "-" + bin + "-" + window + "msec" +
                                 "/NormCorr" + address_name;
             Directory.CreateDirectory(dirpass);
+            // The correlogram files are appended to pair by pair: a new run starts them afresh.
+            foreach (string old_file in Directory.GetFiles(dirpass, "r*.txt"))
+                File.Delete(old_file);
             double[] cross = new double[nch * nch];
             int[] sist = new int[nch * nch];
             int W = L;
@@ -1359,6 +1374,9 @@ namespace ToolConnect
             string dirpass = address + "/NormCorr_TD_" + mfr + "-" + bin + "-" + window + "msec" +
                                 "/NormCorr" + address_name;
             Directory.CreateDirectory(dirpass);
+            // The correlogram files are appended to pair by pair: a new run starts them afresh.
+            foreach (string old_file in Directory.GetFiles(dirpass, "r*.txt"))
+                File.Delete(old_file);
             double[] cross = new double[nch * nch];
             int[] sist = new int[nch * nch];
             int W = L;
@@ -1648,6 +1666,9 @@ namespace ToolConnect
             string dirpass = address + "/NormCorr_TD_" + mfr + "-" + bin + "-" + window + "msec" +
                                 "/NormCorr" + address_name;
             Directory.CreateDirectory(dirpass);
+            // The correlogram files are appended to pair by pair: a new run starts them afresh.
+            foreach (string old_file in Directory.GetFiles(dirpass, "r*.txt"))
+                File.Delete(old_file);
             double[] cross = new double[nch * nch];
             int[] sist = new int[nch * nch];
             int W = L;

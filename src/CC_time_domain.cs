@@ -516,9 +516,12 @@ namespace ToolConnect
                             string line1 = reader.ReadLine();
                             num_of_spikes = Int32.Parse(reader.ReadLine());
                             Win_new.Write(nsamples);
+                            // The jittered trains are kept and written sorted, as the format asks.
+                            int[][] jittered = new int[num_surr][];
                             for (int j = 0; j < num_surr; j++)
                             {
                                 W[j].Write(num_of_spikes);
+                                jittered[j] = new int[num_of_spikes];
                             }
                             Win_new.Write(num_of_spikes);
                             for (int j = 0; j < num_of_spikes; j++)
@@ -534,19 +537,22 @@ namespace ToolConnect
                                     {
                                         // Random.Next excludes its upper bound. With ev 5000 and
                                         // width 200 the new time is in 4800..5199.
-                                        W[k].Write(rand.Next(ev - window_surr, ev + window_surr));
+                                        jittered[k][j] = rand.Next(ev - window_surr, ev + window_surr);
                                     }
                                 }
                                 else
                                 {
                                     for (int k = 0; k < num_surr; k++)
                                     {
-                                        W[k].Write(ev);
+                                        jittered[k][j] = ev;
                                     }
                                 }
                             }
                             for (int j = 0; j < num_surr; j++)
                             {
+                                Array.Sort(jittered[j]);
+                                foreach (int spike in jittered[j])
+                                    W[j].Write(spike);
                                 W[j].Dispose();
                                 OutFile[j].Close();
                             }
@@ -601,9 +607,12 @@ namespace ToolConnect
                             BinaryReader reader_bin = new BinaryReader(input);
                             int readtotdatapoints = reader_bin.ReadInt32();
                             num_of_spikes = reader_bin.ReadInt32();
+                            // The jittered trains are kept and written sorted, as the format asks.
+                            int[][] jittered = new int[num_surr][];
                             for (int j = 0; j < num_surr; j++)
                             {
                                 W[j].Write(num_of_spikes);
+                                jittered[j] = new int[num_of_spikes];
                             }
                             for (int j = 0; j < num_of_spikes; j++)
                             {
@@ -612,19 +621,22 @@ namespace ToolConnect
                                 {
                                     for (int k = 0; k < num_surr; k++)
                                     {
-                                        W[k].Write(rand.Next(ev - window_surr, ev + window_surr));
+                                        jittered[k][j] = rand.Next(ev - window_surr, ev + window_surr);
                                     }
                                 }
                                 else
                                 {
                                     for (int k = 0; k < num_surr; k++)
                                     {
-                                        W[k].Write(ev);
+                                        jittered[k][j] = ev;
                                     }
                                 }
                             }
                             for (int j = 0; j < num_surr; j++)
                             {
+                                Array.Sort(jittered[j]);
+                                foreach (int spike in jittered[j])
+                                    W[j].Write(spike);
                                 W[j].Dispose();
                                 OutFile[j].Close();
                             }
@@ -963,6 +975,9 @@ namespace ToolConnect
             // float values are formatted with the thread's en-US culture.
             var params_to_save = address + "/FCCH_TD_" + MFR + "-" + (bin) + "-" + WINDOW + "msec" + "/NormCorr" + setname;
             Directory.CreateDirectory(params_to_save);
+            // The correlogram files are appended to pair by pair: a new run starts them afresh.
+            foreach (string old_file in Directory.GetFiles(params_to_save, "r*.txt"))
+                File.Delete(old_file);
             double X = 0; double z2 = 0;
             double[] vectordt2 = new double[n * n];
             int[] vectordt_int = new int[n * n];
@@ -1117,8 +1132,8 @@ namespace ToolConnect
                         if (checkBox1.Checked == true)
                         {
                             // One file per electrode p, named by its id. Each pair appends a
-                            // block: the id of l, then the 2L+1 values. FileMode.Append keeps
-                            // blocks from earlier runs.
+                            // block: the id of l, then the 2L+1 values. The run cleared the
+                            // blocks of earlier runs.
                             FileStream outputtimeseriesofguanciale = new FileStream(params_to_save + "/r" + setname + '_' + auto_id[p] + ".txt", FileMode.Append);
                             StreamWriter writer = new StreamWriter(outputtimeseriesofguanciale);
                             writer.Write(auto_id[l]);
@@ -1297,6 +1312,9 @@ namespace ToolConnect
             shift_in_peak_vec_elec[0] = 0;
             var params_to_save = address + "/FCCH_TD_" + MFR + "-" + (bin) + "-" + WINDOW + "msec" + "/NormCorr" + setname;
             Directory.CreateDirectory(params_to_save);
+            // The correlogram files are appended to pair by pair: a new run starts them afresh.
+            foreach (string old_file in Directory.GetFiles(params_to_save, "r*.txt"))
+                File.Delete(old_file);
             double X = 0; double z2 = 0;
             double[] vectordt2 = new double[n * n];
             int[] vectordt_int = new int[n * n];
@@ -1718,6 +1736,9 @@ namespace ToolConnect
             shift_in_peak_vec_elec[0] = 0;
             var params_to_save = address + "/FCCH_TD_" + MFR + "-" + (bin) + "-" + WINDOW + "msec" + "/NormCorr" + setname;
             Directory.CreateDirectory(params_to_save);
+            // The correlogram files are appended to pair by pair: a new run starts them afresh.
+            foreach (string old_file in Directory.GetFiles(params_to_save, "r*.txt"))
+                File.Delete(old_file);
             double X = 0; double z2 = 0;
             double[] vectordt2 = new double[n * n];
             int[] vectordt_int = new int[n * n];

@@ -40,15 +40,19 @@ namespace ToolConnect.Tests
 
         private static string Set(string results) { return Path.Combine(results, "exp1", "block1", "set1"); }
 
-        private static Form Run<T>(string results, string menu, Action<Form> setUp) where T : Form
+        /// <summary>Opens the window, sets it up and computes; each further run reopens it with the same parameters.</summary>
+        private static Form Run<T>(string results, string menu, Action<Form> setUp, int runs = 1) where T : Form
         {
             Form window = null;
             Form_main main = Ui.StartWithResults(results, "set1");
-            window = Ui.Open<T>(main, menu);
-            Ui.Get<TextBox>(window, "textBox4").Text = "10";
-            setUp(window);
-            Ui.Compute(window);
-            Assert.True(Ui.Get<Button>(window, "button2").Visible);
+            for (int run = 0; run < runs; run++) {
+                window?.Close();
+                window = Ui.Open<T>(main, menu);
+                Ui.Get<TextBox>(window, "textBox4").Text = "10";
+                setUp(window);
+                Ui.Compute(window);
+                Assert.True(Ui.Get<Button>(window, "button2").Visible);
+            }
             return window;
         }
 
@@ -56,7 +60,7 @@ namespace ToolConnect.Tests
         public void Classic_CC_links_the_lagged_trains_with_their_delay()
         {
             string results = MakeResults(true);
-            Ui.Run(() => Run<CC_classic>(results, "crossCorrelationClassicToolStripMenuItem", w => Ui.Get<CheckBox>(w, "checkBox1").Checked = true));
+            Ui.Run(() => Run<CC_classic>(results, "crossCorrelationClassicToolStripMenuItem", w => Ui.Get<CheckBox>(w, "checkBox1").Checked = true, 2));
             string folder = Path.Combine(Set(results), "NormCorr_TD_0.1-0.1-10msec", "NormCorrset1");
             double[,] cc = Matrix(Path.Combine(folder, "CC_Symmetric.txt"));
             Assert.Equal(1.0, cc[0, 1], 6);
@@ -82,7 +86,7 @@ namespace ToolConnect.Tests
         public void Filtered_CC_links_the_lagged_trains_with_their_delay()
         {
             string results = MakeResults(false);
-            Ui.Run(() => Run<CC_time_domain>(results, "cCTimeDomainToolStripMenuItem", w => { }));
+            Ui.Run(() => Run<CC_time_domain>(results, "cCTimeDomainToolStripMenuItem", w => Ui.Get<CheckBox>(w, "checkBox1").Checked = true, 2));
             string folder = Path.Combine(Set(results), "FCCH_TD_0.1-0.1-10msec", "NormCorrset1");
             double[,] cc = Matrix(Path.Combine(folder, "CC_Symmetric.txt"));
             Assert.True(cc[0, 1] > 0.5);
@@ -93,6 +97,7 @@ namespace ToolConnect.Tests
             // The delay is walked back from the peak (lag -50) to the onset of its rise.
             Assert.Equal(-51, delay[0 * 4 + 1]);
             Assert.Equal(51, delay[1 * 4 + 0]);
+            Assert.Equal(2 * 202, File.ReadAllLines(Path.Combine(folder, "rset1_11.txt")).Length);
         }
 
         [Fact]
@@ -122,6 +127,7 @@ namespace ToolConnect.Tests
                 Action<Form> shuffle = w => {
                     Ui.Get<CheckBox>(w, "checkBox3").Checked = true;
                     Ui.Get<TextBox>(w, "textBox1").Text = "3";
+                    Ui.Get<TextBox>(w, "textBox3").Text = "150";
                 };
                 if (classic)
                     Run<CC_classic>(results, "crossCorrelationClassicToolStripMenuItem", shuffle);
@@ -135,6 +141,12 @@ namespace ToolConnect.Tests
             Assert.Equal(1.0, threshed[0, 1], 1);
             string surrogates = Path.Combine(results, "Exp_surr");
             Assert.Equal(3, Directory.GetDirectories(Directory.GetDirectories(Directory.GetDirectories(surrogates)[0])[0]).Length);
+            string[] trains = Directory.GetFiles(surrogates, "spikes_*.bin", SearchOption.AllDirectories);
+            Assert.Equal(3 * 4, trains.Length);
+            foreach (string surrogate in trains) {
+                int[] train = SpikeData.Read(surrogate).Skip(2).ToArray();
+                Assert.Equal(train.OrderBy(t => t), train);
+            }
         }
     }
 }
