@@ -16,6 +16,17 @@ namespace ToolConnect
 {
     public partial class Connectivity_Matrix : Form
     {
+        /// <summary>
+        /// The 1-based place on the ind2sub grid of a 0-based channel. The 60 channels fill the
+        /// 8x8 grid in column order without its four corners, as the map draws them.
+        /// </summary>
+        private int grid_index(int channel)
+        {
+            if (numchannels != 60)
+                return channel + 1;
+            return channel + 2 + (channel >= 6 ? 1 : 0) + (channel >= 54 ? 1 : 0);
+        }
+
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
             upCheck(checkBox2, false);
@@ -98,11 +109,6 @@ namespace ToolConnect
             // is written to Distance.bin at the end, and cells that were never set are written as
             // 0.
             double[] distance = new double[numchannels * numchannels];
-            FileStream file2;
-            // Distance.bin is created (truncated) before any parsing. A read error further down
-            // returns without writing to it or closing it.
-            file2 = new FileStream(Directory.GetParent(address).ToString() + "\\Distance.bin", FileMode.Create);
-            BinaryWriter f2 = new BinaryWriter(file2);
 
             int w;
             double meregne1;
@@ -517,12 +523,12 @@ namespace ToolConnect
                             // r_inh is the row (w / numchannels) and c_inh the column (w %
                             // numchannels) of flat index w.
                             r_inh[w] = (int)(w / numchannels); c_inh[w] = (int)(w - r_inh[w] * numchannels);
-                            // ind2sub takes a 1-based channel number and returns its grid
-                            // coordinates, hence the +1.
-                            mat = k.ind2sub(ix, r_inh[w] + 1);
+                            // ind2sub takes the channel's 1-based place on the grid and returns
+                            // its grid coordinates.
+                            mat = k.ind2sub(ix, grid_index(r_inh[w]));
                             r1 = mat[0];
                             c1 = mat[1];
-                            mat = k.ind2sub(ix, c_inh[w] + 1);
+                            mat = k.ind2sub(ix, grid_index(c_inh[w]));
                             es = mat[0];
                             q = mat[1];
                             if (checkBox4.Checked == true)
@@ -563,10 +569,10 @@ namespace ToolConnect
                             // cells get -1, which nonminusone strips before drawing.
                             ov_inh[i] = i;
                             MPL = MPL + 1;
-                            mat = k.ind2sub(ix, r_inh[i] + 1);
+                            mat = k.ind2sub(ix, grid_index(r_inh[i]));
                             r1 = mat[0];
                             c1 = mat[1];
-                            mat = k.ind2sub(ix, c_inh[i] + 1);
+                            mat = k.ind2sub(ix, grid_index(c_inh[i]));
                             es = mat[0];
                             q = mat[1];
                             meregn = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * meregne1;
@@ -626,10 +632,10 @@ namespace ToolConnect
                     {
                         US = US + 1;
                         r[w] = (int)(w / numchannels); c[w] = (int)(w - r[w] * numchannels);
-                        mat = k.ind2sub(ix, r[w] + 1);
+                        mat = k.ind2sub(ix, grid_index(r[w]));
                         r1 = mat[0];
                         c1 = mat[1];
-                        mat = k.ind2sub(ix, c[w] + 1);
+                        mat = k.ind2sub(ix, grid_index(c[w]));
                         es = mat[0];
                         q = mat[1];
                         if (checkBox4.Checked == true)
@@ -698,10 +704,10 @@ namespace ToolConnect
                                     r[w] = (int)(w / numchannels);
                                     c[w] = (int)(w - r[w] * numchannels);
                                     ov[w] = w;
-                                    mat = k.ind2sub(ix, r[w] + 1);
+                                    mat = k.ind2sub(ix, grid_index(r[w]));
                                     r1 = mat[0];
                                     c1 = mat[1];
-                                    mat = k.ind2sub(ix, c[w] + 1);
+                                    mat = k.ind2sub(ix, grid_index(c[w]));
                                     es = mat[0];
                                     q = mat[1];
 
@@ -755,10 +761,10 @@ namespace ToolConnect
 
                         US = US + 1;
                         r[w] = (int)(w / numchannels); c[w] = (int)(w - r[w] * numchannels);
-                        mat = k.ind2sub(ix, r[w] + 1);
+                        mat = k.ind2sub(ix, grid_index(r[w]));
                         r1 = mat[0];
                         c1 = mat[1];
-                        mat = k.ind2sub(ix, c[w] + 1);
+                        mat = k.ind2sub(ix, grid_index(c[w]));
                         es = mat[0];
                         q = mat[1];
                         if (checkBox4.Checked == true)
@@ -784,10 +790,10 @@ namespace ToolConnect
                             ov[i] = i;
                             MPL = MPL + 1;
                             sum_del2 += Math.Abs(delay_one[i]);
-                            mat = k.ind2sub(ix, r[i] + 1);
+                            mat = k.ind2sub(ix, grid_index(r[i]));
                             r1 = mat[0];
                             c1 = mat[1];
-                            mat = k.ind2sub(ix, c[i] + 1);
+                            mat = k.ind2sub(ix, grid_index(c[i]));
                             es = mat[0];
                             q = mat[1];
                             meregn = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * meregne1;
@@ -826,11 +832,15 @@ namespace ToolConnect
             }
 
             // The range is refreshed from the surviving links, so the filtered heatmap uses its
-            // full colour scale.
-            nonzTCM_min = k.nonzeros(TCM).Min();
-            nonzTCM_max = k.nonzeros(TCM).Max();
+            // full colour scale. With no excitatory link kept the range stays as it was.
+            bool excitatory = k.nonzeros(TCM).Length > 0 && (!address.Contains("JE") || k.nonMAX(TCM).Length > 0);
+            if (excitatory)
+            {
+                nonzTCM_min = k.nonzeros(TCM).Min();
+                nonzTCM_max = k.nonzeros(TCM).Max();
+            }
 
-            if (address.Contains("JE"))
+            if (address.Contains("JE") && excitatory)
             {
                 // For JE the rejection marker (the maximum) is excluded, so the range covers only
                 // the kept values.
@@ -962,6 +972,11 @@ namespace ToolConnect
                 }
             }
 
+            FileStream file2;
+            // Distance.bin is created (truncated) only here, where it is written, so an early
+            // return leaves no file open.
+            file2 = new FileStream(Directory.GetParent(address).ToString() + "\\Distance.bin", FileMode.Create);
+            BinaryWriter f2 = new BinaryWriter(file2);
             for (int row = 0; row < numchannels; row++)
             {
                 for (int col = 0; col < numchannels; col++)
@@ -1080,8 +1095,9 @@ namespace ToolConnect
 
             updatechart(CHART, profile, ucmes, delay_one.Min(), delay_one.Max(), exp2);
 
-            // Equal maximum and minimum mean no link survived the threshold, so nothing is drawn.
-            if (TCM.Max() == TCM.Min())
+            // Equal maximum and minimum mean no excitatory link survived the threshold: with no
+            // inhibitory link either, nothing is drawn.
+            if (TCM.Max() == TCM.Min() && k.nonzeros(TCM1).Length == 0)
             {
                 MessageBox.Show("You should change the value for threshold, current TCM is empty", "Value for threshold too high",
                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1107,8 +1123,11 @@ namespace ToolConnect
                             buffer2_HR = new Bitmap((int)(450 * resolution / controlGraphics2.DpiX), (int)(320 * resolution / controlGraphics2.DpiY));
                             formGraphics2 = Graphics.FromImage(buffer2_HR);
                             formGraphics2.Clear(Color.White);
-                            nonzTCM_max = k2.nonzeros(TCM).Max();
-                            nonzTCM_min = k2.nonzeros(TCM).Min();
+                            if (excitatory)
+                            {
+                                nonzTCM_max = k2.nonzeros(TCM).Max();
+                                nonzTCM_min = k2.nonzeros(TCM).Min();
+                            }
                             for (int fl = 0; fl < numchannels; fl++)
                             {
                                 for (w = 0; w < numchannels; w++)

@@ -135,10 +135,9 @@ namespace ToolConnect
             {
                 try
                 {
-                    // When an existing CM file was opened the electrode count is not needed;
-                    // otherwise a non-numeric count throws and shows the warning.
-                    if (flag != "CM_existent")
-                        int.Parse(textBox11.Text);
+                    // The worker reads the electrode count for any file: a non-numeric count
+                    // throws here and shows the warning.
+                    int.Parse(textBox11.Text);
                     // A second click while the worker runs is ignored, so only one computation
                     // runs at a time.
                     if (!backgroundWorker1.IsBusy)
@@ -538,9 +537,8 @@ namespace ToolConnect
         private void openFileToolStripMenuItem_Click(object sender, EventArgs e)
         {
             OpenFileDialog open = new OpenFileDialog();
-            // The CM_existent flag marks that a computed file was loaded, so the electrode count
-            // check in button1_Click is skipped. File names containing "FCCH" enable the
-            // second-scale controls.
+            // The CM_existent flag marks that a computed file was loaded. File names containing
+            // "FCCH" enable the second-scale controls.
             if (open.ShowDialog().ToString() != "Cancel")
             {
                 address = open.FileName.ToString();

@@ -194,5 +194,70 @@ namespace ToolConnect.Tests
                 Assert.Equal(Enumerable.Range(0, 3600).Where(i => finite[i] != 0 && finite[i] < mean + n * sd), Enumerable.Range(0, 3600).Where(i => tcm[i] != 0));
             }
         }
+
+        [Fact]
+        public void A_threshold_that_keeps_no_excitatory_link_warns_or_keeps_the_inhibitory_ones()
+        {
+            foreach (bool filtered in new[] { false, true }) {
+                string folder = Path.Combine(SpikeData.NewRoot(), filtered ? "FCCH_TD_0.1-0.1-150msec" : "NormCorr_TD_0.1-0.1-150msec", "NormCorrset1");
+                Directory.CreateDirectory(folder);
+                string file = Path.Combine(folder, "CC_Symmetric.bin");
+                double[] m = new double[3600];
+                int[] delay = new int[3600];
+                for (int k = 0; k < 30; k++) {
+                    m[k * 61 + 1] = 0.1;
+                    delay[k * 61 + 1] = delay[k * 61 + 2] = 5;
+                    if (filtered) m[k * 61 + 2] = -0.1;
+                }
+                foreach (int cell in new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41, 50 * 60 + 3, 55 * 60 + 30 }) {
+                    m[cell] = 0.9;
+                    delay[cell] = delay[cell + 1] = 10;
+                    if (filtered) m[cell + 1] = -0.9;
+                }
+                WriteMatrix(file, m, delay);
+                Ui.Run(() => {
+                    Form_main main = Ui.Start();
+                    Connectivity_Matrix window = Open(main, file);
+                    Ui.Get<TextBox>(window, "textBox11").Text = "60";
+                    Ui.Get<TextBox>(window, "textBox12").Text = "5";
+                    Ui.Get<TextBox>(window, "textBox10").Text = "1";
+                    Ui.Compute(window);
+                    if (filtered) {
+                        Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+                        Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
+                    } else
+                        Assert.Equal(new[] { "current TCM is empty" }, Ui.Messages.Select(t => t.Contains("current TCM is empty") ? "current TCM is empty" : t));
+                });
+                Assert.All(Doubles(Path.Combine(folder, "TCM_exc_n=5.bin")), v => Assert.Equal(0, v));
+                Assert.Equal(filtered ? 5 : 0, Doubles(Path.Combine(folder, "TCM_inh_n=5.bin")).Count(v => v != 0));
+            }
+        }
+
+        [Fact]
+        public void The_distance_filter_places_the_60_electrodes_on_the_grid_without_corners()
+        {
+            string folder = Path.Combine(SpikeData.NewRoot(), "NormCorr_TD_0.1-0.1-150msec", "NormCorrset1");
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "CC_Symmetric.bin");
+            double[] m = new double[3600];
+            int[] delay = Enumerable.Repeat(50, 3600).ToArray();
+            for (int k = 0; k < 30; k++)
+                m[k * 61 + 1] = 0.1;
+            // Electrode 13 (channel 1) to electrode 63 (channel 40): five columns apart.
+            m[1 * 60 + 40] = 0.9;
+            WriteMatrix(file, m, delay);
+            Ui.Run(() => {
+                Form_main main = Ui.Start();
+                Connectivity_Matrix window = Open(main, file);
+                Ui.Get<TextBox>(window, "textBox11").Text = "60";
+                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Ui.Get<CheckBox>(window, "checkBox4").Checked = true;
+                Ui.Get<TextBox>(window, "textBox13").Text = "0.2";
+                Ui.Compute(window);
+                Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+            });
+            Assert.Equal(new[] { 1 * 60 + 40 }, Enumerable.Range(0, 3600).Where(i => Doubles(Path.Combine(folder, "TCM_n=1.bin"))[i] != 0));
+            Assert.Equal(1.0, Doubles(Path.Combine(folder, "Distance.bin"))[1 * 60 + 40], 9);
+        }
     }
 }
