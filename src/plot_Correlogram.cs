@@ -268,13 +268,13 @@ namespace ToolConnect
                         // Series are addressed as number_Series + k. After a clear number_Series
                         // is -1, so "FCCH" lands at index 0, and every later Add must keep the
                         // order these offsets assume.
-                        CHART.Series.Add("FCCH");
+                        add_series(CHART, "FCCH");
                         CHART.Series[number_Series + 1].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
                         CHART.Series[number_Series + 1].Color = coll;
                         for (int i = 0; i < x.Length; i++)
                             CHART.Series[number_Series + 1].Points.AddXY(t[i], x[i] - dim_media);
 
-                        CHART.Series.Add("Tail Effect Evaluation Window");
+                        add_series(CHART, "Tail Effect Evaluation Window");
                         CHART.Series[number_Series + 2].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
                         CHART.Series[number_Series + 2].BorderWidth = line + 1;
                         CHART.Series[number_Series + 2].Color = System.Drawing.Color.Black;
@@ -282,7 +282,7 @@ namespace ToolConnect
                         // This unnamed series carries the right tail window in the same style as
                         // the left one. It is hidden from the legend, so both windows share one
                         // legend entry.
-                        CHART.Series.Add("");
+                        add_series(CHART, "");
                         CHART.Series[number_Series + 3].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
                         CHART.Series[number_Series + 3].Color = System.Drawing.Color.Black;
                         CHART.Series[number_Series + 3].BorderWidth = line + 1;
@@ -308,7 +308,7 @@ namespace ToolConnect
                         else
                             hold = ((x[position_negative_start] - dim_media).ToString());
 
-                        CHART.Series.Add("");
+                        add_series(CHART, "");
                         CHART.Series[number_Series + 4].LegendText = "Not Filtered Peak:" + hold;
                         CHART.Series[number_Series + 4].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point;
                         // A marker at exactly t = 0 is placed at 0.000001 instead. Every peak
@@ -329,7 +329,7 @@ namespace ToolConnect
                             double center_value = 0.0, new_value_peak = 0.0;
                             int newpeak_position = 0;
                             double media_new_peak = 0;
-                            CHART.Series.Add("Peak Recomputation Window");
+                            add_series(CHART, "Peak Recomputation Window");
                             CHART.Series[number_Series + 5].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
                             for (int q = RCPEAK_sup_index; q < RCPEAK_inf_index + 1; q++)
                             {
@@ -358,14 +358,14 @@ namespace ToolConnect
                             else new_peak_hold = "Inhibitory link";
                             if ((x[newpeak_position] - media_new_peak).ToString().Length > 7) hold = ((x[newpeak_position] - media_new_peak).ToString().Substring(0, 7));
                             else hold = ((x[newpeak_position] - media_new_peak).ToString());
-                            CHART.Series.Add("New Peak(" + new_peak_hold + "):" + hold);
+                            add_series(CHART, "New Peak(" + new_peak_hold + "):" + hold);
                             CHART.Series[number_Series + 6].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point;
                             if (t[newpeak_position] == 0) CHART.Series[number_Series + 6].Points.AddXY(0.000001, x[newpeak_position] - dim_media);
                             else CHART.Series[number_Series + 6].Points.AddXY(t[newpeak_position], x[newpeak_position] - dim_media);
                             CHART.Series[number_Series + 6].Color = System.Drawing.Color.Blue;
                             CHART.Series[number_Series + 6].MarkerBorderColor = System.Drawing.Color.Black;
                             CHART.Series[number_Series + 6].MarkerSize = 9;
-                            CHART.Series.Add("Recomputation Window mean value");
+                            add_series(CHART, "Recomputation Window mean value");
                             CHART.Series[number_Series + 7].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
                             // This dashed horizontal line marks the local mean, shifted by the
                             // global mean so it sits on the same scale as the plotted curve.
@@ -382,7 +382,7 @@ namespace ToolConnect
                         // When the peak is larger than the trough, the curve is drawn
                         // mean-subtracted and the last bin equal to the maximum is marked as an
                         // excitatory link, with no tail test.
-                        CHART.Series.Add("FCCH");
+                        add_series(CHART, "FCCH");
                         CHART.Series[number_Series + 1].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
                         int position = 0;
                         double value = 0;
@@ -403,7 +403,7 @@ namespace ToolConnect
                             hold = ((x[position] - dim_media).ToString().Substring(0, 7));
                         else
                             hold = ((x[position] - dim_media).ToString());
-                        CHART.Series.Add("Peak Value (Excitatory link):" + hold);
+                        add_series(CHART, "Peak Value (Excitatory link):" + hold);
                         CHART.Series[number_Series + 2].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point;
                         if (t[position] == 0) CHART.Series[number_Series + 2].Points.AddXY(0.000001, center_value);
                         else CHART.Series[number_Series + 2].Points.AddXY(t[position], center_value);
@@ -424,7 +424,7 @@ namespace ToolConnect
                     // number_Series goes up by one here. The curve uses that index and the peak
                     // marker uses the next one.
                     number_Series++;
-                    CHART.Series.Add(el1.ToString() + " vs " + el2.ToString() + " NCCH (Cross-Correlogram");
+                    add_series(CHART, el1.ToString() + " vs " + el2.ToString() + " NCCH (Cross-Correlogram");
                     CHART.Series[number_Series].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
                     double xi = 0.0;
                     for (int i = 0; i < x.Length; i++)
@@ -443,7 +443,7 @@ namespace ToolConnect
                     else
                         hold = x[position].ToString();
 
-                    CHART.Series.Add("Peak Value (Excitatory link):" + hold);
+                    add_series(CHART, "Peak Value (Excitatory link):" + hold);
                     CHART.Series[number_Series + 1].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point;
                     if (t[position] == 0) CHART.Series[number_Series + 1].Points.AddXY(0.000001, x[position]);
                     else CHART.Series[number_Series + 1].Points.AddXY(t[position], x[position]);
@@ -457,6 +457,15 @@ namespace ToolConnect
 
         }
 
+
+        /// <summary>
+        /// Adds a series to CHART under a name of its own, so that held plots can repeat what the
+        /// legend shows; the legend shows text.
+        /// </summary>
+        private static void add_series(System.Windows.Forms.DataVisualization.Charting.Chart CHART, string text)
+        {
+            CHART.Series.Add("Series" + (CHART.Series.Count + 1)).LegendText = text;
+        }
 
         /// <summary>
         /// Re-applies the main window's layout mode from form.flag: 0 or 3 for full window, 1 for
@@ -646,11 +655,10 @@ namespace ToolConnect
                 }
             }
             temp = Double.Parse(sr.ReadLine().Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
-            // The block runs while values are 0 or have a fractional part. The first nonzero whole
-            // number is taken as the next header and ends it, so a sample that is an exact nonzero
-            // whole number ends the block there. End of file also ends it through the catch.
-            // samples is 0 when a header directly follows another.
-            while (temp == 0.0 || temp != Math.Truncate(temp))
+            // The block runs while values lie in -1..1 or have a fractional part. The first whole
+            // number above 1 is the next header (an electrode number) and ends it. End of file
+            // also ends it through the catch. samples is 0 when a header directly follows another.
+            while (Math.Abs(temp) <= 1.0 || temp != Math.Truncate(temp))
             {
                 samples++;
                 try

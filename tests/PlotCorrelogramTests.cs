@@ -69,7 +69,7 @@ namespace ToolConnect.Tests
                 Ui.Get<TextBox>(plot, "textBox6").Text = "25";
                 Chart chart = Plot(plot, "11", "12");
                 double mean = to12.Average();
-                Assert.Equal("FCCH", chart.Series[0].Name);
+                Assert.Equal("FCCH", chart.Series[0].LegendText);
                 Assert.Equal(to12.Select(v => v - mean), chart.Series[0].Points.Select(p => p.YValues[0]));
                 Assert.Equal(0.5 - mean, chart.Series[1].Points.Single().YValues[0], 12);
             });
@@ -131,6 +131,47 @@ namespace ToolConnect.Tests
                     Assert.Contains(Enumerable.Range(0, saved.Width / 4).SelectMany(x => Enumerable.Range(0, saved.Height / 4).Select(y => saved.GetPixel(4 * x, 4 * y))),
                         p => p.R == curve.R && p.G == curve.G && p.B == curve.B);
                 }
+            });
+        }
+
+        [Fact]
+        public void Correlogram_values_of_exactly_1_and_minus_1_stay_in_the_curve()
+        {
+            string folder = Path.Combine(SpikeData.NewRoot(), "NormCorrset1");
+            Directory.CreateDirectory(folder);
+            // L = 100: 201 values, the copy's peak of exactly 1 at -3 ms, a trough of exactly -1.
+            string[] values = Enumerable.Range(0, 201).Select(i => i == 70 ? "1" : i == 150 ? "-1" : "0").ToArray();
+            File.WriteAllText(Path.Combine(folder, "rset1_11.txt"), "12\n" + string.Join("\n", values) + "\n13\n" + string.Join("\n", values) + "\n");
+            Ui.Run(() => {
+                plot_Correlogram plot = Open(Ui.Start(), folder);
+                Chart chart = Plot(plot, "11", "12");
+                Assert.Equal(201, chart.Series[0].Points.Count);
+                Assert.Equal(-1, chart.Series[0].Points[150].YValues[0]);
+                DataPoint peak = chart.Series[1].Points.Single();
+                Assert.Equal(-3.0, peak.XValue, 9);
+                Assert.Equal(1, peak.YValues[0]);
+            });
+        }
+
+        [Fact]
+        public void Held_plots_of_the_same_kind_and_pair_each_get_their_own_series()
+        {
+            string folder = Folder();
+            Ui.Run(() => {
+                plot_Correlogram plot = Open(Ui.Start(), folder);
+                Ui.Get<ToolStripMenuItem>(plot, "enabledToolStripMenuItem").PerformClick();
+                Ui.Get<CheckBox>(plot, "checkBox2").Checked = true;
+                Ui.Get<TextBox>(plot, "textBox5").Text = "50";
+                Ui.Get<TextBox>(plot, "textBox6").Text = "25";
+                Plot(plot, "11", "12");
+                Plot(plot, "11", "13");
+                Ui.Get<CheckBox>(plot, "checkBox2").Checked = false;
+                Plot(plot, "11", "12");
+                Chart chart = Plot(plot, "11", "12");
+                Assert.Empty(Ui.Messages);
+                Assert.Equal(2, chart.Series.Count(series => series.LegendText == "FCCH"));
+                Assert.Equal(2, chart.Series.Count(series => series.LegendText.StartsWith("11 vs 12")));
+                Assert.Equal(chart.Series.Count, chart.Series.Select(series => series.Name).Distinct().Count());
             });
         }
     }

@@ -25,7 +25,14 @@ namespace System.Windows.Forms.DataVisualization.Charting
         private readonly Func<string, T> create;
         private readonly Func<T, string> name;
         internal NamedCollection(Func<string, T> create, Func<T, string> name) { this.create = create; this.name = name; }
-        public new T Add(T item) { base.Add(item); return item; }
+        /// <summary>Refuses a second element of the same name, as the chart library does.</summary>
+        public new T Add(T item)
+        {
+            if (name(item) != "" && this.Any(i => name(i) == name(item)))
+                throw new ArgumentException("A chart element with the name '" + name(item) + "' already exists in the '" + GetType().Name + "'.");
+            base.Add(item);
+            return item;
+        }
         public T Add(string itemName) { return Add(create(itemName)); }
         public T this[string itemName] { get { return this.First(i => name(i) == itemName); } }
         public new T this[int index] { get { return base[index]; } set { base[index] = value; } }
