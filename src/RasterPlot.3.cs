@@ -596,14 +596,13 @@ namespace ToolConnect
             if (temp.Length > 5) temp = temp.Substring(0, 5);
             this.updatetextbox(temp, textBox15, true);
 
-            // The array is sized from count_mfr (rate >= mfr) but filled with a strict > test, so
-            // channels exactly at the threshold are left as zeros at the end.
+            // The array holds the count_mfr active channels (rate >= mfr).
             double[] mfr_mea = new double[count_mfr];
             int count_active = 0;
             for (int k = 0; k < nr_channels; k++)
             {
 
-                if (fr_single[k] > mfr)
+                if (fr_single[k] >= mfr)
                 {
                     mfr_mea[count_active] = fr_single[k];
                     count_active++;
@@ -916,7 +915,7 @@ namespace ToolConnect
         /// </summary>
         private void bursAnalysisToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            foreach (Control c in new Control[] { label9, textBox7, label2, textBox2, textBox3, label27, textBox9, label28, textBox26, checkBox1, label39, textBox34,
+            foreach (Control c in new Control[] { label9, textBox7, label2, label20, textBox2, textBox3, label27, textBox9, label28, textBox26, checkBox1, label39, textBox34,
                 label36, textBox32, button3, button1, button2, label38, textBox33, button5, progressBar2, chart1, chart2, chart_isi, label3, textBox4, label4, textBox5,
                 label10, textBox11, label11, textBox12, label12, textBox13, label13, textBox14, label14, textBox15, label6 })
                 c.Visible = false;

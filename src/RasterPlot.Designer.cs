@@ -184,30 +184,34 @@ namespace ToolConnect
             this.progressBar2.Size = new Size(330, 20);
             this.progressBar2.Visible = false;
             // 
-            // Burst Analysis
+            // Burst Analysis: its controls stay above the electrode grid, which the window places
+            // at half its height (340 at the main window's start size under Xvfb).
             // 
-            Place(this.label16, this.textBox16, "Max ISI in a burst (ms)", "100", 20, 150, false);
-            Place(this.label17, this.textBox17, "Min spikes in a burst", "3", 20, 180, false);
-            Place(this.label18, this.textBox18, "IBI histogram max (ms)", "100", 20, 210, false);
-            Place(this.label19, this.textBox19, "IBI histogram bin (ms)", "5", 20, 240, false);
-            Place(this.label21, this.textBox20, "Burst duration bin (ms)", "5", 20, 270, false);
-            Place(this.label22, this.textBox21, "MFR threshold (spikes/s)", "0.1", 20, 300, false);
-            Place(this.label5, this.textBox24, "(#electrode)", "", 20, 370, false);
+            Place(this.label16, this.textBox16, "Max ISI in a burst (ms)", "100", 20, 118, false);
+            Place(this.label17, this.textBox17, "Min spikes in a burst", "3", 20, 144, false);
+            Place(this.label18, this.textBox18, "IBI histogram max (ms)", "100", 20, 170, false);
+            Place(this.label19, this.textBox19, "IBI histogram bin (ms)", "5", 20, 196, false);
+            Place(this.label21, this.textBox20, "Burst duration bin (ms)", "5", 20, 222, false);
+            Place(this.label22, this.textBox21, "MFR threshold (spikes/s)", "0.1", 20, 248, false);
+            Place(this.label5, this.textBox24, "(#electrode)", "", 20, 310, false);
+            this.label5.Size = new Size(80, 20);
+            this.textBox24.Location = new Point(100, 310);
+            this.textBox24.Size = new Size(60, 22);
             this.textBox24.TextChanged += new EventHandler(this.textBox24_TextChanged);
-            this.button8.Location = new Point(20, 335);
-            this.button8.Size = new Size(330, 30);
+            this.button8.Location = new Point(20, 276);
+            this.button8.Size = new Size(240, 28);
             this.button8.Text = "BURST ANALYSIS";
             this.button8.Click += new EventHandler(this.button8_Click);
-            this.button9.Location = new Point(20, 400);
+            this.button9.Location = new Point(165, 308);
             this.button9.Text = "SHOW";
             this.button9.Click += new EventHandler(this.button9_Click);
-            this.button4.Location = new Point(190, 400);
+            this.button4.Location = new Point(260, 308);
             this.button4.Text = "EXPORT";
             this.button4.Click += new EventHandler(this.button4_Click);
             foreach (Button button in new[] { this.button8, this.button9, this.button4 })
                 button.Visible = false;
-            this.button9.Size = this.button4.Size = new Size(160, 30);
-            this.label31.Location = new Point(20, 435);
+            this.button9.Size = this.button4.Size = new Size(90, 28);
+            this.label31.Location = new Point(270, 282);
             this.label31.Text = "Exported";
             this.Controls.Add(this.label31);
             // 

@@ -72,6 +72,21 @@ namespace ToolConnect.Tests
         }
 
         [Fact]
+        public void An_electrode_firing_exactly_at_mfr_counts_in_the_mean_rate()
+        {
+            // 10 s: electrode 12 fires at 0.5/s, exactly the mfr, 13 at 1/s, 14 never.
+            string set = Set(true, new Dictionary<int, int[]> {
+                { 12, Enumerable.Range(1, 5).Select(i => 15000 * i).ToArray() }, { 13, Enumerable.Range(1, 10).Select(i => 9000 * i).ToArray() }, { 14, new int[0] } });
+            Ui.Run(() => {
+                RasterPlot window = Open(set);
+                Ui.Get<TextBox>(window, "textBox7").Text = "0.5";
+                Ui.Compute(window);
+                Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+            });
+            Assert.Equal(new[] { "0.75", Cut(Math.Sqrt(2 * 0.25 * 0.25)) }, File.ReadAllLines(Output(set, "Spikes.txt"))[1].Split('\t').Take(2));
+        }
+
+        [Fact]
         public void Binary_trains_give_the_IFR_the_ISI_histogram_and_a_saved_raster()
         {
             string set = Set(true);

@@ -24,6 +24,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
     {
         private readonly Func<string, T> create;
         private readonly Func<T, string> name;
+        /// <summary>Called when elements are added or cleared, so that the chart repaints.</summary>
+        internal Action changed = () => { };
         internal NamedCollection(Func<string, T> create, Func<T, string> name) { this.create = create; this.name = name; }
         /// <summary>Refuses a second element of the same name, as the chart library does.</summary>
         public new T Add(T item)
@@ -31,8 +33,10 @@ namespace System.Windows.Forms.DataVisualization.Charting
             if (name(item) != "" && this.Any(i => name(i) == name(item)))
                 throw new ArgumentException("A chart element with the name '" + name(item) + "' already exists in the '" + GetType().Name + "'.");
             base.Add(item);
+            changed();
             return item;
         }
+        public new void Clear() { base.Clear(); changed(); }
         public T Add(string itemName) { return Add(create(itemName)); }
         public T this[string itemName] { get { return this.First(i => name(i) == itemName); } }
         public new T this[int index] { get { return base[index]; } set { base[index] = value; } }
@@ -111,12 +115,16 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class DataPointCollection : List<DataPoint>
     {
+        /// <summary>Called when points are added or cleared, so that the chart repaints.</summary>
+        internal Action changed = () => { };
         public DataPoint AddXY(double x, double y)
         {
             DataPoint point = new DataPoint { XValue = x, YValues = new[] { y } };
             Add(point);
+            changed();
             return point;
         }
+        public new void Clear() { base.Clear(); changed(); }
     }
 
     public class Series
@@ -166,6 +174,23 @@ namespace System.Windows.Forms.DataVisualization.Charting
             Printing = new PrintingManager(this);
             BackColor = Color.White;
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.ResizeRedraw, true);
+            // Like the library, the chart repaints when its series or their points change.
+            Series.changed = () => {
+                foreach (Series series in Series)
+                    series.Points.changed = Changed;
+                Changed();
+            };
+        }
+
+        private bool repaint_pending;
+
+        /// <summary>One repaint on the chart's thread for a run of changes, from any thread.</summary>
+        private void Changed()
+        {
+            if (repaint_pending || !IsHandleCreated)
+                return;
+            repaint_pending = true;
+            BeginInvoke((Action)(() => { repaint_pending = false; Invalidate(); }));
         }
 
         public void BeginInit() { }
