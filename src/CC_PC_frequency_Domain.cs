@@ -134,6 +134,12 @@ namespace ToolConnect
             CC_PC_frequency_Domain_Load(sender, e);
         }
 
+        protected override void WndProc(ref Message m)
+        {
+            if (!Form_main.is_move(m))
+                base.WndProc(ref m);
+        }
+
         private void checkBox2_CheckedChanged(object sender, EventArgs e)
         {
             textBox12.Visible = checkBox2.Checked;

@@ -1528,6 +1528,16 @@ namespace ToolConnect
             Form_main_Resize(this, e);
         }
 
+        /// <summary>
+        /// WM_SYSCOMMAND/SC_MOVE or a left click on the caption (WM_NCLBUTTONDOWN/HTCAPTION): the
+        /// analysis windows drop these in WndProc, so they cannot be moved from the system menu or
+        /// by dragging their title bar.
+        /// </summary>
+        internal static bool is_move(Message m)
+        {
+            return (m.Msg == 0x0112 && m.WParam.ToInt32() == 0xF010) || (m.Msg == 0x00A1 && m.WParam.ToInt32() == 2);
+        }
+
         private void delete_all()
         {
             if (experiments2 != null) {

@@ -135,6 +135,7 @@ namespace ToolConnect
             this.Name = "Graph_Theory";
             this.Text = "Graph Theory Analysis";
             this.Load += new EventHandler(this.Graph_Theory_Load);
+            this.FormClosed += new FormClosedEventHandler(this.Graph_Theory_FormClosed);
             ((ISupportInitialize)(this.chart1)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -143,6 +144,17 @@ namespace ToolConnect
         private void Graph_Theory_Load(object sender, EventArgs e)
         {
             form.apply_layout(e);
+        }
+
+        private void Graph_Theory_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            Graph_Theory_Load(sender, e);
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            if (!Form_main.is_move(m))
+                base.WndProc(ref m);
         }
 
         private void openFileToolStripMenuItem_Click(object sender, EventArgs e)

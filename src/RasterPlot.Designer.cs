@@ -504,9 +504,8 @@ namespace ToolConnect
         
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == 0x112 && m.WParam.ToInt32() == 0xF010) return;
-            if (m.Msg == 0xA1 && m.WParam.ToInt32() == 2) return;
-            base.WndProc(ref m);
+            if (!Form_main.is_move(m))
+                base.WndProc(ref m);
         }
 
         protected override void Dispose(bool disposing)

@@ -98,8 +98,26 @@ namespace ToolConnect
             this.Controls.Add(this.label6);
             this.Name = "RawData";
             this.Text = "Raw Data: Spike Detection";
+            this.Load += new EventHandler(this.RawData_Load);
+            this.FormClosed += new FormClosedEventHandler(this.RawData_FormClosed);
             this.ResumeLayout(false);
             this.PerformLayout();
+        }
+
+        private void RawData_Load(object sender, EventArgs e)
+        {
+            form.apply_layout(e);
+        }
+
+        private void RawData_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            RawData_Load(sender, e);
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            if (!Form_main.is_move(m))
+                base.WndProc(ref m);
         }
 
         private void upButton(Button button, bool state)

@@ -105,6 +105,12 @@ namespace ToolConnect
             Transfer_Entropy_Load(sender, e);
         }
 
+        protected override void WndProc(ref Message m)
+        {
+            if (!Form_main.is_move(m))
+                base.WndProc(ref m);
+        }
+
         private void updateProgressbar(int step, ProgressBar progressbar)
         {
             if (InvokeRequired)
