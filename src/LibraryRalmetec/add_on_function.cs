@@ -1401,7 +1401,7 @@ namespace LibraryRalmetec
             {
                 Vector<double> K = TCM_symmetric.RowAbsoluteSums();
                 Vector<double> cyc3 = TCM_symmetric.Power(3).Diagonal();
-                Vector<double> diag = TCM.Power(2).Diagonal();
+                Vector<double> diag = TCM_directed.Power(2).Diagonal();
                 double[] cc = new double[numchannels];
                 cyc3 = cyc3.Divide(2);
                 Parallel.For(0, numchannels, i =>
@@ -1409,7 +1409,7 @@ namespace LibraryRalmetec
                     if (cyc3[i] == 0)
                         K[i] = double.PositiveInfinity;
                     // Clustering coefficient per node: closed 3-cycles (cube diagonal halved) over
-                    // K(K-1) minus twice the reciprocal pairs taken from TCM squared. A node with
+                    // K(K-1) minus twice the reciprocal pairs (the 0/1 adjacency squared). A node with
                     // no triangles gets K set to infinity so the ratio is 0 instead of 0/0.
                     cc[i] = cyc3[i] / ((K[i] * (K[i] - 1)) - 2 * diag[i]);
                 }
@@ -1427,9 +1427,8 @@ namespace LibraryRalmetec
 
                 if (num_link_selected == true)
                 {
-                    // The link count adds in-degrees and out-degrees, so each directed link is
-                    // counted twice.
-                    int Sum_k_all = (int)(K_in.Sum() + K_out.Sum());
+                    // The link count is the number of directed links: the sum of the in-degrees.
+                    int Sum_k_all = (int)K_in.Sum();
                     to_return[2] = Sum_k_all;
                 }
 
@@ -1597,13 +1596,14 @@ namespace LibraryRalmetec
             if (sw_index_selected == true)
             {
                 SparseMatrix TCM_random;
-                // to_return[2] is filled only when num_link_selected is set. It holds in plus out
-                // degree, and that number is used as the count of random undirected links.
+                // to_return[2] is filled only when num_link_selected is set. It holds the directed
+                // links; the random network sets half as many pairs, each both ways, so that it
+                // has as many directed links.
                 double L_real = to_return[2];
                 // One random network is drawn and then measured num_random times. The small-world
                 // index is (C / C_random) / (L / L_random), using sums rather than means of the
                 // random results.
-                TCM_random = random_net_WattsStrogatz(numchannels, L_real);
+                TCM_random = random_net_WattsStrogatz(numchannels, L_real / 2);
                 // The random runs write their files in a folder of their own beside the real ones.
                 string random_address = Path.Combine(Directory.GetParent(address).ToString(), "random_network", Path.GetFileName(address));
                 Directory.CreateDirectory(Directory.GetParent(random_address).ToString());
