@@ -38,6 +38,27 @@ namespace ToolConnect.Tests
             return Enumerable.Range(0, bytes.Length / 8).Select(i => BitConverter.ToDouble(bytes, 8 * i)).ToArray();
         }
 
+        /// <summary>
+        /// A 60-electrode CC_Symmetric.bin in &lt;root&gt;/&lt;kind&gt;/NormCorrset1: 30 weak links (0.1, delay 5)
+        /// and strong ones (0.9, delay 10) on the given cells; with inhibitory links, each link has
+        /// a negative twin in the next cell. Returns the file.
+        /// </summary>
+        private static string Matrix60(string kind, int[] strong, bool inhibitory)
+        {
+            string folder = Path.Combine(SpikeData.NewRoot(), kind, "NormCorrset1");
+            Directory.CreateDirectory(folder);
+            double[] m = new double[3600];
+            int[] delay = new int[3600];
+            foreach (int cell in Enumerable.Range(0, 30).Select(k => k * 61 + 1).Concat(strong)) {
+                m[cell] = strong.Contains(cell) ? 0.9 : 0.1;
+                delay[cell] = delay[cell + 1] = strong.Contains(cell) ? 10 : 5;
+                if (inhibitory) m[cell + 1] = -m[cell];
+            }
+            string file = Path.Combine(folder, "CC_Symmetric.bin");
+            WriteMatrix(file, m, delay);
+            return file;
+        }
+
         [Fact]
         public void A_text_matrix_is_thresholded_at_mean_plus_n_SD()
         {
@@ -67,20 +88,8 @@ namespace ToolConnect.Tests
         [Fact]
         public void A_60_electrode_CC_matrix_with_its_delays()
         {
-            string folder = Path.Combine(SpikeData.NewRoot(), "NormCorr_TD_0.1-0.1-150msec", "NormCorrset1");
-            Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "CC_Symmetric.bin");
-            double[] m = new double[3600];
-            int[] delay = new int[3600];
-            for (int k = 0; k < 30; k++) {
-                m[k * 61 + 1] = 0.1;
-                delay[k * 61 + 1] = 5;
-            }
-            foreach (int cell in new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41 }) {
-                m[cell] = 0.9;
-                delay[cell] = 10;
-            }
-            WriteMatrix(file, m, delay);
+            string file = Matrix60("NormCorr_TD_0.1-0.1-150msec", new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41 }, false);
+            string folder = Path.GetDirectoryName(file);
             Ui.Run(() => {
                 Form_main main = Ui.Start();
                 Connectivity_Matrix window = Open(main, file);
@@ -129,22 +138,8 @@ namespace ToolConnect.Tests
         [Fact]
         public void Save_writes_the_pictures_with_inhibitory_links()
         {
-            string folder = Path.Combine(SpikeData.NewRoot(), "FCCH_TD_0.1-0.1-150msec", "NormCorrset1");
-            Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "CC_Symmetric.bin");
-            double[] m = new double[3600];
-            int[] delay = new int[3600];
-            for (int k = 0; k < 30; k++) {
-                m[k * 61 + 1] = 0.1;
-                m[k * 61 + 2] = -0.1;
-                delay[k * 61 + 1] = delay[k * 61 + 2] = 5;
-            }
-            foreach (int cell in new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41, 50 * 60 + 3, 55 * 60 + 30 }) {
-                m[cell] = 0.9;
-                m[cell + 1] = -0.9;
-                delay[cell] = delay[cell + 1] = 10;
-            }
-            WriteMatrix(file, m, delay);
+            string file = Matrix60("FCCH_TD_0.1-0.1-150msec", new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41, 50 * 60 + 3, 55 * 60 + 30 }, true);
+            string folder = Path.GetDirectoryName(file);
             string picture = Path.Combine(folder, "cm.png");
             Ui.Run(() => {
                 Form_main main = Ui.Start();
@@ -199,22 +194,9 @@ namespace ToolConnect.Tests
         public void A_threshold_that_keeps_no_excitatory_link_warns_or_keeps_the_inhibitory_ones()
         {
             foreach (bool filtered in new[] { false, true }) {
-                string folder = Path.Combine(SpikeData.NewRoot(), filtered ? "FCCH_TD_0.1-0.1-150msec" : "NormCorr_TD_0.1-0.1-150msec", "NormCorrset1");
-                Directory.CreateDirectory(folder);
-                string file = Path.Combine(folder, "CC_Symmetric.bin");
-                double[] m = new double[3600];
-                int[] delay = new int[3600];
-                for (int k = 0; k < 30; k++) {
-                    m[k * 61 + 1] = 0.1;
-                    delay[k * 61 + 1] = delay[k * 61 + 2] = 5;
-                    if (filtered) m[k * 61 + 2] = -0.1;
-                }
-                foreach (int cell in new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41, 50 * 60 + 3, 55 * 60 + 30 }) {
-                    m[cell] = 0.9;
-                    delay[cell] = delay[cell + 1] = 10;
-                    if (filtered) m[cell + 1] = -0.9;
-                }
-                WriteMatrix(file, m, delay);
+                string file = Matrix60(filtered ? "FCCH_TD_0.1-0.1-150msec" : "NormCorr_TD_0.1-0.1-150msec",
+                    new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41, 50 * 60 + 3, 55 * 60 + 30 }, filtered);
+                string folder = Path.GetDirectoryName(file);
                 Ui.Run(() => {
                     Form_main main = Ui.Start();
                     Connectivity_Matrix window = Open(main, file);
