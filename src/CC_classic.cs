@@ -146,9 +146,9 @@ namespace ToolConnect
 
         private void CC_classic_FormClosed(object sender, FormClosedEventArgs e)
         {
-            this.Dispose();
             if (backgroundWorker1.IsBusy) backgroundWorker1.CancelAsync();
-            Form_main main_form = new Form_main();
+            this.Dispose();
+            Form_main main_form = form;
             if ((form.flag == 0) || (form.flag == 3))
             {
                 form.fullWindowToolStripMenuItem_CheckedChanged(form, e);
@@ -1165,7 +1165,7 @@ namespace ToolConnect
                         // Normalises by the geometric mean of the two distinct-bin counts. For
                         // example N = 100 and M = 400 give 200, so a peak of 20 coincidences
                         // becomes 0.1.
-                        Mk = Math.Sqrt(M * N);
+                        Mk = Math.Sqrt((double)M * N);
                         double max = 0;
                         int pos = 0;
                         // Strict > keeps the first maximum. An all-zero correlogram leaves max = 0
@@ -1457,7 +1457,7 @@ namespace ToolConnect
                             if ((j[b] >= j[a + 1] - W) && (j[b] <= j[a + 1] + W)) end = b;
                             b++;
                         }
-                        Mk = Math.Sqrt(M * N);
+                        Mk = Math.Sqrt((double)M * N);
                         double max = 0;
                         int pos = 0;
                         // Normalising first and then finding the peak in a second pass gives the
@@ -1749,7 +1749,7 @@ namespace ToolConnect
                             if ((j[b] >= j[a + 1] - W) && (j[b] <= j[a + 1] + W)) end = b;
                             b++;
                         }
-                        Mk = Math.Sqrt(M * N);
+                        Mk = Math.Sqrt((double)M * N);
                         double max = 0;
                         int pos = 0;
                         for (int s = 0; s < 2 * L + 1; s++)

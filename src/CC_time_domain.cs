@@ -162,10 +162,10 @@ namespace ToolConnect
         /// </summary>
         private void CC_time_domain_FormClosed(object sender, FormClosedEventArgs e)
         {
-            this.Dispose();
             if (backgroundWorker1.IsBusy)
                 backgroundWorker1.CancelAsync();
-            Form_main next_form = new Form_main();
+            this.Dispose();
+            Form_main next_form = form;
             if (form.flag == 0 || form.flag == 3)// FlullWindows
             {
                 form.fullWindowToolStripMenuItem_CheckedChanged(form, e);
@@ -1101,7 +1101,7 @@ namespace ToolConnect
                         }
                         // Normalisation by the geometric mean of the two bin counts. Example: 12
                         // coincidences with 100 and 144 bins gives 12/sqrt(14400) = 0.1.
-                        muprod = Math.Sqrt(lpmaxval * rpmaxval);
+                        muprod = Math.Sqrt((double)lpmaxval * rpmaxval);
                         for (int k = 0; k < 2 * L + 1; k++)
                         {
                             corr[k] = XC[k] / muprod;
@@ -1428,7 +1428,7 @@ namespace ToolConnect
                             }
                             rightp = rightp + 1;
                         }
-                        muprod = Math.Sqrt(lpmaxval * rpmaxval);
+                        muprod = Math.Sqrt((double)lpmaxval * rpmaxval);
                         for (int k = 0; k < 2 * L + 1; k++)
                         {
                             corr[k] = XC[k] / muprod;
@@ -1851,7 +1851,7 @@ namespace ToolConnect
                             }
                             rightp = rightp + 1;
                         }
-                        muprod = Math.Sqrt(lpmaxval * rpmaxval);
+                        muprod = Math.Sqrt((double)lpmaxval * rpmaxval);
 
                         for (int k = 0; k < 2 * L + 1; k++)
                         {

@@ -41,10 +41,10 @@ namespace ToolConnect.Tests
         private static string Set(string results) { return Path.Combine(results, "exp1", "block1", "set1"); }
 
         /// <summary>Opens the window, sets it up and computes; each further run reopens it with the same parameters.</summary>
-        private static Form Run<T>(string results, string menu, Action<Form> setUp, int runs = 1) where T : Form
+        private static Form Run<T>(string results, string menu, Action<Form> setUp, int runs = 1, string[] sets = null) where T : Form
         {
             Form window = null;
-            Form_main main = Ui.StartWithResults(results, "set1");
+            Form_main main = Ui.StartWithResults(results, sets ?? new[] { "set1" });
             for (int run = 0; run < runs; run++) {
                 window?.Close();
                 window = Ui.Open<T>(main, menu);
@@ -104,16 +104,51 @@ namespace ToolConnect.Tests
         public void Thresholded_CM_keeps_the_links_above_mean_plus_n_SD()
         {
             string results = MakeResults(true);
+            int run = 0;
+            // The first run writes the longer unthresholded matrix; the second must replace it whole.
             Ui.Run(() => Run<CC_classic>(results, "crossCorrelationClassicToolStripMenuItem", w => {
+                if (run++ == 0)
+                    return;
                 CheckBox threshold = Ui.Get<CheckBox>(w, "checkBox2");
                 threshold.Checked = true;
                 Assert.True(Ui.Get<TextBox>(w, "textBox12").Visible);
                 Ui.Get<TextBox>(w, "textBox12").Text = "1";
-            }));
+            }, 2));
             double[,] cc = Matrix(Path.Combine(Set(results), "NormCorr_TD_0.1-0.1-10msec", "NormCorrset1", "CC_Symmetric.txt"));
             Assert.Equal(1.0, cc[0, 1], 6);
             Assert.Equal(0, cc[0, 2]);
             Assert.Equal(0, cc[1, 2]);
+        }
+
+        [Fact]
+        public void Filtered_CC_writes_the_rates_of_each_set_alone()
+        {
+            string results = MakeResults(false);
+            string set2 = Directory.CreateDirectory(Path.Combine(results, "exp1", "block1", "set2")).FullName;
+            foreach (string file in Directory.GetFiles(Set(results)))
+                File.Copy(file, Path.Combine(set2, Path.GetFileName(file)));
+            Ui.Run(() => Run<CC_time_domain>(results, "cCTimeDomainToolStripMenuItem", w => { }, 1, new[] { "set1", "set2" }));
+            string rates = Path.Combine("FCCH_TD_0.1-0.1-10msec", "NormCorr{0}", "fr_params.txt");
+            Assert.Equal(File.ReadAllLines(Path.Combine(Set(results), string.Format(rates, "set1"))),
+                File.ReadAllLines(Path.Combine(set2, string.Format(rates, "set2"))));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Trains_of_50000_spikes_keep_a_finite_correlation(bool classic)
+        {
+            string results = Path.Combine(SpikeData.NewRoot(), "data_Results");
+            int[] a = Enumerable.Range(1, 50000).Select(k => 10 * k).ToArray();
+            SpikeData.Write(Set(results), new Dictionary<int, int[]> { { 11, a }, { 12, a.Select(t => t + 5).ToArray() } }, 500010, true);
+            Ui.Run(() => {
+                if (classic)
+                    Run<CC_classic>(results, "crossCorrelationClassicToolStripMenuItem", w => { });
+                else
+                    Run<CC_time_domain>(results, "cCTimeDomainToolStripMenuItem", w => { });
+            });
+            double[,] cc = Matrix(Path.Combine(Set(results), classic ? "NormCorr_TD_0.1-0.1-10msec" : "FCCH_TD_0.1-0.1-10msec", "NormCorrset1", "CC_Symmetric.txt"));
+            Assert.True(cc[0, 1] > 0.1, cc[0, 1].ToString());
         }
 
         [Theory]
