@@ -118,9 +118,10 @@ namespace ToolConnect
             // centre bin of the delay profile.
             if (address.Contains("CC") || address.Contains("delay"))
             {
+                FileStream file_delay = null;
                 try
                 {
-                    FileStream file_delay = new FileStream(Directory.GetParent(address).ToString() + "\\Delay.bin", FileMode.Open);
+                    file_delay = new FileStream(Directory.GetParent(address).ToString() + "\\Delay.bin", FileMode.Open);
                     BinaryReader f_delay = new BinaryReader(file_delay);
                     for (w = 0; w < numchannels * numchannels; w++)
                     {
@@ -136,6 +137,7 @@ namespace ToolConnect
                 {
                     f.Dispose();
                     file.Close();
+                    file_delay?.Close();
 
                     MessageBox.Show("Error in reading the TCM file, please check the inserted values");
                     flag_Exit = 1;
@@ -2192,14 +2194,16 @@ namespace ToolConnect
                                 formGraphics2.DrawString((node + 1).ToString(), drawFont2, drawBrush, new PointF(xn_HR, yn_HR));
                             }
                             int[] size_vec = new int[] { numchannels, numchannels };
-                            for (int il = 0; il < TCM.Length; il++)
+                            // ov holds the flat indices of the kept links; TCM_cells is not
+                            // compacted, so it serves JE matrices too.
+                            for (int il = 0; il < ov.Length; il++)
                             {
                                 mat = k2.ind2sub(size_vec, ov[il] + 1);
                                 int xw = mat[1];
                                 int yw = mat[0];
                                 if (xw != yw)
                                 {
-                                    nonz_first_elems = (int)((TCM[il] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
+                                    nonz_first_elems = (int)((TCM_cells[ov[il]] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                     Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]));
                                     Pen pen_link_HR = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (int)(1.2f * resolution / screen_Dpi));
                                     pen_link.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;

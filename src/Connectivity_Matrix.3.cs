@@ -100,11 +100,11 @@ namespace ToolConnect
                         }
                         if ( flag == "1" || flag =="2")
                         {
-                            // The exponent check looks at max but the label is built from the
+                            // The exponent check looks at max2 but the label is built from the
                             // current value, so a value printed without "E" makes LastIndexOf
                             // return -1 and Substring throw, which falls into the catch.
-                            if (max.ToString().Contains("E"))
-                               graphics.DrawString((k * (max - min) / 1000 + (double)min).ToString().Substring(0, 4) + (k * (max - min) / 1000 + (double)min).ToString().Substring((k * (max - min) / 1000 + (double)min).ToString().LastIndexOf("E")), font, brush, new PointF((float)width - 220, (float)height - num_of_couples * k));
+                            if (max2.ToString().Contains("E"))
+                               graphics.DrawString((k * (max2 - min2) / 1000 + (double)min2).ToString().Substring(0, 4) + (k * (max2 - min2) / 1000 + (double)min2).ToString().Substring((k * (max2 - min2) / 1000 + (double)min2).ToString().LastIndexOf("E")), font, brush, new PointF((float)width - 220, (float)height - num_of_couples * k));
                             else
                             {
                                      graphics.DrawString((k * (max2 - min2) / 1000 + (double)min2).ToString().Substring(0, 6), font, brush, new PointF((float)width - 220, (float)height - num_of_couples * k));
@@ -115,7 +115,7 @@ namespace ToolConnect
                     {
                         if (flag == "1" || flag == "2")
                         {
-                            graphics.DrawString((col * (max2 - min2) / 1000 + (double)min2).ToString(), font, brush, new PointF((float)70, (float)height - num_of_couples * k));
+                            graphics.DrawString((k * (max2 - min2) / 1000 + (double)min2).ToString(), font, brush, new PointF((float)70, (float)height - num_of_couples * k));
                         }
                     }
                 }
@@ -166,7 +166,7 @@ namespace ToolConnect
         {
             // Re-applies the main window layout chosen by form.flag after this child closes.
             base.Dispose();
-            Form_main formmain = new Form_main();
+            Form_main formmain = form;
             if (form.flag == 0 || form.flag == 3)
             {
                 form.fullWindowToolStripMenuItem_CheckedChanged(form, e);
@@ -542,6 +542,7 @@ namespace ToolConnect
             if (open.ShowDialog().ToString() != "Cancel")
             {
                 address = open.FileName.ToString();
+                checkBox5.Visible = address.Contains("JE");
                 if (address.Contains("FCCH"))
                 {
 
@@ -552,10 +553,6 @@ namespace ToolConnect
                 }
                 else
                 {
-                    // checkBox5 is only ever shown here and not hidden again when another file is
-                    // opened.
-                    if(address.Contains("JE"))
-                        checkBox5.Visible = true;
                     checkBox1.Visible = false;
                     checkBox3.Visible = false;
                     label15.Visible = false;
@@ -720,10 +717,9 @@ namespace ToolConnect
             // COLORE
             int cost = 0;
             // Zero entries mean no link and are painted grey, so the colour scale starts at the
-            // smallest non-zero value instead of at zero; if CM holds no non-zero values, Min()
-            // throws on the empty sequence.
+            // smallest non-zero value instead of at zero; a CM with no non-zero value is all grey.
             add_on_function c1=new add_on_function();
-            double min_nozero = c1.nonzeros(CM).Min();
+            double min_nozero = c1.nonzeros(CM).DefaultIfEmpty().Min();
             double max_e = CM.Max();
             ColorMap map = new ColorMap();
             double[] normal = { 0.5, 0.5, 0.5 };
@@ -820,11 +816,10 @@ namespace ToolConnect
              ColorMap map = new ColorMap();
              double index = 0;
              // Each array is normalised by its own range, so the two colour scales are not
-             // comparable in absolute value. Both arrays need at least one non-zero entry or Min()
-             // throws.
-             double min_nozero = c1.nonzeros(CM).Min();
+             // comparable in absolute value. An array with no non-zero entry paints nothing.
+             double min_nozero = c1.nonzeros(CM).DefaultIfEmpty().Min();
              double max_e = CM.Max();
-             double min_nozero2 = c1.nonzeros(INIB).Min();
+             double min_nozero2 = c1.nonzeros(INIB).DefaultIfEmpty().Min();
              double max_e2 = INIB.Max();
              double[] normal = { 0.5, 0.5, 0.5 };
              double[] index_colors;
@@ -887,7 +882,7 @@ namespace ToolConnect
          private Pen[] link_pens(double[] links, bool excitatory)
          {
              ColorMap map = new ColorMap();
-             double min = links.Min(), max = links.Max();
+             double min = links.DefaultIfEmpty().Min(), max = links.DefaultIfEmpty().Max();
              Pen[] pens = new Pen[links.Length];
              for (int i = 0; i < links.Length; i++)
              {

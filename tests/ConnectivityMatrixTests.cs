@@ -59,19 +59,22 @@ namespace ToolConnect.Tests
             return file;
         }
 
-        [Fact]
-        public void A_text_matrix_is_thresholded_at_mean_plus_n_SD()
+        [Theory]
+        [InlineData(5)]
+        [InlineData(120)]
+        [InlineData(252)]
+        public void A_text_matrix_is_thresholded_at_mean_plus_n_SD(int n)
         {
             string folder = SpikeData.NewRoot();
             string file = Path.Combine(folder, "matrix.txt");
             // Row = source. The nonzero values are 0.1 (x4), 0.2 and 0.9: mean 0.25, SD 0.3146.
-            double[,] m = new double[5, 5];
+            double[,] m = new double[n, n];
             m[0, 1] = 0.9; m[1, 2] = 0.2; m[2, 3] = 0.1; m[3, 4] = 0.1; m[4, 0] = 0.1; m[1, 0] = 0.1;
-            File.WriteAllLines(file, Enumerable.Range(0, 5).Select(r => string.Concat(Enumerable.Range(0, 5).Select(c => m[r, c].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t"))));
+            File.WriteAllLines(file, Enumerable.Range(0, n).Select(r => string.Concat(Enumerable.Range(0, n).Select(c => m[r, c].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t"))));
             Ui.Run(() => {
                 Form_main main = Ui.Start();
                 Connectivity_Matrix window = Open(main, file);
-                Ui.Get<TextBox>(window, "textBox11").Text = "5";
+                Ui.Get<TextBox>(window, "textBox11").Text = n.ToString();
                 Ui.Get<TextBox>(window, "textBox12").Text = "1";
                 Ui.Compute(window);
                 Assert.Empty(Ui.Messages);
@@ -79,8 +82,8 @@ namespace ToolConnect.Tests
                 Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
             });
             double[] tcm = Doubles(Path.Combine(folder, "TCM_n=1.bin"));
-            Assert.Equal(25, tcm.Length);
-            Assert.Equal(0.9, tcm[0 * 5 + 1]);
+            Assert.Equal(n * n, tcm.Length);
+            Assert.Equal(0.9, tcm[0 * n + 1]);
             Assert.Equal(1, tcm.Count(v => v != 0));
         }
     
@@ -107,6 +110,28 @@ namespace ToolConnect.Tests
             Assert.DoesNotContain("NaN", File.ReadAllText(Path.Combine(folder, "par_func_analyis.txt")));
         }
     
+
+        [Fact]
+        public void A_short_Delay_bin_is_reported_and_can_be_replaced()
+        {
+            string file = Matrix60("NormCorr_TD_0.1-0.1-150msec", new[] { 2 * 60 + 7 }, false);
+            string delay = Path.Combine(Path.GetDirectoryName(file), "Delay.bin");
+            byte[] full = File.ReadAllBytes(delay);
+            File.WriteAllBytes(delay, full.Take(400).ToArray());
+            Ui.Run(() => {
+                Form_main main = Ui.Start();
+                Connectivity_Matrix window = Open(main, file);
+                Ui.Get<TextBox>(window, "textBox11").Text = "60";
+                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Ui.Compute(window);
+                Assert.Contains(Ui.Messages, m => m.Contains("Error in reading the TCM file"));
+                File.WriteAllBytes(delay, full);
+                Ui.Messages.Clear();
+                Ui.Compute(window);
+                Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+            });
+            Assert.Equal(0.9, Doubles(Path.Combine(Path.GetDirectoryName(file), "TCM_n=1.bin"))[2 * 60 + 7]);
+        }
 
         [Fact]
         public void A_JE_matrix_keeps_the_smallest_values()
@@ -161,16 +186,20 @@ namespace ToolConnect.Tests
                     Assert.Contains(Enumerable.Range(0, saved.Width / 3).SelectMany(x => Enumerable.Range(0, saved.Height / 3).Select(y => saved.GetPixel(3 * x, 3 * y))),
                         p => p.A != 0 && (p.R != 255 || p.G != 255 || p.B != 255));
         }
-        [Fact]
-        public void A_60_electrode_JE_matrix_is_mapped_on_the_grid()
+        [Theory]
+        [InlineData(60)]
+        [InlineData(64)]
+        [InlineData(70)]
+        public void A_JE_matrix_is_mapped_on_the_grid_or_circle(int channels)
         {
             string folder = Path.Combine(SpikeData.NewRoot(), "JE10000Hz-0.3msec");
             Directory.CreateDirectory(folder);
             string file = Path.Combine(folder, "JE.txt");
             Random random = new Random(3);
-            double[] m = Enumerable.Range(0, 3600).Select(i => i % 61 == 0 ? 0 : i % 60 == 59 ? double.PositiveInfinity : 1 + random.NextDouble()).ToArray();
-            File.WriteAllLines(file, Enumerable.Range(0, 60).Select(r => string.Concat(Enumerable.Range(0, 60).Select(c =>
-                (double.IsInfinity(m[r * 60 + c]) ? "Inf" : m[r * 60 + c].ToString("R", System.Globalization.CultureInfo.InvariantCulture)) + "\t"))));
+            int cells = channels * channels;
+            double[] m = Enumerable.Range(0, cells).Select(i => i % (channels + 1) == 0 ? 0 : i % channels == channels - 1 ? double.PositiveInfinity : 1 + random.NextDouble()).ToArray();
+            File.WriteAllLines(file, Enumerable.Range(0, channels).Select(r => string.Concat(Enumerable.Range(0, channels).Select(c =>
+                (double.IsInfinity(m[r * channels + c]) ? "Inf" : m[r * channels + c].ToString("R", System.Globalization.CultureInfo.InvariantCulture)) + "\t"))));
             // Inf stands for the largest finite value; kept are the nonzero cells below mean + n SD:
             // with n = 5 that includes the largest.
             double[] finite = m.Select(v => double.IsInfinity(v) ? m.Where(x => !double.IsInfinity(x)).Max() : v).ToArray();
@@ -179,14 +208,14 @@ namespace ToolConnect.Tests
                 Ui.Run(() => {
                     Form_main main = Ui.Start();
                     Connectivity_Matrix window = Open(main, file);
-                    Ui.Get<TextBox>(window, "textBox11").Text = "60";
+                    Ui.Get<TextBox>(window, "textBox11").Text = channels.ToString();
                     Ui.Get<TextBox>(window, "textBox12").Text = n.ToString();
                     Ui.Compute(window);
                     Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
                     Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
                 });
                 double[] tcm = Doubles(Path.Combine(folder, "TCM_n=" + n + ".bin"));
-                Assert.Equal(Enumerable.Range(0, 3600).Where(i => finite[i] != 0 && finite[i] < mean + n * sd), Enumerable.Range(0, 3600).Where(i => tcm[i] != 0));
+                Assert.Equal(Enumerable.Range(0, cells).Where(i => finite[i] != 0 && finite[i] < mean + n * sd), Enumerable.Range(0, cells).Where(i => tcm[i] != 0));
             }
         }
 
