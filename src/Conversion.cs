@@ -164,17 +164,26 @@ namespace ToolConnect
                 try
                 {
                     //adding to avoid error with MATLAB dll:
+                    // The reader runs on its own thread, so its errors are caught there: a file it
+                    // cannot read counts as no variable.
                     Thread read = new Thread(delegate () {
-                        MatFileFilter filter = new MatFileFilter();
-                        filter.AddArrayName("Ch01_02");
-                        MatFileReader matreader = new MatFileReader(namefile_check[0], filter);
-                        var Ch01_02 = matreader.GetMLArray("Ch01_02");
+                        try
+                        {
+                            MatFileFilter filter = new MatFileFilter();
+                            filter.AddArrayName("Ch01_02");
+                            MatFileReader matreader = new MatFileReader(namefile_check[0], filter);
+                            var Ch01_02 = matreader.GetMLArray("Ch01_02");
 
-                        // Finding "Ch01_02" is taken as the grid layout.
-                        if (Ch01_02 != null)
-                            num_variables = 4095;
-                        else
+                            // Finding "Ch01_02" is taken as the grid layout.
+                            if (Ch01_02 != null)
+                                num_variables = 4095;
+                            else
+                                num_variables = 0;
+                        }
+                        catch
+                        {
                             num_variables = 0;
+                        }
                     });
                     // Lancio il thread 
                     read.Start();
@@ -704,13 +713,14 @@ namespace ToolConnect
                             cell = (MLCell)matreader.Data.Last();
 
                         if (matreader.Data.First().IsDouble)
-                            samples = (int)((MLDouble)matreader.Data.First()).GetReal(1, 1);
+                            samples = (int)((MLDouble)matreader.Data.First()).GetReal(0, 0);
                         else if (matreader.Data.Last().IsDouble)
-                            samples = (int)((MLDouble)matreader.Data.Last()).GetReal(1, 1);
+                            samples = (int)((MLDouble)matreader.Data.Last()).GetReal(0, 0);
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        MessageBox.Show("Conversion error:" + ex.ToString(), "Conversion Error",
+                                        MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                 });
                 // Lancio il thread 
@@ -811,6 +821,7 @@ namespace ToolConnect
                     }
                     catch (Exception ex)
                     {
+                        bw.Dispose();
                         MessageBox.Show("Conversion error:" + ex.ToString(), "Conversion Error",
                                         MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         if (backgroundWorker1.CancellationPending)
@@ -820,7 +831,9 @@ namespace ToolConnect
                         }
                     }
                 }
-                flag = 1;
+                // A file with no readable cell converts nothing and is not a success.
+                if (channel_number > 0)
+                    flag = 1;
             }
             #endregion
         }

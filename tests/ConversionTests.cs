@@ -49,17 +49,57 @@ namespace ToolConnect.Tests
             });
         }
 
-        [Fact]
-        public void A_cell_file_gives_one_file_per_cell_with_the_sample_count_stored_last()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void A_cell_file_gives_one_file_per_cell_with_the_sample_count_stored_first_or_last(bool first)
         {
             string root = SpikeData.NewRoot();
-            CopyData("cell", Path.Combine(root, "c", "exp1", "block1", "set1"));
+            string folder = Path.Combine(root, "c", "exp1", "block1", "set1");
+            if (first)
+                using (BinaryWriter mat = NewMat(Path.Combine(folder, "spikes.mat"))) {
+                    WriteScalar(mat, "samples", 2500);
+                    Tag(mat, 14, Bytes(w => {
+                        Tag(w, 6, Ints(1, 0));
+                        Tag(w, 5, Ints(1, 3));
+                        Tag(w, 1, Encoding.ASCII.GetBytes("spikes"));
+                        foreach (double[] train in new[] { new double[] { 5, 50, 500 }, new double[] { 7 }, new double[] { 1, 2, 3, 4 } })
+                            Tag(w, 14, Bytes(c => {
+                                Tag(c, 6, Ints(6, 0));
+                                Tag(c, 5, Ints(1, train.Length));
+                                Tag(c, 1, new byte[0]);
+                                Tag(c, 9, Bytes(b => { foreach (double t in train) b.Write(t); }));
+                            }));
+                    }));
+                }
+            else
+                CopyData("cell", folder);
             Ui.Run(() => {
                 Open(Path.Combine(root, "c"));
                 string set = Path.Combine(root, "c_bin", "exp1", "block1", "set1");
                 Assert.Equal(new[] { 2500, 3, 5, 50, 500, 0 }, SpikeData.Read(Path.Combine(set, "channel_1.bin")));
                 Assert.Equal(new[] { 2500, 1, 7, 0 }, SpikeData.Read(Path.Combine(set, "channel_2.bin")));
                 Assert.Equal(new[] { 2500, 4, 1, 2, 3, 4, 0 }, SpikeData.Read(Path.Combine(set, "channel_3.bin")));
+            });
+        }
+
+        [Fact]
+        public void A_file_that_no_reader_can_read_is_not_reported_as_converted()
+        {
+            string root = SpikeData.NewRoot();
+            string folder = Path.Combine(root, "bad", "exp1", "block1", "set1");
+            // One compressed element that does not inflate, then a truncated tag.
+            using (BinaryWriter mat = NewMat(Path.Combine(folder, "spikes.mat"))) {
+                Tag(mat, 15, Enumerable.Repeat((byte)0xFF, 16).ToArray());
+                mat.Write(new byte[5]);
+            }
+            Ui.Run(() => {
+                Ui.OnDialog = dialog => { if (!(dialog is Conversion)) dialog.Close(); };
+                Form_main main = Ui.Start();
+                main.textBox6.Text = Path.Combine(root, "bad");
+                Assert.Equal(0, main.flag_conv);
+                Assert.DoesNotContain(Ui.Messages, m => m.Contains("Conversion completed!"));
+                Assert.Contains(Ui.Messages, m => m.Contains("Conversion error:"));
             });
         }
 
@@ -83,12 +123,7 @@ namespace ToolConnect.Tests
         {
             string root = SpikeData.NewRoot();
             string folder = Path.Combine(root, "aps", "exp1", "block1", "set1");
-            Directory.CreateDirectory(folder);
-            using (BinaryWriter mat = new BinaryWriter(File.Create(Path.Combine(folder, "aps.mat")))) {
-                mat.Write(Encoding.ASCII.GetBytes("MATLAB 5.0 MAT-file".PadRight(116)));
-                mat.Write(new byte[8]);
-                mat.Write((short)0x0100);
-                mat.Write(Encoding.ASCII.GetBytes("IM"));
+            using (BinaryWriter mat = NewMat(Path.Combine(folder, "aps.mat"))) {
                 for (int j = 1; j <= 64; j++)
                     for (int j2 = 1; j2 <= 64; j2++) {
                         if (j == 1 && j2 == 1) continue;
@@ -111,6 +146,18 @@ namespace ToolConnect.Tests
                 Assert.Equal(new[] { 1000, 0, 0 }, SpikeData.Read(Path.Combine(set, "Ch_2020.bin")));
                 Assert.Equal(1, main.correct_folder_selected);
             });
+        }
+
+        /// <summary>A new MAT-file in its folder, its 128-byte header written.</summary>
+        private static BinaryWriter NewMat(string file)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            BinaryWriter mat = new BinaryWriter(File.Create(file));
+            mat.Write(Encoding.ASCII.GetBytes("MATLAB 5.0 MAT-file".PadRight(116)));
+            mat.Write(new byte[8]);
+            mat.Write((short)0x0100);
+            mat.Write(Encoding.ASCII.GetBytes("IM"));
+            return mat;
         }
 
         private static void Tag(BinaryWriter w, int type, byte[] data)

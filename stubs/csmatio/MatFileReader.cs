@@ -28,8 +28,8 @@ namespace csmatio.types
     {
         internal double[] Real; // column-major, as MATLAB stores it
         public MLDouble(string name, int[] dims, int type, int attributes) : base(name, dims) { Real = new double[Size]; }
-        /// <summary>The element at row m, column n, both counted from 1.</summary>
-        public double GetReal(int m, int n) { return Real[(m - 1) + (n - 1) * M]; }
+        /// <summary>The element at row m, column n, both counted from 0.</summary>
+        public double GetReal(int m, int n) { return Real[m + n * M]; }
         /// <summary>The values by row: [row][column].</summary>
         public double[][] GetArray()
         {
