@@ -809,7 +809,8 @@ namespace ToolConnect
                             button[pos_y] = new System.Windows.Forms.CheckBox();
                             button[pos_y].Location = new System.Drawing.Point((pos_x) * (20) + (int)Math.Round((check_array.Size.Width - 160) / 2.0), position_x);
                             button[pos_y].Size = new System.Drawing.Size(4, 4);
-                            if (System.IO.Path.GetFileName(child_folder[59]).Contains("87") || System.IO.Path.GetFileName(child_folder[49]).Contains("75")) button[pos_y].Name = (j + 1).ToString() + (i+1).ToString();
+                            // Grid names only where Selection Completed maps them back to the files (the same test).
+                            if (System.IO.Path.GetFileName(child_folder[59]).Contains("87") && System.IO.Path.GetFileName(child_folder[49]).Contains("74")) button[pos_y].Name = (j + 1).ToString() + (i+1).ToString();
                             else button[pos_y].Name = (pos_y + 1).ToString();
                             button[pos_y].Appearance = System.Windows.Forms.Appearance.Button;
                             button[pos_y].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
@@ -1125,7 +1126,7 @@ namespace ToolConnect
 
                 rect.Width = width;
                 rect.Height = height;
-
+                picture.Refresh();
             }
             pos1 = e.Y / 3 + 1;
             pos2 = e.X / 3 + 1;
@@ -1164,7 +1165,6 @@ namespace ToolConnect
                 if (rect.Width > 0) {
                     e.Graphics.DrawRectangle(dr, rect);
                     e.Graphics.FillRectangle(brush1, rect);
-                    picture.Refresh();
                 }
             }
 
@@ -1176,6 +1176,8 @@ namespace ToolConnect
                 isDown = true;
                 initialX = e.X;
                 initialY = e.Y;
+                // A press starts a new selection: the rectangle of an earlier drag is not reused.
+                rect = new System.Drawing.Rectangle();
             }
         }
 
@@ -1258,7 +1260,8 @@ namespace ToolConnect
                             temp.Location = new System.Drawing.Point(point.X - 40, point.Y - 40);
                             temp.BackColor = System.Drawing.Color.LightBlue;
                             temp.Text = ctl.Name.ToString();
-                            temp.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.1F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                            if (temp.Font.Size != 10.1F)
+                                temp.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.1F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
                             temp.Size = new System.Drawing.Size(30, 25);
                             check_array.Controls.Add(temp);
                             temp.Visible = true;
@@ -1275,9 +1278,9 @@ namespace ToolConnect
         private void Form1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
             if (this.isDown == true) {
-                using (System.Drawing.Pen greenPen = new System.Drawing.Pen(System.Drawing.Color.Aquamarine, 2)) {
-                    System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.Blue);
-                    formGraphics = check_array.CreateGraphics();
+                using (System.Drawing.Pen greenPen = new System.Drawing.Pen(System.Drawing.Color.Aquamarine, 2))
+                using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.Blue))
+                using (formGraphics = check_array.CreateGraphics()) {
                     formGraphics.DrawRectangle(greenPen, rect);
                     formGraphics.FillRectangle(brush, rect);
                 }

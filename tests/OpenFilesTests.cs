@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -118,6 +119,7 @@ namespace ToolConnect.Tests
             string root = SpikeData.NewRoot();
             string parent = Path.Combine(root, "run87");
             SpikeData.Write(Path.Combine(parent, "exp1", "block1", "set1"), SpikeData.Few(Enumerable.Range(1, 60)), 1000, true, "el_");
+            SpikeData.Write(Path.Combine(root, "rec", "exp1", "block1", "set1"), SpikeData.Few(Enumerable.Range(1, 60)), 1000, true, "rec87_");
             Ui.Run(() => {
                 Ui.OnDialog = Confirm;
                 Form_main main = Ui.Start();
@@ -127,6 +129,46 @@ namespace ToolConnect.Tests
                 Grid(main).Single(b => b.Name == "3").Checked = true;
                 SelectionCompleted(main);
                 Assert.Equal(2, Directory.GetFiles(main.textBox2.Text).Length);
+
+                // The last file's name holds "87" but the names are no electrode grid.
+                main.textBox6.Text = Path.Combine(root, "rec");
+                Assert.Equal(Enumerable.Range(1, 60).Select(i => i.ToString()), Grid(main).Select(b => b.Name).OrderBy(int.Parse));
+                Grid(main).Single(b => b.Name == "59").Checked = true;
+                Grid(main).Single(b => b.Name == "60").Checked = true;
+                SelectionCompleted(main);
+                Assert.Equal(2, Directory.GetFiles(main.textBox2.Text).Length);
+            });
+        }
+
+        [Fact]
+        public void A_drag_on_the_4096_grid_selects_its_electrodes_and_a_click_starts_afresh()
+        {
+            string root = SpikeData.NewRoot();
+            string set = Path.Combine(root, "aps", "exp1", "block1", "set1");
+            Directory.CreateDirectory(set);
+            for (int k = 1; k <= 4095; k++)
+                File.WriteAllBytes(Path.Combine(set, "Ch_" + k.ToString("0000") + ".bin"), new byte[] { 232, 3, 0, 0, 1, 0, 0, 0, 9, 0, 0, 0, 0, 0, 0, 0 });
+            Ui.Run(() => {
+                Ui.OnDialog = Confirm;
+                Form_main main = Ui.Start();
+                main.textBox6.Text = Path.Combine(root, "aps");
+                PictureBox picture = Ui.Get<PictureBox>(main, "picture");
+                Action<string, int, int> mouse = (handler, x, y) => {
+                    Ui.Call(main, handler, picture, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                    Ui.Pump(50);
+                };
+                // A drag over the first two electrodes of the second row, then a plain click that clears it.
+                mouse("picture_MouseDown", 3, 3);
+                mouse("pictureBox1_MouseMove", 7, 4);
+                mouse("Picture_MouseUp", 7, 4);
+                mouse("picture_MouseDown", 30, 30);
+                mouse("pictureBox1_MouseClick", 30, 30);
+                mouse("Picture_MouseUp", 30, 30);
+                mouse("picture_MouseDown", 3, 60);
+                mouse("pictureBox1_MouseMove", 7, 61);
+                mouse("Picture_MouseUp", 7, 61);
+                SelectionCompleted(main);
+                Assert.Equal(new[] { "Ch_1281.bin", "Ch_1282.bin" }, Directory.GetFiles(main.textBox2.Text).Select(Path.GetFileName).OrderBy(n => n));
             });
         }
 
