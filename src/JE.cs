@@ -146,10 +146,10 @@ namespace ToolConnect
         private void JE_FormClosed(object sender, FormClosedEventArgs e)
         {
 
-            Dispose();
             if (backgroundWorker1.IsBusy)
                 backgroundWorker1.CancelAsync();
-            Form_main f = new Form_main();
+            Dispose();
+            Form_main f = form;
 
             if (form.flag == 0 || form.flag == 3)
             {
@@ -174,7 +174,6 @@ namespace ToolConnect
         }
         private void button1_Click(object sender, EventArgs e)
         {
-            SuspendLayout();
             // An empty main-form folder box means no data was opened. An empty second box gets a
             // message chosen by correct_folder_selected.
             if(form.textBox1.Text!="")
@@ -210,7 +209,7 @@ namespace ToolConnect
                 // fixed for the run.
                 if (!backgroundWorker1.IsBusy)
                 {
-
+                    SuspendLayout();
                     perc.Visible = true;
                     label10.Visible = true;
                     progressBar1.Visible = true;
@@ -267,7 +266,7 @@ namespace ToolConnect
             double bin_selected;
             try
             {
-                bin_selected = float.Parse(textBox3.Text);
+                bin_selected = double.Parse(textBox3.Text);
             }
             catch (Exception d1)
             {
@@ -334,6 +333,7 @@ namespace ToolConnect
                         extension = "text";
                     else
                         extension = "bin";
+                    using (f_in)
                     if (extension == "text")
                     {
 
@@ -362,7 +362,7 @@ namespace ToolConnect
                     // needs at least `channels` files.
                     for (int element = 0; element < channels; element++)
                     {
-                        FileStream file_In = new FileStream(el1[element], FileMode.Open);
+                        using (FileStream file_In = new FileStream(el1[element], FileMode.Open))
                         if (extension == "text")
                         {
 
@@ -375,14 +375,14 @@ namespace ToolConnect
                             int[] peakspikestrain = new int[totspikes];
 
 
-                            for (int j = 0; j < totspikes - 1; j++)
+                            for (int j = 0; j < totspikes; j++)
                             {
                                 peakspikestrain[j] = int.Parse(str_.ReadLine());
                             }
                         file_In.Close();
                             str_.Dispose();
 
-                            for (int M = 1; M < totspikes - 1; M++)
+                            for (int M = 0; M < totspikes; M++)
                             {
                                 ActivityMatrix[i, peakspikestrain[M] - 1] = 1;
 
@@ -403,14 +403,14 @@ namespace ToolConnect
                             int[] peakspikestrain = new int[totspikes];
 
 
-                            for (int j = 0; j < totspikes - 1; j++)
+                            for (int j = 0; j < totspikes; j++)
                             {
                                 peakspikestrain[j] = Binary_In.ReadInt32();
                             }
                             file_In.Close();
                             Binary_In.Dispose();
 
-                            for (int M = 1; M < totspikes - 1; M++)
+                            for (int M = 0; M < totspikes; M++)
                             {
                                 ActivityMatrix[i, peakspikestrain[M] - 1] = 1;
 
@@ -697,15 +697,19 @@ namespace ToolConnect
 
 
         /// <summary>
-        /// This handler also runs after cancellation or an exception in DoWork, so the end time and
-        /// the results button appear in those cases too.
+        /// This handler also runs after cancellation or an exception in DoWork: the end time is
+        /// shown then too, but "Work Finished!" and the results button only after a whole run.
         /// </summary>
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             DateTime E = DateTime.Now;
             updatetextbox(E.ToString(), END_TIME);
-            upLabel(label14, true);
             upLabel(label6, false);
+            if (e.Error != null)
+                MessageBox.Show("Joint entropy could not be computed: " + e.Error.Message, "JE Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            if (e.Error != null || e.Cancelled)
+                return;
+            upLabel(label14, true);
             upButton(button2, true);
         }
 

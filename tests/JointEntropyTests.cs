@@ -9,21 +9,20 @@ namespace ToolConnect.Tests
 {
     public class JointEntropyTests
     {
-        private static int Sample(int bin) { return 3 * bin + 1; }
-
         /// <summary>
-        /// 0.3 ms bins of 3 samples at 10 kHz. Electrode 1 fires in bins 10, 30, 50, 70, 90;
-        /// electrode 2 always 2 bins later; electrode 3 1, 2, 1, 2, 1 bins later; electrode 4 is
-        /// silent. The window skips each train's first and last spike, so each starts and ends
-        /// with one far from the others.
+        /// 0.3 ms bins of 3 samples (0.7 ms: 7 samples) at 10 kHz. Electrode 1 fires in bins 10,
+        /// 30, 50, 70, 90; electrode 2 always 2 bins later; electrode 3 1, 2, 1, 2, 1 bins later;
+        /// electrode 4 is silent. Every spike counts, the first and last too.
         /// </summary>
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void Joint_entropy_of_the_waits_between_electrodes(bool binary)
+        [InlineData(true, "0.3")]
+        [InlineData(false, "0.3")]
+        [InlineData(false, "0.7")]
+        public void Joint_entropy_of_the_waits_between_electrodes(bool binary, string bin)
         {
             int[] a = { 10, 30, 50, 70, 90 };
-            Func<int[], int[]> train = bins => new[] { 1 }.Concat(bins.Select(Sample)).Concat(new[] { 59990 }).ToArray();
+            int samples = (int)Math.Round(double.Parse(bin, System.Globalization.CultureInfo.InvariantCulture) * 10);
+            Func<int[], int[]> train = bins => bins.Select(b => samples * b + 1).ToArray();
             string results = Path.Combine(SpikeData.NewRoot(), "data_Results");
             string set = Path.Combine(results, "exp1", "block1", "set1");
             SpikeData.Write(set, new Dictionary<int, int[]> {
@@ -32,9 +31,11 @@ namespace ToolConnect.Tests
             Ui.Run(() => {
                 Form_main main = Ui.StartWithResults(results, "set1");
                 JE window = Ui.Open<JE>(main, "jointEntropyToolStripMenuItem");
+                Ui.Get<TextBox>(window, "textBox3").Text = bin;
                 Ui.Compute(window);
+                Assert.True(Ui.Get<Button>(window, "button2").Visible);
             });
-            string[][] je = File.ReadAllLines(Path.Combine(set, "JE10000Hz-0.3msec", "JE.txt"))
+            string[][] je = File.ReadAllLines(Path.Combine(set, "JE10000Hz-" + bin + "msec", "JE.txt"))
                 .Select(l => l.Split(new[] { '\t' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
             Func<int, int, double> at = (r, c) => double.Parse(je[r][c], System.Globalization.CultureInfo.InvariantCulture);
             Assert.Equal(0, at(0, 1));
@@ -45,6 +46,23 @@ namespace ToolConnect.Tests
                 Assert.Equal("Inf", je[k][3]);
             }
             Assert.True(File.Exists(Path.Combine(results, "Log_JE.txt")));
+        }
+
+        [Fact]
+        public void A_spike_file_that_does_not_parse_is_reported_and_not_finished()
+        {
+            string results = Path.Combine(SpikeData.NewRoot(), "data_Results");
+            string set = Path.Combine(results, "exp1", "block1", "set1");
+            SpikeData.Write(set, SpikeData.Few(new[] { 1, 2, 3 }), 60000, false);
+            File.WriteAllLines(Path.Combine(set, "spikes_2.txt"), new[] { "60000", "2", "x", "20", "0" });
+            Ui.Run(() => {
+                Form_main main = Ui.StartWithResults(results, "set1");
+                JE window = Ui.Open<JE>(main, "jointEntropyToolStripMenuItem");
+                Ui.Compute(window);
+                Assert.Contains(Ui.Messages, m => m.Contains("Joint entropy could not be computed"));
+                Assert.False(Ui.Get<Label>(window, "label14").Visible);
+                Assert.False(Ui.Get<Button>(window, "button2").Visible);
+            });
         }
     }
 }
