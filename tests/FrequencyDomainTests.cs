@@ -33,6 +33,9 @@ namespace ToolConnect.Tests
             return results;
         }
 
+        /// <summary>The program's helper library (internal to it).</summary>
+        private static object Library() { return Activator.CreateInstance(typeof(Form_main).Assembly.GetType("LibraryRalmetec.add_on_function"), true); }
+
         private static string Root(string results) { return Path.Combine(results, "exp1", "block1", "set1", "NormCorr_FD_0.1-0.1-10msec"); }
 
         private static double[][] Matrix(string file)
@@ -84,6 +87,29 @@ namespace ToolConnect.Tests
             Assert.Equal(new[] { "1", "2", "3" }, new[] { lines[0], lines[202], lines[404] });
             Assert.True(File.Exists(Path.Combine(root, "PartCorrset1", "rset1_2.txt")));
             Assert.True(File.Exists(Path.Combine(results, "Log_PC_CC.txt")));
+        }
+
+        [Fact]
+        public void The_delay_of_a_pair_without_a_positive_peak_is_not_taken_from_the_pair_before()
+        {
+            // L = 2: electrode 1 peaks 1 bin after 2, and has no positive value against 3.
+            string folder = SpikeData.NewRoot();
+            File.WriteAllLines(Path.Combine(folder, "rs_1.txt"), new[] { "1", "0", "0", "1", "0", "0", "2", "0", "0", "0", "0.5", "0", "3", "-0.1", "-0.1", "-0.2", "-0.1", "-0.1" });
+            File.WriteAllLines(Path.Combine(folder, "rs_2.txt"), new[] { "2", "0", "0", "1", "0", "0", "3", "0", "0", "0", "0", "0" });
+            File.WriteAllLines(Path.Combine(folder, "rs_3.txt"), new[] { "3", "0", "0", "1", "0", "0" });
+            double[] delays = (double[])Ui.Call(Library(), "Compute_Max_correlation_peak", new[] { 1, 2, 3 }, folder, "s", 3, 2f, 3, 2, 1.0);
+            Assert.Equal(1, delays[0 * 3 + 1]);
+            Assert.Equal(-1, delays[0 * 3 + 2]);
+        }
+
+        [Fact]
+        public void The_pseudo_inverse_of_a_wide_matrix_of_rank_one()
+        {
+            var a = MathNet.Numerics.LinearAlgebra.Matrix<System.Numerics.Complex>.Build.DenseOfArray(new System.Numerics.Complex[,] {
+                { new System.Numerics.Complex(1, 1), 2, 3 }, { new System.Numerics.Complex(2, 2), 4, 6 } });
+            var pinv = (MathNet.Numerics.LinearAlgebra.Matrix<System.Numerics.Complex>)Ui.Call(Library(), "PinvPast", a);
+            Assert.Equal(3, pinv.RowCount);
+            Assert.True((a * pinv * a - a).FrobeniusNorm() < 1e-9);
         }
 
         [Fact]

@@ -113,11 +113,11 @@ namespace LibraryRalmetec
             }
 
             // Rank 1 multiplies by a complex scalar instead of a 1x1 diagonal matrix. The V block
-            // is ColumnCount rows tall here, against RowCount in the general case.
+            // is RowCount rows tall, as in the general case.
             if (r == 1)
             {
                 Complex S = S1[0, 0];
-                Matrix<Complex> res4 = W1.SubMatrix(0, r, 0, prova.ColumnCount).ConjugateTranspose() * V.SubMatrix(0, prova.ColumnCount, 0, r).ConjugateTranspose() * S;  
+                Matrix<Complex> res4 = W1.SubMatrix(0, r, 0, prova.ColumnCount).ConjugateTranspose() * V.SubMatrix(0, prova.RowCount, 0, r).ConjugateTranspose() * S;  
                 return res4;
             }
 
@@ -159,6 +159,7 @@ namespace LibraryRalmetec
                 {
                     amp = 0;
                     cc_peak = 0;
+                    where_is_max_cc = 0;
                     // Skips the header line that comes before each correlogram block.
                     rcrorr.ReadLine();
 
@@ -177,9 +178,8 @@ namespace LibraryRalmetec
                                 if (Pru[i] > cc_peak)
                                 {
                                     cc_peak = Pru[i];
-                                    // where_is_max_cc is not reset between pairs. If no value in
-                                    // the window beats 0, the index from the previous pair is
-                                    // reused.
+                                    // where_is_max_cc starts at 0 for each pair, so a pair with
+                                    // no value above 0 in the window keeps index 0.
                                     where_is_max_cc = i;
                                 }
                         if (flag == 2)
