@@ -54,6 +54,7 @@ namespace ToolConnect
             catch
             {
                 System.Windows.Forms.MessageBox.Show("you must insert the mfr and the frequency sampling", "Insert Data Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                return;
             }
 
             // Only warns; execution continues with the small fs, unlike the ISI checks below which
@@ -180,10 +181,13 @@ namespace ToolConnect
                 catch
                 {
                     System.Windows.Forms.MessageBox.Show("check the inserted value for window size", "Entry data error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                    return;
                 }
 
-                // An end time of 0 means up to the end of the recording.
+                // An end time of 0 means up to the end of the recording; an end before the start
+                // resets the start to 0, as below.
                 if (n1 == 0) n1 = n_samples;
+                if (n1 <= n2) n2 = 0;
 
                 // Windows start at n2; the last one holds n1, e.g. (10000 - 0) / 3000 + 1 = 4
                 // windows.
@@ -214,11 +218,11 @@ namespace ToolConnect
                 sw33.Dispose();
                 fs11.Close();
 
-                // Clamps the window to the recording; if the end is not after the start, the start
-                // resets to 0, and an end of 0 means the last sample.
+                // Clamps the window to the recording; an end of 0 means the last sample, and if the
+                // end is not after the start, the start resets to 0.
                 if (n1 >= n_samples) n1 = n_samples - 1;
-                if (n1 <= n2) n2 = 0;
                 if (n1 == 0) n1 = n_samples - 1;
+                if (n1 <= n2) n2 = 0;
 
                 // The histogram cannot extend beyond the recording length.
                 if (max_isi_samples > n_samples) max_isi_samples = n_samples - 1;
@@ -251,10 +255,10 @@ namespace ToolConnect
                     // The flag is reset for each file so silencing never carries over to the next
                     // channel.
                     flag_silence = 0;
-                    // Only channels at or above the rate threshold are read beyond the header;
-                    // with mfr at 0 a silenced channel also passes here and a channel with no
-                    // spikes would fail at index 0.
-                    if (fr_single[k] >= mfr)
+                    // Only channels at or above the rate threshold are read beyond the header; a
+                    // silenced channel or one with no spikes has rate 0 and is left out even with
+                    // mfr at 0.
+                    if (fr_single[k] >= mfr && fr_single[k] > 0)
                     {
                         int[] spikes_elektrode = new int[n_spikes];
 
@@ -412,8 +416,8 @@ namespace ToolConnect
                 fs111.Close();
 
                 if (n1 >= n_samples) n1 = n_samples - 1;
-                if (n1 <= n2) n2 = 0;
                 if (n1 == 0) n1 = n_samples - 1;
+                if (n1 <= n2) n2 = 0;
 
                 if (max_isi_samples > n_samples) max_isi_samples = n_samples - 1;
 
@@ -440,7 +444,7 @@ namespace ToolConnect
                     if (flag_silence == 0) fr_single[k] = n_spikes / (n_samples / fs);
 
                     flag_silence = 0;
-                    if (fr_single[k] >= mfr)
+                    if (fr_single[k] >= mfr && fr_single[k] > 0)
                     {
 
                         int[] spikes_elektrode = new int[n_spikes];
@@ -596,13 +600,13 @@ namespace ToolConnect
             if (temp.Length > 5) temp = temp.Substring(0, 5);
             this.updatetextbox(temp, textBox15, true);
 
-            // The array holds the count_mfr active channels (rate >= mfr).
+            // The array holds the count_mfr active channels (rate >= mfr, above 0).
             double[] mfr_mea = new double[count_mfr];
             int count_active = 0;
             for (int k = 0; k < nr_channels; k++)
             {
 
-                if (fr_single[k] >= mfr)
+                if (fr_single[k] >= mfr && fr_single[k] > 0)
                 {
                     mfr_mea[count_active] = fr_single[k];
                     count_active++;
@@ -1097,17 +1101,18 @@ namespace ToolConnect
             }
 
             string[] files = Directory.GetFiles(address_files);
-            // The format is guessed from the first file name alone, tested as a substring anywhere
-            // in the path; mixed formats in one folder are not detected.
-            if (files[0].Contains("txt"))
+            // The format is taken from the first file's extension alone; mixed formats in one
+            // folder are not detected, and an empty folder is refused below.
+            string first_file = files.Length > 0 ? files[0] : "";
+            if (first_file.EndsWith("txt"))
             {
                 spike_files_format = "txt";
             }
-            else if (files[0].Contains("bin"))
+            else if (first_file.EndsWith("bin"))
             {
                 spike_files_format = "bin";
             }
-            else if (files[0].Contains("mat"))
+            else if (first_file.EndsWith("mat"))
             {
                 System.Windows.Forms.MessageBox.Show("Matlab files are not supported (only 'txt' or 'bin' files allowed): Run Conversion Procedure!", "Files Selection Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                 return;

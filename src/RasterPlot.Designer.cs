@@ -412,6 +412,8 @@ namespace ToolConnect
 
         private void button5_Click(object sender, EventArgs e)
         {
+            // A second click while the phases are still written is ignored.
+            if (backgroundWorker3.IsBusy) return;
             backgroundWorker3.RunWorkerAsync();
             Upprogressbar_marquee(progressBar2, true);
         }

@@ -87,6 +87,32 @@ namespace ToolConnect.Tests
         }
 
         [Fact]
+        public void A_rate_threshold_of_0_leaves_out_the_electrode_without_spikes()
+        {
+            string set = Set(true);
+            Ui.Run(() => {
+                RasterPlot window = Open(set);
+                Ui.Get<TextBox>(window, "textBox7").Text = "0";
+                Ui.Compute(window);
+                Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+            });
+            Assert.Equal("0.35", File.ReadAllLines(Output(set, "Spikes.txt"))[1].Split('\t')[0].Substring(0, 4));
+        }
+
+        [Fact]
+        public void An_IFR_window_that_is_no_number_is_reported()
+        {
+            string set = Set(true);
+            Ui.Run(() => {
+                RasterPlot window = Open(set);
+                Ui.Get<CheckBox>(window, "checkBox1").Checked = true;
+                Ui.Get<TextBox>(window, "textBox34").Text = "";
+                Ui.Compute(window);
+                Assert.Equal(new[] { "check the inserted value for window size" }, Ui.Messages.Select(m => m.Contains("window size") ? "check the inserted value for window size" : m));
+            });
+        }
+
+        [Fact]
         public void Binary_trains_give_the_IFR_the_ISI_histogram_and_a_saved_raster()
         {
             string set = Set(true);
@@ -159,6 +185,8 @@ namespace ToolConnect.Tests
                     Ui.Get<TextBox>(window, "textBox6").Text = "100";
                     Ui.Get<TextBox>(window, "textBox33").Text = "1";
                     System.ComponentModel.BackgroundWorker worker = Ui.Get<System.ComponentModel.BackgroundWorker>(window, "backgroundWorker3");
+                    Ui.Get<Button>(window, "button5").PerformClick();
+                    // A second click while it runs is ignored.
                     Ui.Get<Button>(window, "button5").PerformClick();
                     Ui.WaitFor(() => !worker.IsBusy);
                     Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
