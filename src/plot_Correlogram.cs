@@ -498,7 +498,7 @@ namespace ToolConnect
             Dispose();
             if (backgroundWorker1.IsBusy)
                 backgroundWorker1.CancelAsync();
-            Form_main form_main = new Form_main();
+            Form_main form_main = form;
             if (form.flag == 0 || form.flag == 3)
             {
                 form.fullWindowToolStripMenuItem_CheckedChanged(form, e);
@@ -531,6 +531,8 @@ namespace ToolConnect
                         // flag is cleared before each run and set again only when ManageChart
                         // draws, so Save refuses until this run's chart is on screen.
                         flag = 0;
+                        // Subscribed once, however often Plot is pressed.
+                        chart1.MouseWheel -= new System.Windows.Forms.MouseEventHandler(chData_MouseWheel);
                         chart1.MouseWheel += new System.Windows.Forms.MouseEventHandler(chData_MouseWheel);
                         backgroundWorker1.RunWorkerAsync();
                     }
@@ -910,20 +912,27 @@ namespace ToolConnect
                     widths[k] = chart.Series[k].BorderWidth;
                     chart.Series[k].BorderWidth = (int)(chart.Series[k].BorderWidth / newgraph.DpiX * resolution);
                 }
-                using (Bitmap bitmap = new Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb))
+                // The line widths are restored even when the picture cannot be saved.
+                try
                 {
-                    bitmap.SetResolution(resolution, resolution);
-                    using (Graphics gfx = Graphics.FromImage(bitmap))
+                    using (Bitmap bitmap = new Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb))
                     {
-                        gfx.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-                        gfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
-                        chart.Printing.PrintPaint(gfx, new Rectangle(Point.Empty, size));
+                        bitmap.SetResolution(resolution, resolution);
+                        using (Graphics gfx = Graphics.FromImage(bitmap))
+                        {
+                            gfx.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                            gfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
+                            chart.Printing.PrintPaint(gfx, new Rectangle(Point.Empty, size));
+                        }
+                        bitmap.Save(path, filter_index >= 1 && filter_index <= formats.Length ? formats[filter_index - 1] : System.Drawing.Imaging.ImageFormat.Bmp);
                     }
-                    bitmap.Save(path, filter_index >= 1 && filter_index <= formats.Length ? formats[filter_index - 1] : System.Drawing.Imaging.ImageFormat.Bmp);
                 }
-                for (int k = 0; k < chart.Series.Count; k++)
+                finally
                 {
-                    chart.Series[k].BorderWidth = widths[k];
+                    for (int k = 0; k < chart.Series.Count; k++)
+                    {
+                        chart.Series[k].BorderWidth = widths[k];
+                    }
                 }
                 return size;
             }
@@ -1001,12 +1010,12 @@ namespace ToolConnect
                     double yMax = chart1.ChartAreas[0].AxisY.ScaleView.ViewMaximum;
 
                     // The requested view is centred on the cursor, with a half-span equal to the
-                    // current span divided by 1.5, so it spans 4/3 of the current span. A view of
-                    // -25..25 with the cursor at 0 becomes about -33.3..33.3.
-                    double posXStart = chart1.ChartAreas[0].AxisX.PixelPositionToValue((double)(e.Location.X)) - (xMax - xMin) / 1.5;
-                    double posXFinish = chart1.ChartAreas[0].AxisX.PixelPositionToValue((double)(e.Location.X)) + (xMax - xMin) / 1.5;
-                    double posYStart = chart1.ChartAreas[0].AxisY.PixelPositionToValue((double)(e.Location.Y)) - (yMax - yMin) / 1.5;
-                    double posYFinish = chart1.ChartAreas[0].AxisY.PixelPositionToValue((double)(e.Location.Y)) + (yMax - yMin) / 1.5;
+                    // current span divided by 3, so it spans 2/3 of the current span (a zoom by
+                    // 1.5). A view of -25..25 with the cursor at 0 becomes about -16.7..16.7.
+                    double posXStart = chart1.ChartAreas[0].AxisX.PixelPositionToValue((double)(e.Location.X)) - (xMax - xMin) / 3;
+                    double posXFinish = chart1.ChartAreas[0].AxisX.PixelPositionToValue((double)(e.Location.X)) + (xMax - xMin) / 3;
+                    double posYStart = chart1.ChartAreas[0].AxisY.PixelPositionToValue((double)(e.Location.Y)) - (yMax - yMin) / 3;
+                    double posYFinish = chart1.ChartAreas[0].AxisY.PixelPositionToValue((double)(e.Location.Y)) + (yMax - yMin) / 3;
 
                     chart1.ChartAreas[0].AxisX.ScaleView.Zoom(posXStart, posXFinish);
                     chart1.ChartAreas[0].AxisY.ScaleView.Zoom(posYStart, posYFinish);

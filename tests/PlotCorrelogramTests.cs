@@ -135,6 +135,22 @@ namespace ToolConnect.Tests
         }
 
         [Fact]
+        public void A_wheel_notch_up_zooms_in_once_however_often_Plot_was_pressed()
+        {
+            string folder = Folder();
+            Ui.Run(() => {
+                plot_Correlogram plot = Open(Ui.Start(), folder);
+                Plot(plot, "11", "12");
+                Chart chart = Plot(plot, "11", "12");
+                Ui.Pump();
+                AxisScaleView view = chart.ChartAreas[0].AxisX.ScaleView;
+                double span = view.ViewMaximum - view.ViewMinimum;
+                Ui.Call(chart, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, chart.Width / 2, chart.Height / 2, 120));
+                Assert.Equal(span * 2 / 3, view.ViewMaximum - view.ViewMinimum, 9);
+            });
+        }
+
+        [Fact]
         public void Correlogram_values_of_exactly_1_and_minus_1_stay_in_the_curve()
         {
             string folder = Path.Combine(SpikeData.NewRoot(), "NormCorrset1");
