@@ -8,10 +8,13 @@ namespace ToolConnect.Tests
 {
     public class ConnectivityMatrixTests
     {
-        /// <summary>Open File as the user does it: the file dialog answered with the path.</summary>
-        private static Connectivity_Matrix Open(Form_main main, string file)
+        /// <summary>
+        /// Open File as the user does it, the file dialog answered with the path, with the number
+        /// of electrodes and n (the threshold's SDs) typed in.
+        /// </summary>
+        private static Connectivity_Matrix Open(string file, int channels, int n)
         {
-            Connectivity_Matrix window = Ui.Open<Connectivity_Matrix>(main, "computeThreshCMToolStripMenuItem");
+            Connectivity_Matrix window = Ui.Open<Connectivity_Matrix>(Ui.Start(), "computeThreshCMToolStripMenuItem");
             Ui.OnDialog = dialog => {
                 if (dialog is CM_threshed)
                     return;
@@ -20,6 +23,8 @@ namespace ToolConnect.Tests
                 Ui.Controls(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
             };
             Ui.Get<ToolStripMenuItem>(window, "openFileToolStripMenuItem").PerformClick();
+            Ui.Get<TextBox>(window, "textBox11").Text = channels.ToString();
+            Ui.Get<TextBox>(window, "textBox12").Text = n.ToString();
             return window;
         }
 
@@ -72,10 +77,7 @@ namespace ToolConnect.Tests
             m[0, 1] = 0.9; m[1, 2] = 0.2; m[2, 3] = 0.1; m[3, 4] = 0.1; m[4, 0] = 0.1; m[1, 0] = 0.1;
             File.WriteAllLines(file, Enumerable.Range(0, n).Select(r => string.Concat(Enumerable.Range(0, n).Select(c => m[r, c].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t"))));
             Ui.Run(() => {
-                Form_main main = Ui.Start();
-                Connectivity_Matrix window = Open(main, file);
-                Ui.Get<TextBox>(window, "textBox11").Text = n.ToString();
-                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Connectivity_Matrix window = Open(file, n, 1);
                 Ui.Compute(window);
                 Assert.Empty(Ui.Messages);
                 // The network map of the small set-up is drawn and shown.
@@ -94,10 +96,7 @@ namespace ToolConnect.Tests
             string file = Matrix60("NormCorr_TD_0.1-0.1-150msec", new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41 }, false);
             string folder = Path.GetDirectoryName(file);
             Ui.Run(() => {
-                Form_main main = Ui.Start();
-                Connectivity_Matrix window = Open(main, file);
-                Ui.Get<TextBox>(window, "textBox11").Text = "60";
-                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Connectivity_Matrix window = Open(file, 60, 1);
                 Ui.Compute(window);
                 Assert.Empty(Ui.Messages);
                 Assert.True(Ui.Get<System.Windows.Forms.DataVisualization.Charting.Chart>(window, "CHART").Visible);
@@ -119,10 +118,7 @@ namespace ToolConnect.Tests
             byte[] full = File.ReadAllBytes(delay);
             File.WriteAllBytes(delay, full.Take(400).ToArray());
             Ui.Run(() => {
-                Form_main main = Ui.Start();
-                Connectivity_Matrix window = Open(main, file);
-                Ui.Get<TextBox>(window, "textBox11").Text = "60";
-                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Connectivity_Matrix window = Open(file, 60, 1);
                 Ui.Compute(window);
                 Assert.Contains(Ui.Messages, m => m.Contains("Error in reading the TCM file"));
                 File.WriteAllBytes(delay, full);
@@ -143,10 +139,7 @@ namespace ToolConnect.Tests
                 "0\t0.5\t3\t3\tInf\t", "3\t0\t3\t3\tInf\t", "3\t3\t0\t0.4\tInf\t", "3\t3\t3\t0\tInf\t", "Inf\tInf\tInf\tInf\tInf\t" };
             File.WriteAllLines(file, rows);
             Ui.Run(() => {
-                Form_main main = Ui.Start();
-                Connectivity_Matrix window = Open(main, file);
-                Ui.Get<TextBox>(window, "textBox11").Text = "5";
-                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Connectivity_Matrix window = Open(file, 5, 1);
                 Ui.Get<ToolStripMenuItem>(window, "txtToolStripMenuItem").PerformClick();
                 Ui.Compute(window);
                 Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
@@ -167,10 +160,7 @@ namespace ToolConnect.Tests
             string folder = Path.GetDirectoryName(file);
             string picture = Path.Combine(folder, "cm.png");
             Ui.Run(() => {
-                Form_main main = Ui.Start();
-                Connectivity_Matrix window = Open(main, file);
-                Ui.Get<TextBox>(window, "textBox11").Text = "60";
-                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Connectivity_Matrix window = Open(file, 60, 1);
                 Ui.Get<TextBox>(window, "textBox10").Text = "1";
                 Ui.Compute(window);
                 Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
@@ -206,10 +196,7 @@ namespace ToolConnect.Tests
             double mean = finite.Average(), sd = Math.Sqrt(finite.Sum(v => (v - mean) * (v - mean)) / (finite.Length - 1));
             foreach (int n in new[] { 1, 5 }) {
                 Ui.Run(() => {
-                    Form_main main = Ui.Start();
-                    Connectivity_Matrix window = Open(main, file);
-                    Ui.Get<TextBox>(window, "textBox11").Text = channels.ToString();
-                    Ui.Get<TextBox>(window, "textBox12").Text = n.ToString();
+                    Connectivity_Matrix window = Open(file, channels, n);
                     Ui.Compute(window);
                     Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
                     Assert.Same(window.buffer3, Ui.Get<PictureBox>(window, "pictureBox3").Image);
@@ -227,10 +214,7 @@ namespace ToolConnect.Tests
                     new[] { 2 * 60 + 7, 10 * 60 + 20, 40 * 60 + 41, 50 * 60 + 3, 55 * 60 + 30 }, filtered);
                 string folder = Path.GetDirectoryName(file);
                 Ui.Run(() => {
-                    Form_main main = Ui.Start();
-                    Connectivity_Matrix window = Open(main, file);
-                    Ui.Get<TextBox>(window, "textBox11").Text = "60";
-                    Ui.Get<TextBox>(window, "textBox12").Text = "5";
+                    Connectivity_Matrix window = Open(file, 60, 5);
                     Ui.Get<TextBox>(window, "textBox10").Text = "1";
                     Ui.Compute(window);
                     if (filtered) {
@@ -258,10 +242,7 @@ namespace ToolConnect.Tests
             m[1 * 60 + 40] = 0.9;
             WriteMatrix(file, m, delay);
             Ui.Run(() => {
-                Form_main main = Ui.Start();
-                Connectivity_Matrix window = Open(main, file);
-                Ui.Get<TextBox>(window, "textBox11").Text = "60";
-                Ui.Get<TextBox>(window, "textBox12").Text = "1";
+                Connectivity_Matrix window = Open(file, 60, 1);
                 Ui.Get<CheckBox>(window, "checkBox4").Checked = true;
                 Ui.Get<TextBox>(window, "textBox13").Text = "0.2";
                 Ui.Compute(window);
