@@ -35,6 +35,10 @@ namespace ToolConnect.Tests
         {
             if (thread == null) {
                 thread = new Thread(() => {
+                    // The pointer waits in a corner where no window opens: Mono's hover timer is
+                    // shared by all threads and breaks when the pointer lies under a message box
+                    // that a worker thread shows.
+                    Cursor.Position = new System.Drawing.Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
                     System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer { Interval = 50 };
                     watcher.Tick += (s, e) => AnswerDialogs();
                     watcher.Start();
