@@ -456,7 +456,7 @@ namespace ToolConnect
                 // Samples per bin, truncated. At 0.3 ms and 10000 Hz this gives 3 samples. With
                 // 1,200,000 samples that makes 400,000 bins, and any samples after the last full
                 // bin are ignored.
-                int k1 = (int)Math.Truncate(bin_selected * frequency_recording / 1000);
+                int k1 = (int)Math.Truncate((decimal)bin_selected * (decimal)frequency_recording / 1000);
                 int apply_bin = (int)Math.Truncate((double)Columns / (double)k1);
                 ActivityMatrix_2 = new SparseMatrix(channels, apply_bin);
 

@@ -10,32 +10,34 @@ namespace ToolConnect.Tests
     public class JointEntropyTests
     {
         /// <summary>
-        /// 0.3 ms bins of 3 samples (0.7 ms: 7 samples) at 10 kHz. Electrode 1 fires in bins 10,
-        /// 30, 50, 70, 90; electrode 2 always 2 bins later; electrode 3 1, 2, 1, 2, 1 bins later;
-        /// electrode 4 is silent. Every spike counts, the first and last too.
+        /// 0.3 ms bins of 3 samples at 10 kHz, or 2.3 ms bins of 115 samples at 50 kHz. Electrode 1
+        /// fires in the middle of bins 10, 30, 56, 70, 90; electrode 2 always 2 bins later;
+        /// electrode 3 1, 2, 1, 2, 1 bins later; electrode 4 is silent. Every spike counts, the
+        /// first and last too; bins one sample short would put one wait of electrode 2 at 3.
         /// </summary>
         [Theory]
-        [InlineData(true, "0.3")]
-        [InlineData(false, "0.3")]
-        [InlineData(false, "0.7")]
-        public void Joint_entropy_of_the_waits_between_electrodes(bool binary, string bin)
+        [InlineData(true, "0.3", 10000)]
+        [InlineData(false, "0.3", 10000)]
+        [InlineData(false, "2.3", 50000)]
+        public void Joint_entropy_of_the_waits_between_electrodes(bool binary, string bin, int fs)
         {
-            int[] a = { 10, 30, 50, 70, 90 };
-            int samples = (int)Math.Round(double.Parse(bin, System.Globalization.CultureInfo.InvariantCulture) * 10);
-            Func<int[], int[]> train = bins => bins.Select(b => samples * b + 1).ToArray();
+            int[] a = { 10, 30, 56, 70, 90 };
+            int samples = (int)Math.Round(double.Parse(bin, System.Globalization.CultureInfo.InvariantCulture) * fs / 1000);
+            Func<int[], int[]> train = bins => bins.Select(b => samples * b + samples / 2).ToArray();
             string results = Path.Combine(SpikeData.NewRoot(), "data_Results");
             string set = Path.Combine(results, "exp1", "block1", "set1");
             SpikeData.Write(set, new Dictionary<int, int[]> {
                 { 1, train(a) }, { 2, train(a.Select(b => b + 2).ToArray()) },
-                { 3, train(new[] { 11, 32, 51, 72, 91 }) }, { 4, new int[0] } }, 60000, binary);
+                { 3, train(new[] { 11, 32, 57, 72, 91 }) }, { 4, new int[0] } }, 60000, binary);
             Ui.Run(() => {
                 Form_main main = Ui.StartWithResults(results, "set1");
                 JE window = Ui.Open<JE>(main, "jointEntropyToolStripMenuItem");
                 Ui.Get<TextBox>(window, "textBox3").Text = bin;
+                Ui.Get<TextBox>(window, "textBox2").Text = fs.ToString();
                 Ui.Compute(window);
                 Assert.True(Ui.Get<Button>(window, "button2").Visible);
             });
-            string[][] je = File.ReadAllLines(Path.Combine(set, "JE10000Hz-" + bin + "msec", "JE.txt"))
+            string[][] je = File.ReadAllLines(Path.Combine(set, "JE" + fs + "Hz-" + bin + "msec", "JE.txt"))
                 .Select(l => l.Split(new[] { '\t' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
             Func<int, int, double> at = (r, c) => double.Parse(je[r][c], System.Globalization.CultureInfo.InvariantCulture);
             Assert.Equal(0, at(0, 1));
