@@ -543,6 +543,8 @@ namespace ToolConnect
             {
                 address = open.FileName.ToString();
                 checkBox5.Visible = address.Contains("JE");
+                if (!address.Contains("JE"))
+                    checkBox5.Checked = false;
                 if (address.Contains("FCCH"))
                 {
 
