@@ -1369,33 +1369,6 @@ namespace ToolConnect
                                 }
                             }
                         }
-
-                        if (address.Contains("JE"))
-                        {
-                            for (int i1i = 0; i1i < ov.Length; i1i++)
-                            {
-                                // ov holds the flat indices of the kept links (TCM is not compacted
-                                // for JE). ind2sub takes them 1-based, hence the +1, and returns the
-                                // two channel numbers of the link.
-                                mat = k2.ind2sub(size_vec, ov[i1i] + 1);
-                                int xw = mat[1];
-                                int yw = mat[0];
-                                int t1 = int.Parse(des[xw].ToString().Substring(0, 1)) - 1;
-                                int t2 = int.Parse(des[xw].ToString().Substring(1, 1)) - 1;
-                                int x2 = int.Parse(des[yw].ToString().Substring(0, 1)) - 1; int y2 = int.Parse(des[yw].ToString().Substring(1, 1)) - 1;
-                                if (xw != yw && TCM[ov[i1i]] != nonzTCM_max)
-                                {
-                                    nonz_first_elems = (int)((TCM[ov[i1i]] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
-                                    Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (float)1.2);
-                                    Pen pen_link_HR = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (int)(1.2f * resolution / screen_Dpi));
-                                    pen_link.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
-                                    pen_link_HR.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
-
-                                    formGraphics.DrawLine(pen_link, new Point(40 * t1 + 20, 40 * t2 + 20), new Point(40 * x2 + 20, 40 * y2 + 20));
-                                    formGraphics2.DrawLine(pen_link_HR, new Point(t1 * step_HR + offset_HR, t2 * step_HR + offset_HR), new Point(x2 * step_HR + offset_HR, y2 * step_HR + offset_HR));
-                                }
-                            }
-                        }
                         else
                         {
                             if (checkBox1.Checked)
@@ -1530,7 +1503,7 @@ namespace ToolConnect
                                 int t1 = int.Parse(des[xw].ToString().Substring(0, 1)) - 1;
                                 int t2 = int.Parse(des[xw].ToString().Substring(1, 1)) - 1;
                                 int x2 = int.Parse(des[yw].ToString().Substring(0, 1)) - 1; int y2 = int.Parse(des[yw].ToString().Substring(1, 1)) - 1;
-                                if (xw != yw && TCM[ov[il]] != nonzTCM_max)
+                                if (xw != yw && TCM[ov[il]] <= nonzTCM_max)
                                 {
                                     nonz_first_elems = (int)((TCM[ov[il]] - nonzTCM_min) * 255 / (nonzTCM_max - nonzTCM_min));
                                     Pen pen_link = new Pen(Color.FromArgb(colormap[nonz_first_elems, 0], colormap[nonz_first_elems, 1], colormap[nonz_first_elems, 2], colormap[nonz_first_elems, 3]), (float)1.2);
@@ -2146,8 +2119,9 @@ namespace ToolConnect
                     else
                     {
                         // The range is recomputed from the compacted TCM before drawing the
-                        // large-circle graph.
-                        nonzTCM_max = TCM.Max();
+                        // large-circle graph. A JE matrix is not compacted: its rejection markers
+                        // (the maximum) stay out of the range.
+                        nonzTCM_max = address.Contains("JE") ? k.nonMAX(TCM).Max() : TCM.Max();
                         add_on_function k5 = new add_on_function();
                         nonzTCM_min = k5.nonzeros(TCM).Min();
                         using (formGraphics = Graphics.FromImage(buffer3))

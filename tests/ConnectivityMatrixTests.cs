@@ -188,8 +188,9 @@ namespace ToolConnect.Tests
             Random random = new Random(3);
             int cells = channels * channels;
             double[] m = Enumerable.Range(0, cells).Select(i => i % (channels + 1) == 0 ? 0 : i % channels == channels - 1 ? double.PositiveInfinity : 1 + random.NextDouble()).ToArray();
-            File.WriteAllLines(file, Enumerable.Range(0, channels).Select(r => string.Concat(Enumerable.Range(0, channels).Select(c =>
-                (double.IsInfinity(m[r * channels + c]) ? "Inf" : m[r * channels + c].ToString("R", System.Globalization.CultureInfo.InvariantCulture)) + "\t"))));
+            Action<double[]> write = values => File.WriteAllLines(file, Enumerable.Range(0, channels).Select(r => string.Concat(Enumerable.Range(0, channels).Select(c =>
+                (double.IsInfinity(values[r * channels + c]) ? "Inf" : values[r * channels + c].ToString("R", System.Globalization.CultureInfo.InvariantCulture)) + "\t"))));
+            write(m);
             // Inf stands for the largest finite value; kept are the nonzero cells below mean + n SD:
             // with n = 5 that includes the largest.
             double[] finite = m.Select(v => double.IsInfinity(v) ? m.Where(x => !double.IsInfinity(x)).Max() : v).ToArray();
@@ -204,6 +205,24 @@ namespace ToolConnect.Tests
                 double[] tcm = Doubles(Path.Combine(folder, "TCM_n=" + n + ".bin"));
                 Assert.Equal(Enumerable.Range(0, cells).Where(i => finite[i] != 0 && finite[i] < mean + n * sd), Enumerable.Range(0, cells).Where(i => tcm[i] != 0));
             }
+            // Two kept links, 1 and 3, among rejected self links: the weaker is drawn in the first
+            // colour of the map and the stronger in the last.
+            double[] two = new double[cells];
+            for (int i = 0; i < channels; i++)
+                two[i * (channels + 1)] = 100;
+            two[36 * channels + 50] = 1;
+            two[35 * channels + 49] = 3;
+            write(two);
+            int[,] winter = new ColorMap().Winter();
+            Ui.Run(() => {
+                Connectivity_Matrix window = Open(file, channels, 1);
+                Ui.Compute(window);
+                Assert.True(Ui.Messages.Count == 0, string.Join(" | ", Ui.Messages));
+                System.Drawing.Bitmap picture = window.buffer3;
+                var colours = new System.Collections.Generic.HashSet<int>(from x in Enumerable.Range(0, picture.Width) from y in Enumerable.Range(0, picture.Height) select picture.GetPixel(x, y).ToArgb());
+                Assert.Contains(System.Drawing.Color.FromArgb(255, winter[0, 1], winter[0, 2], winter[0, 3]).ToArgb(), colours);
+                Assert.Contains(System.Drawing.Color.FromArgb(255, winter[255, 1], winter[255, 2], winter[255, 3]).ToArgb(), colours);
+            });
         }
 
         [Fact]
