@@ -53,8 +53,8 @@ namespace ToolConnect
             this.rasterPlotToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.infoToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolConnectWELSAREXDramedorVersion100BetaToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem5 = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem6 = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.tutorialToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.textBox1 = new System.Windows.Forms.TextBox();
             this.label1 = new System.Windows.Forms.Label();
             this.temp = new System.Windows.Forms.TextBox();
@@ -95,7 +95,7 @@ namespace ToolConnect
             this.graphTheoryAnalysisToolStripMenuItem,
             this.rasterPlotToolStripMenuItem,
             this.infoToolStripMenuItem,
-            this.toolStripMenuItem5});
+            this.helpToolStripMenuItem});
             this.menuStrip1.AllowMerge = false;
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
             this.menuStrip1.MdiWindowListItem = this.openWindowToolStripMenuItem;
@@ -117,7 +117,7 @@ namespace ToolConnect
             this.searchFolderToolStripMenuItem.Name = "searchFolderToolStripMenuItem";
             this.searchFolderToolStripMenuItem.Size = new System.Drawing.Size(174, 26);
             this.searchFolderToolStripMenuItem.Text = "Search Folder";
-            this.searchFolderToolStripMenuItem.Click += new System.EventHandler(this.openFilesToolStripMenuItem_Click_1);
+            this.searchFolderToolStripMenuItem.Click += new System.EventHandler(this.searchFolderToolStripMenuItem_Click);
             // 
             // viewToolStripMenuItem
             // 
@@ -177,14 +177,14 @@ namespace ToolConnect
             this.cCPCFrequencyDomainToolStripMenuItem.Name = "cCPCFrequencyDomainToolStripMenuItem";
             this.cCPCFrequencyDomainToolStripMenuItem.Size = new System.Drawing.Size(261, 26);
             this.cCPCFrequencyDomainToolStripMenuItem.Text = "CC Frequency Domain \\ PC";
-            this.cCPCFrequencyDomainToolStripMenuItem.Click += new System.EventHandler(this.button1_Click);
+            this.cCPCFrequencyDomainToolStripMenuItem.Click += new System.EventHandler(this.cCPCFrequencyDomainToolStripMenuItem_Click);
             // 
             // cCTimeDomainToolStripMenuItem
             // 
             this.cCTimeDomainToolStripMenuItem.Name = "cCTimeDomainToolStripMenuItem";
             this.cCTimeDomainToolStripMenuItem.Size = new System.Drawing.Size(261, 26);
             this.cCTimeDomainToolStripMenuItem.Text = "Filtered CC";
-            this.cCTimeDomainToolStripMenuItem.Click += new System.EventHandler(this.buttonTime_Click);
+            this.cCTimeDomainToolStripMenuItem.Click += new System.EventHandler(this.cCTimeDomainToolStripMenuItem_Click);
             // 
             // crossCorrelationClassicToolStripMenuItem
             // 
@@ -198,7 +198,7 @@ namespace ToolConnect
             this.mutualInformationTransferEntropyToolStripMenuItem.Name = "mutualInformationTransferEntropyToolStripMenuItem";
             this.mutualInformationTransferEntropyToolStripMenuItem.Size = new System.Drawing.Size(128, 24);
             this.mutualInformationTransferEntropyToolStripMenuItem.Text = "Transfer Entropy";
-            this.mutualInformationTransferEntropyToolStripMenuItem.Click += new System.EventHandler(this.button2_Click);
+            this.mutualInformationTransferEntropyToolStripMenuItem.Click += new System.EventHandler(this.mutualInformationTransferEntropyToolStripMenuItem_Click);
             // 
             // jointEntropyToolStripMenuItem
             // 
@@ -250,20 +250,20 @@ namespace ToolConnect
             this.toolConnectWELSAREXDramedorVersion100BetaToolStripMenuItem.Text = "ToolConnect, WELSAREX Dramedor, Version 2.00 beta";
             this.toolConnectWELSAREXDramedorVersion100BetaToolStripMenuItem.Click += new System.EventHandler(this.toolConnectWELSAREXDramedorVersion100BetaToolStripMenuItem_Click);
             // 
-            // toolStripMenuItem5
+            // helpToolStripMenuItem
             // 
-            this.toolStripMenuItem5.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.toolStripMenuItem6});
-            this.toolStripMenuItem5.Name = "toolStripMenuItem5";
-            this.toolStripMenuItem5.Size = new System.Drawing.Size(53, 24);
-            this.toolStripMenuItem5.Text = "Help";
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.tutorialToolStripMenuItem});
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Size = new System.Drawing.Size(53, 24);
+            this.helpToolStripMenuItem.Text = "Help";
             // 
-            // toolStripMenuItem6
+            // tutorialToolStripMenuItem
             // 
-            this.toolStripMenuItem6.Name = "toolStripMenuItem6";
-            this.toolStripMenuItem6.Size = new System.Drawing.Size(190, 26);
-            this.toolStripMenuItem6.Text = "Click for tutorial";
-            this.toolStripMenuItem6.Click += new System.EventHandler(this.toolStripMenuItem6_Click);
+            this.tutorialToolStripMenuItem.Name = "tutorialToolStripMenuItem";
+            this.tutorialToolStripMenuItem.Size = new System.Drawing.Size(190, 26);
+            this.tutorialToolStripMenuItem.Text = "Click for tutorial";
+            this.tutorialToolStripMenuItem.Click += new System.EventHandler(this.tutorialToolStripMenuItem_Click);
             // 
             // textBox1
             // 
@@ -464,7 +464,7 @@ namespace ToolConnect
             this.Name = "Form_main";
             this.Text = "SpiCoDyn complete";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Form3_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Form_main_FormClosed);
             this.Load += new System.EventHandler(this.Form_main_Load);
             this.Resize += new System.EventHandler(this.Form_main_Resize);
             this.menuStrip1.ResumeLayout(false);
@@ -537,17 +537,17 @@ namespace ToolConnect
         private System.Windows.Forms.Label Lab;
         private System.Windows.Forms.Panel check_array;
         private System.Windows.Forms.ToolStripMenuItem crossCorrelationClassicToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem5;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem6;
+        private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem tutorialToolStripMenuItem;
         private int already_selected = 0;
         public int not_confirm_experiment_selection = 0;
         private System.Drawing.Rectangle rect = new System.Drawing.Rectangle();
         public int correct_folder_selected = 0;
         private int initial_height = 0;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem3 = new System.Windows.Forms.ToolStripMenuItem();
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem4 = new System.Windows.Forms.ToolStripMenuItem();
+        private System.Windows.Forms.ToolStripMenuItem selectAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        private System.Windows.Forms.ToolStripMenuItem deselectAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        private System.Windows.Forms.ToolStripMenuItem selectionCompletedToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        private System.Windows.Forms.ToolStripMenuItem newSelectionToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         private bool isDown = false;
         private int initialX = 0;
         private int initialY = 0;
@@ -566,7 +566,7 @@ namespace ToolConnect
 
         #endregion
 
-        private void Form3_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
+        private void Form_main_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
         {
             delete_all();
             System.Windows.Forms.Application.Exit();
@@ -680,23 +680,23 @@ namespace ToolConnect
                 //crea la lista di comando che ci permetterà di selezionare | deselezionare gli elettrodi
 
                 if (already_selected == 0) {
-                    toolStripMenuItem1.Text = "Select all the electrodes";
-                    toolStripMenuItem2.Text = "Deselect all";
-                    toolStripMenuItem3.Text = "Selection Completed";
-                    toolStripMenuItem4.Text = "New Selection";
+                    selectAllToolStripMenuItem.Text = "Select all the electrodes";
+                    deselectAllToolStripMenuItem.Text = "Deselect all";
+                    selectionCompletedToolStripMenuItem.Text = "Selection Completed";
+                    newSelectionToolStripMenuItem.Text = "New Selection";
 
-                    contextMenuStrip1.Items.Add(toolStripMenuItem1);
-                    contextMenuStrip1.Items.Add(toolStripMenuItem2);
-                    contextMenuStrip1.Items.Add(toolStripMenuItem3);
-                    contextMenuStrip1.Items.Add(toolStripMenuItem4);
+                    contextMenuStrip1.Items.Add(selectAllToolStripMenuItem);
+                    contextMenuStrip1.Items.Add(deselectAllToolStripMenuItem);
+                    contextMenuStrip1.Items.Add(selectionCompletedToolStripMenuItem);
+                    contextMenuStrip1.Items.Add(newSelectionToolStripMenuItem);
                     contextMenuStrip1.Items[3].Visible = false;
 
                     check_array.ContextMenuStrip = contextMenuStrip1;
 
-                    toolStripMenuItem1.Click += new System.EventHandler(Tool_Click_1);
-                    toolStripMenuItem2.Click += new System.EventHandler(Tool_Click_2);
-                    toolStripMenuItem3.Click += new System.EventHandler(Tool_Click_3);
-                    toolStripMenuItem4.Click += new System.EventHandler(Tool_Click_4);
+                    selectAllToolStripMenuItem.Click += new System.EventHandler(selectAllToolStripMenuItem_Click);
+                    deselectAllToolStripMenuItem.Click += new System.EventHandler(deselectAllToolStripMenuItem_Click);
+                    selectionCompletedToolStripMenuItem.Click += new System.EventHandler(selectionCompletedToolStripMenuItem_Click);
+                    newSelectionToolStripMenuItem.Click += new System.EventHandler(newSelectionToolStripMenuItem_Click);
                     already_selected = 1;
                 }
 
@@ -731,21 +731,21 @@ namespace ToolConnect
 
                 if (num_check == 64 || num_check == 144 || num_check == 256 || num_check == 4) {
                     flag_is_APS = 0;
-                    picture.MouseMove -= new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseMove);
-                    picture.MouseClick -= new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseClick);
+                    picture.MouseMove -= new System.Windows.Forms.MouseEventHandler(this.picture_MouseMove);
+                    picture.MouseClick -= new System.Windows.Forms.MouseEventHandler(this.picture_MouseClick);
                     picture.MouseDown -= new System.Windows.Forms.MouseEventHandler(this.picture_MouseDown);
-                    picture.MouseUp -= new System.Windows.Forms.MouseEventHandler(this.Picture_MouseUp);
-                    picture.MouseEnter -= new System.EventHandler(this.pictureBox1_MouseEnter);
-                    picture.MouseLeave -= new System.EventHandler(this.panel1_MouseLeave);
+                    picture.MouseUp -= new System.Windows.Forms.MouseEventHandler(this.picture_MouseUp);
+                    picture.MouseEnter -= new System.EventHandler(this.picture_MouseEnter);
+                    picture.MouseLeave -= new System.EventHandler(this.picture_MouseLeave);
                     picture.Paint -= new System.Windows.Forms.PaintEventHandler(this.picture_Paint);
                     check_array.Visible = true;
                     check_array.Location = new System.Drawing.Point(0, (int)Math.Round(row / 2.0));
                     check_array.Size = new System.Drawing.Size((int)Math.Round(col / 5.0, MidpointRounding.AwayFromZero), (int)Math.Round(row / 2.0, MidpointRounding.AwayFromZero));
                     check_array.BackColor = System.Drawing.Color.Silver;
-                    check_array.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Form1_MouseDown);
-                    check_array.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Form1_MouseMove);
-                    check_array.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Form1_MouseUp);
-                    check_array.Paint += new System.Windows.Forms.PaintEventHandler(this.Form1_Paint);
+                    check_array.MouseDown += new System.Windows.Forms.MouseEventHandler(this.check_array_MouseDown);
+                    check_array.MouseMove += new System.Windows.Forms.MouseEventHandler(this.check_array_MouseMove);
+                    check_array.MouseUp += new System.Windows.Forms.MouseEventHandler(this.check_array_MouseUp);
+                    check_array.Paint += new System.Windows.Forms.PaintEventHandler(this.check_array_Paint);
 
                     button = new System.Windows.Forms.CheckBox[num_check];
 
@@ -777,7 +777,7 @@ namespace ToolConnect
                             button[pos_y].FlatAppearance.BorderSize = 1;
                             button[pos_y].BackColor = System.Drawing.Color.Black;
                             button[pos_y].FlatAppearance.CheckedBackColor = System.Drawing.Color.Red;
-                            button[pos_y].CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+                            button[pos_y].CheckedChanged += new System.EventHandler(this.electrode_CheckedChanged);
 
                             check_array.Controls.Add(button[pos_y]);
                             check_array.BringToFront();
@@ -816,7 +816,7 @@ namespace ToolConnect
                             button[pos_y].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
                             button[pos_y].FlatAppearance.BorderSize = 1;
                             button[pos_y].BackColor = System.Drawing.Color.Black;
-                            button[pos_y].CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+                            button[pos_y].CheckedChanged += new System.EventHandler(this.electrode_CheckedChanged);
 
                             check_array.Controls.Add(button[pos_y]);
                             check_array.BringToFront();
@@ -847,7 +847,7 @@ namespace ToolConnect
                             button[pos_y].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
                             button[pos_y].FlatAppearance.BorderSize = 1;
                             button[pos_y].BackColor = System.Drawing.Color.Black;
-                            button[pos_y].CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+                            button[pos_y].CheckedChanged += new System.EventHandler(this.electrode_CheckedChanged);
 
                             check_array.Controls.Add(button[pos_y]);
                             check_array.BringToFront();
@@ -890,7 +890,7 @@ namespace ToolConnect
                             button[pos_y].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
                             button[pos_y].FlatAppearance.BorderSize = 1;
                             button[pos_y].BackColor = System.Drawing.Color.Black;
-                            button[pos_y].CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+                            button[pos_y].CheckedChanged += new System.EventHandler(this.electrode_CheckedChanged);
 
                             check_array.Controls.Add(button[pos_y]);
                             check_array.BringToFront();
@@ -931,7 +931,7 @@ namespace ToolConnect
                             button[pos_y].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
                             button[pos_y].FlatAppearance.BorderSize = 1;
                             button[pos_y].BackColor = System.Drawing.Color.Black;
-                            button[pos_y].CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+                            button[pos_y].CheckedChanged += new System.EventHandler(this.electrode_CheckedChanged);
 
                             check_array.Controls.Add(button[pos_y]);
                             check_array.BringToFront();
@@ -971,7 +971,7 @@ namespace ToolConnect
                             button[pos_y].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
                             button[pos_y].FlatAppearance.BorderSize = 1;
                             button[pos_y].BackColor = System.Drawing.Color.Black;
-                            button[pos_y].CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+                            button[pos_y].CheckedChanged += new System.EventHandler(this.electrode_CheckedChanged);
 
                             check_array.Controls.Add(button[pos_y]);
                             check_array.BringToFront();
@@ -989,10 +989,10 @@ namespace ToolConnect
                 }
                 else if (num_check == 4096) {
                     flag_is_APS = 1;
-                    check_array.MouseDown -= new System.Windows.Forms.MouseEventHandler(this.Form1_MouseDown);
-                    check_array.MouseMove -= new System.Windows.Forms.MouseEventHandler(this.Form1_MouseMove);
-                    check_array.MouseUp -= new System.Windows.Forms.MouseEventHandler(this.Form1_MouseUp);
-                    check_array.Paint -= new System.Windows.Forms.PaintEventHandler(this.Form1_Paint);
+                    check_array.MouseDown -= new System.Windows.Forms.MouseEventHandler(this.check_array_MouseDown);
+                    check_array.MouseMove -= new System.Windows.Forms.MouseEventHandler(this.check_array_MouseMove);
+                    check_array.MouseUp -= new System.Windows.Forms.MouseEventHandler(this.check_array_MouseUp);
+                    check_array.Paint -= new System.Windows.Forms.PaintEventHandler(this.check_array_Paint);
 
                     check_array.Visible = true;
                     check_array.Controls.Add(picture);
@@ -1011,12 +1011,12 @@ namespace ToolConnect
 
                     check_array.BackColor = System.Drawing.Color.Silver;
                     picture.Size = new System.Drawing.Size(gg.Width - 1, gg.Height - 1);
-                    picture.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseMove);
-                    picture.MouseClick += new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseClick);
+                    picture.MouseMove += new System.Windows.Forms.MouseEventHandler(this.picture_MouseMove);
+                    picture.MouseClick += new System.Windows.Forms.MouseEventHandler(this.picture_MouseClick);
                     picture.MouseDown += new System.Windows.Forms.MouseEventHandler(this.picture_MouseDown);
-                    picture.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Picture_MouseUp);
-                    picture.MouseEnter += new System.EventHandler(this.pictureBox1_MouseEnter);
-                    picture.MouseLeave += new System.EventHandler(this.panel1_MouseLeave);
+                    picture.MouseUp += new System.Windows.Forms.MouseEventHandler(this.picture_MouseUp);
+                    picture.MouseEnter += new System.EventHandler(this.picture_MouseEnter);
+                    picture.MouseLeave += new System.EventHandler(this.picture_MouseLeave);
                     picture.Paint += new System.Windows.Forms.PaintEventHandler(this.picture_Paint);
 
                     re = new System.Drawing.Bitmap(gg);
@@ -1098,7 +1098,7 @@ namespace ToolConnect
 
 
 
-        private void openFilesToolStripMenuItem_Click_1(object sender, EventArgs e)
+        private void searchFolderToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
             System.Windows.Forms.FolderBrowserDialog folderBrowserDialog2 = new System.Windows.Forms.FolderBrowserDialog();
@@ -1110,12 +1110,12 @@ namespace ToolConnect
             }
         }
 
-        private void pictureBox1_MouseEnter(object sender, EventArgs e)
+        private void picture_MouseEnter(object sender, EventArgs e)
         {
             Lab.Visible = true;
         }
 
-        private void pictureBox1_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void picture_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (isDown) {
                 int width = e.X - initialX;
@@ -1138,12 +1138,12 @@ namespace ToolConnect
 
 
 
-        private void panel1_MouseLeave(object sender, EventArgs e)
+        private void picture_MouseLeave(object sender, EventArgs e)
         {
             Lab.Visible = false;
         }
 
-        private void Picture_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void picture_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             isDown = false;
 
@@ -1181,7 +1181,7 @@ namespace ToolConnect
             }
         }
 
-        private void pictureBox1_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void picture_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
 
             if (System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Shift) {
@@ -1195,7 +1195,7 @@ namespace ToolConnect
             }
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void electrode_CheckedChanged(object sender, EventArgs e)
         {
             System.Windows.Forms.CheckBox current = sender as System.Windows.Forms.CheckBox;
             if (current.Checked)
@@ -1204,7 +1204,7 @@ namespace ToolConnect
                 current.FlatAppearance.BorderColor = System.Drawing.Color.Black;
         }
 
-        private void Form1_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void check_array_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
 
             foreach (System.Windows.Forms.CheckBox control in check_array.Controls.OfType<System.Windows.Forms.CheckBox>()) {
@@ -1222,7 +1222,7 @@ namespace ToolConnect
 
         }
 
-        private void Form1_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void check_array_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (isDown == true) {
                 rect = new System.Drawing.Rectangle(Math.Min(e.X, initialX), Math.Min(e.Y, initialY), Math.Abs(e.X - initialX), Math.Abs(e.Y - initialY));
@@ -1275,7 +1275,7 @@ namespace ToolConnect
             }
         }
 
-        private void Form1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+        private void check_array_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
             if (this.isDown == true) {
                 using (System.Drawing.Pen greenPen = new System.Drawing.Pen(System.Drawing.Color.Aquamarine, 2))
@@ -1286,7 +1286,7 @@ namespace ToolConnect
                 }
             }
         }
-        private void Form1_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void check_array_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             isDown = false;
             this.Refresh();
@@ -1314,7 +1314,7 @@ namespace ToolConnect
             }
         }
 
-        private void Tool_Click_1(object sender, System.EventArgs e)
+        private void selectAllToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
             if (flag_is_APS == 0) {
                 foreach (System.Windows.Forms.CheckBox control in check_array.Controls.OfType<System.Windows.Forms.CheckBox>())
@@ -1333,7 +1333,7 @@ namespace ToolConnect
 
         }
 
-        private void Tool_Click_2(object sender, System.EventArgs e)
+        private void deselectAllToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
             if (flag_is_APS == 0) {
                 foreach (System.Windows.Forms.CheckBox control in check_array.Controls.OfType<System.Windows.Forms.CheckBox>()) 
@@ -1346,7 +1346,7 @@ namespace ToolConnect
             }
         }
 
-        private void Tool_Click_3(object sender, System.EventArgs e)
+        private void selectionCompletedToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
             int number_electrodes_selected = 0;
 
@@ -1458,7 +1458,7 @@ namespace ToolConnect
             contextMenuStrip1.Items[3].Visible = true;
         }
 
-        private void Tool_Click_4(object sender, System.EventArgs e)
+        private void newSelectionToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
             DialogResult dialogResult4 = System.Windows.Forms.MessageBox.Show("Are you sure you want to change your selection? \n All the active algorithm will be stopped", "Confirm new selection", System.Windows.Forms.MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
             if (dialogResult4 == System.Windows.Forms.DialogResult.Cancel) return;
@@ -1486,7 +1486,7 @@ namespace ToolConnect
                 }
             }
             //change the text into preSelected mode
-            Tool_Click_2(sender, e);
+            deselectAllToolStripMenuItem_Click(sender, e);
             contextMenuStrip1.Items[0].Enabled = true;
             contextMenuStrip1.Items[1].Enabled = true;
             contextMenuStrip1.Items[2].Enabled = true;
@@ -1815,7 +1815,7 @@ namespace ToolConnect
 
 
 
-        private void button1_Click(object sender, EventArgs e)
+        private void cCPCFrequencyDomainToolStripMenuItem_Click(object sender, EventArgs e)
         {
             CC_PC_frequency_Domain current1 = new CC_PC_frequency_Domain();
 
@@ -1831,7 +1831,7 @@ namespace ToolConnect
             current1.Show();
         }
 
-        private void buttonTime_Click(object sender, EventArgs e)
+        private void cCTimeDomainToolStripMenuItem_Click(object sender, EventArgs e)
         {
             CC_time_domain current2 = new CC_time_domain();
 
@@ -1849,7 +1849,7 @@ namespace ToolConnect
 
 
 
-        private void button2_Click(object sender, EventArgs e)
+        private void mutualInformationTransferEntropyToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Transfer_Entropy current3 = new Transfer_Entropy();
 
@@ -1885,7 +1885,7 @@ namespace ToolConnect
             string source_file = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\SpiCoDyn_Tutorial\\Tutorial_SpiCoDyn.pdf";
         }
 
-        private void toolStripMenuItem6_Click(object sender, EventArgs e)
+        private void tutorialToolStripMenuItem_Click(object sender, EventArgs e)
         {
             string source_file = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "SpiCoDyn_Tutorial", "Tutorial_SpiCoDyn.pdf");
             System.Diagnostics.Process.Start(source_file);

@@ -159,14 +159,14 @@ namespace ToolConnect.Tests
                 };
                 // A drag over the first two electrodes of the second row, then a plain click that clears it.
                 mouse("picture_MouseDown", 3, 3);
-                mouse("pictureBox1_MouseMove", 7, 4);
-                mouse("Picture_MouseUp", 7, 4);
+                mouse("picture_MouseMove", 7, 4);
+                mouse("picture_MouseUp", 7, 4);
                 mouse("picture_MouseDown", 30, 30);
-                mouse("pictureBox1_MouseClick", 30, 30);
-                mouse("Picture_MouseUp", 30, 30);
+                mouse("picture_MouseClick", 30, 30);
+                mouse("picture_MouseUp", 30, 30);
                 mouse("picture_MouseDown", 3, 60);
-                mouse("pictureBox1_MouseMove", 7, 61);
-                mouse("Picture_MouseUp", 7, 61);
+                mouse("picture_MouseMove", 7, 61);
+                mouse("picture_MouseUp", 7, 61);
                 SelectionCompleted(main);
                 Assert.Equal(new[] { "Ch_1281.bin", "Ch_1282.bin" }, Directory.GetFiles(main.textBox2.Text).Select(Path.GetFileName).OrderBy(n => n));
             });
