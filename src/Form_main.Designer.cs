@@ -486,7 +486,7 @@ namespace ToolConnect
 
         public string namefile_check;
 
-        private System.Drawing.Bitmap re;
+        private System.Drawing.Bitmap selected_grid;
 
         public string[] experiments;
         public string[] experiments2;
@@ -506,7 +506,7 @@ namespace ToolConnect
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.ToolStripMenuItem searchFolderToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem crossPartialCorrelationToolStripMenuItem;
-        private System.Windows.Forms.TextBox temp = new System.Windows.Forms.TextBox();
+        private System.Windows.Forms.TextBox temp;
         private System.Windows.Forms.ToolStripMenuItem mutualInformationTransferEntropyToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem jointEntropyToolStripMenuItem;
         private System.Windows.Forms.Label label5;
@@ -528,7 +528,7 @@ namespace ToolConnect
         private System.Windows.Forms.Label label7;
         private System.Windows.Forms.Label label8;
         public int flag_conv = 0;
-        private System.Drawing.Bitmap gg = new System.Drawing.Bitmap(192, 192);
+        private System.Drawing.Bitmap empty_grid = new System.Drawing.Bitmap(192, 192);
         private System.Windows.Forms.Label label4;
         public int flag = 3;
         private System.Windows.Forms.ToolStripMenuItem graphTheoryAnalysisToolStripMenuItem;
@@ -601,7 +601,7 @@ namespace ToolConnect
                 string path_name;
                 string[] child_folder;
                 try {
-                    experiment = sorted(System.IO.Directory.GetDirectories(parent_path))[0].ToString();
+                    experiment = sorted(System.IO.Directory.GetDirectories(parent_path))[0];
                     block = sorted(System.IO.Directory.GetDirectories(experiment))[0];
                     path_name = sorted(System.IO.Directory.GetDirectories(block))[0];
                     child_folder = sorted(System.IO.Directory.GetFiles(path_name));
@@ -625,7 +625,7 @@ namespace ToolConnect
                         open_raw_data();
                         return;
                     }
-                    experiment = sorted(System.IO.Directory.GetDirectories(parent_path))[0].ToString();
+                    experiment = sorted(System.IO.Directory.GetDirectories(parent_path))[0];
                     block = sorted(System.IO.Directory.GetDirectories(experiment))[0];
                     path_name = sorted(System.IO.Directory.GetDirectories(block))[0];
 
@@ -660,10 +660,10 @@ namespace ToolConnect
 
 
                     //il primo nodo child è la root del primo esperimento
-                    string block3 = sorted(System.IO.Directory.GetDirectories(experiments[0]))[0].ToString();
-                    string block2 = sorted(System.IO.Directory.GetDirectories(block3))[0].ToString();
+                    string first_block = sorted(System.IO.Directory.GetDirectories(experiments[0]))[0];
+                    string first_set = sorted(System.IO.Directory.GetDirectories(first_block))[0];
 
-                    textBox1.Text = block2;
+                    textBox1.Text = first_set;
 
                     if (not_confirm_experiment_selection == 1) {
                         textBox6.Visible = false;
@@ -1005,12 +1005,12 @@ namespace ToolConnect
 
                     for (int i = 0; i < 64; i = i + 1) {
                         for (int j = 0; j < 64; j = j + 1) {
-                            gg.SetPixel(i * 3, j * 3, System.Drawing.Color.Black);
+                            empty_grid.SetPixel(i * 3, j * 3, System.Drawing.Color.Black);
                         }
                     }
 
                     check_array.BackColor = System.Drawing.Color.Silver;
-                    picture.Size = new System.Drawing.Size(gg.Width - 1, gg.Height - 1);
+                    picture.Size = new System.Drawing.Size(empty_grid.Width - 1, empty_grid.Height - 1);
                     picture.MouseMove += new System.Windows.Forms.MouseEventHandler(this.picture_MouseMove);
                     picture.MouseClick += new System.Windows.Forms.MouseEventHandler(this.picture_MouseClick);
                     picture.MouseDown += new System.Windows.Forms.MouseEventHandler(this.picture_MouseDown);
@@ -1019,12 +1019,12 @@ namespace ToolConnect
                     picture.MouseLeave += new System.EventHandler(this.picture_MouseLeave);
                     picture.Paint += new System.Windows.Forms.PaintEventHandler(this.picture_Paint);
 
-                    re = new System.Drawing.Bitmap(gg);
-                    picture.BackgroundImage = gg;
+                    selected_grid = new System.Drawing.Bitmap(empty_grid);
+                    picture.BackgroundImage = empty_grid;
                     check_array.Size = new System.Drawing.Size(picture.Size.Width + 31, picture.Size.Height + 31);
                     check_array.Location = new System.Drawing.Point((int)Math.Round((label1.Width - check_array.Size.Width) / 2.0), (int)Math.Round((this.Height / 2.0 - check_array.Size.Height) / 2.0) + (int)Math.Round(this.Height / 2.0));
                     Lab.Visible = false;
-                    picture.Location = new System.Drawing.Point((check_array.Size.Width - gg.Width) / 2, (check_array.Size.Height - gg.Height) / 2);
+                    picture.Location = new System.Drawing.Point((check_array.Size.Width - empty_grid.Width) / 2, (check_array.Size.Height - empty_grid.Height) / 2);
 
                     correct_folder_selected = 1;
                     label3.BringToFront();
@@ -1041,28 +1041,27 @@ namespace ToolConnect
 
                     for (int i1 = 0; i1 < number_experiments; i1++) { //considero ogni singolo experimento
 
-                        string t1 = experiments[i1];
-                        string t2 = sorted(System.IO.Directory.GetDirectories(t1))[0];
-                        string[] directories_paths2 = sorted(System.IO.Directory.GetDirectories(t2));
+                        string experiment_folder = experiments[i1];
+                        string block_folder = sorted(System.IO.Directory.GetDirectories(experiment_folder))[0];
+                        string[] directories_paths2 = sorted(System.IO.Directory.GetDirectories(block_folder));
                         for (int h = 0; h < directories_paths2.Length; h++) {// uso questo for per ridurre un livello in profindità, arriando nalla cartella dei canali 
-                            string t3 = directories_paths2[h];
-                            string[] channel_files = sorted(System.IO.Directory.GetFiles(t3));
+                            string set_folder = directories_paths2[h];
+                            string[] channel_files = sorted(System.IO.Directory.GetFiles(set_folder));
 
                             //creo un nuovo percorso inerente al nuovo experiment
-                            string t4 = t3.Substring(t3.LastIndexOf(System.IO.Path.DirectorySeparatorChar));//genero path dalla root channels in su
+                            string set_name = set_folder.Substring(set_folder.LastIndexOf(System.IO.Path.DirectorySeparatorChar));//genero path dalla root channels in su
                             parent_new = main_folder + "_Results" + time;
-                            string destination = parent_new + t1.Substring(t1.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + t2.Substring(t2.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + t4;
+                            string destination = parent_new + experiment_folder.Substring(experiment_folder.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + block_folder.Substring(block_folder.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + set_name;
 
                             System.IO.Directory.CreateDirectory(destination);
                             textBox2.Text = destination;
                             //salvato il nuovo path, copio gli ultimi dati dell'experimento, contenuti nei channels, nella cartella appena creata con quel path
 
                             for (int v = 0; v < channel_files.Length; v++) {
-                                string t10 = destination + channel_files[v].Substring(channel_files[v].LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+                                string destination_file = destination + channel_files[v].Substring(channel_files[v].LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 
-                                System.IO.File.Copy(channel_files[v], t10, true);
+                                System.IO.File.Copy(channel_files[v], destination_file, true);
                             }
-                            int number_child_new;
 
 
                             string parent_new_save = System.IO.Directory.GetParent(destination).ToString();
@@ -1073,8 +1072,7 @@ namespace ToolConnect
                             experiments2 = sorted(System.IO.Directory.GetDirectories(parent_new_save3));
 
                             string[] child_folder_final = System.IO.Directory.GetFiles(destination);
-                            number_child_new = child_folder_final.Length;
-                            textBox4.Text = number_child_new.ToString();
+                            textBox4.Text = child_folder_final.Length.ToString();
                         }
 
                     }
@@ -1102,7 +1100,7 @@ namespace ToolConnect
         {
 
             System.Windows.Forms.FolderBrowserDialog folderBrowserDialog2 = new System.Windows.Forms.FolderBrowserDialog();
-            if (folderBrowserDialog2.ShowDialog().ToString() == "Cancel") return;
+            if (folderBrowserDialog2.ShowDialog() == System.Windows.Forms.DialogResult.Cancel) return;
 
             if (folderBrowserDialog2.SelectedPath != "") {
                 textBox6.Visible = true;
@@ -1151,10 +1149,10 @@ namespace ToolConnect
             if (rect.Width != 0) {
                 for (int h = 3 * (initialX / 3); h < initialX + rect.Width; h = h + 3) {
                     for (int k = 3 * (initialY / 3); k < initialY + rect.Height; k = k + 3) {
-                        if (k < 192 && h < 192) re.SetPixel(h, k, System.Drawing.Color.LightBlue);
+                        if (k < 192 && h < 192) selected_grid.SetPixel(h, k, System.Drawing.Color.LightBlue);
                     }
                 }
-                picture.BackgroundImage = re;
+                picture.BackgroundImage = selected_grid;
 
             }
         }
@@ -1185,12 +1183,12 @@ namespace ToolConnect
         {
 
             if (System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Shift) {
-                re.SetPixel((3 * (e.X / 3)), (3 * (e.Y / 3)), System.Drawing.Color.LightBlue);
-                picture.BackgroundImage = re;
+                selected_grid.SetPixel((3 * (e.X / 3)), (3 * (e.Y / 3)), System.Drawing.Color.LightBlue);
+                picture.BackgroundImage = selected_grid;
                 this.Refresh();
             } else {
-                picture.BackgroundImage = gg;
-                re = new System.Drawing.Bitmap(gg);
+                picture.BackgroundImage = empty_grid;
+                selected_grid = new System.Drawing.Bitmap(empty_grid);
                 this.Refresh();
             }
         }
@@ -1259,7 +1257,7 @@ namespace ToolConnect
                         if (ctl != null && ctl.GetType() == typeof(System.Windows.Forms.CheckBox)) {
                             temp.Location = new System.Drawing.Point(point.X - 40, point.Y - 40);
                             temp.BackColor = System.Drawing.Color.LightBlue;
-                            temp.Text = ctl.Name.ToString();
+                            temp.Text = ctl.Name;
                             if (temp.Font.Size != 10.1F)
                                 temp.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.1F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
                             temp.Size = new System.Drawing.Size(30, 25);
@@ -1308,7 +1306,7 @@ namespace ToolConnect
             foreach (System.Windows.Forms.Control ctl in this.Controls) {
                 if (ctl is System.Windows.Forms.MdiClient) {
                     System.Windows.Forms.MdiClient mdi = (System.Windows.Forms.MdiClient)ctl;
-                    MyNativeMDIclient MC = new MyNativeMDIclient(mdi);
+                    new MyNativeMDIclient(mdi);
                     break;
                 }
             }
@@ -1321,14 +1319,14 @@ namespace ToolConnect
                     control.Checked = true;
 
             } else {
-                re = new System.Drawing.Bitmap(gg);
+                selected_grid = new System.Drawing.Bitmap(empty_grid);
 
                 for (int i = 0; i < 192; i = i + 3) {
                     for (int j = 0; j < 192; j = j + 3) {
-                            re.SetPixel(i, j, System.Drawing.Color.LightBlue);
+                            selected_grid.SetPixel(i, j, System.Drawing.Color.LightBlue);
                     }
                 }
-                picture.BackgroundImage = re;
+                picture.BackgroundImage = selected_grid;
             }
 
         }
@@ -1340,8 +1338,8 @@ namespace ToolConnect
                     control.Checked = false;
 
             } else {
-                picture.BackgroundImage = gg;
-                re = new System.Drawing.Bitmap(gg);
+                picture.BackgroundImage = empty_grid;
+                selected_grid = new System.Drawing.Bitmap(empty_grid);
                 picture.Refresh();
             }
         }
@@ -1389,18 +1387,18 @@ namespace ToolConnect
 
             for (int i1 = 0; i1 < number_experiments; i1++) { //considero ogni singolo experimento
 
-                string t1 = experiments[i1];
-                string t2 = sorted(System.IO.Directory.GetDirectories(t1))[0];
-                string[] directories_paths2 = sorted(System.IO.Directory.GetDirectories(t2));
+                string experiment_folder = experiments[i1];
+                string block_folder = sorted(System.IO.Directory.GetDirectories(experiment_folder))[0];
+                string[] directories_paths2 = sorted(System.IO.Directory.GetDirectories(block_folder));
                 for (int h = 0; h < directories_paths2.Length; h++) {// uso questo for per ridurre un livello in profindità, arriando nalla cartella dei canali 
-                    string t3 = directories_paths2[h];
-                    string[] child_folder = sorted(System.IO.Directory.GetFiles(t3));
+                    string set_folder = directories_paths2[h];
+                    string[] child_folder = sorted(System.IO.Directory.GetFiles(set_folder));
                     int child_length_save = Int32.Parse(textBox3.Text);
 
                     //creo un nuovo percorso inerente al nuovo experiment
-                    string t4 = t3.Substring(t3.LastIndexOf(System.IO.Path.DirectorySeparatorChar));//genero path dalla root channels in su
+                    string set_name = set_folder.Substring(set_folder.LastIndexOf(System.IO.Path.DirectorySeparatorChar));//genero path dalla root channels in su
                     parent_new = main_folder + "_Results" + time;
-                    string destination = parent_new + t1.Substring(t1.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + t2.Substring(t2.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + t4;
+                    string destination = parent_new + experiment_folder.Substring(experiment_folder.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + block_folder.Substring(block_folder.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + set_name;
 
                     System.IO.Directory.CreateDirectory(destination);
                     textBox2.Text = destination;
@@ -1411,25 +1409,25 @@ namespace ToolConnect
                             if (control.Checked) {
                                 int value = Int32.Parse(control.Name) - 1;
                                 if (child_length_save == 60 && (System.IO.Path.GetFileName(child_folder[59]).Contains("87") && System.IO.Path.GetFileName(child_folder[49]).Contains("74"))) {
-                                    LibraryRalmetec.add_on_function aaa = new LibraryRalmetec.add_on_function();
-                                    value = aaa.find(path_electrodes, value + 1);
+                                    LibraryRalmetec.add_on_function library = new LibraryRalmetec.add_on_function();
+                                    value = library.find(path_electrodes, value + 1);
                                 }
 
-                                string t10 = destination + child_folder[value].Substring(child_folder[value].LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+                                string destination_file = destination + child_folder[value].Substring(child_folder[value].LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 
-                                System.IO.File.Copy(child_folder[value], t10, true);
+                                System.IO.File.Copy(child_folder[value], destination_file, true);
                             }
                         }
 
                     }
                     else {
-                        string t10;
+                        string destination_file;
                         for (int i = 0; i < 64; i = i + 1) {
                             for (int j = 0; j < 64; j = j + 1) {
-                                if (re.GetPixel(i * 3, j * 3) != gg.GetPixel(i * 3, j * 3) && (i != 0 || j != 0)) {
-                                    t10 = destination + child_folder[i + 64 * j - 1].Substring(child_folder[i + 64 * j - 1].LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+                                if (selected_grid.GetPixel(i * 3, j * 3) != empty_grid.GetPixel(i * 3, j * 3) && (i != 0 || j != 0)) {
+                                    destination_file = destination + child_folder[i + 64 * j - 1].Substring(child_folder[i + 64 * j - 1].LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 
-                                    System.IO.File.Copy(child_folder[i + 64 * j - 1], t10, true);
+                                    System.IO.File.Copy(child_folder[i + 64 * j - 1], destination_file, true);
                                 }
                             }
                         }
@@ -1437,7 +1435,6 @@ namespace ToolConnect
 
                     }
 
-                    int number_child_new;
 
 
                     string parent_new_save = System.IO.Directory.GetParent(destination).ToString();
@@ -1448,8 +1445,7 @@ namespace ToolConnect
                     experiments2 = sorted(System.IO.Directory.GetDirectories(parent_new_save3));
 
                     string[] child_folder_final = System.IO.Directory.GetFiles(destination);
-                    number_child_new = child_folder_final.Length;
-                    textBox4.Text = number_child_new.ToString();
+                    textBox4.Text = child_folder_final.Length.ToString();
                 }
             }
             contextMenuStrip1.Items[0].Enabled = false;
@@ -1460,8 +1456,8 @@ namespace ToolConnect
 
         private void newSelectionToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
-            DialogResult dialogResult4 = System.Windows.Forms.MessageBox.Show("Are you sure you want to change your selection? \n All the active algorithm will be stopped", "Confirm new selection", System.Windows.Forms.MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
-            if (dialogResult4 == System.Windows.Forms.DialogResult.Cancel) return;
+            DialogResult dialogResult = System.Windows.Forms.MessageBox.Show("Are you sure you want to change your selection? \n All the active algorithm will be stopped", "Confirm new selection", System.Windows.Forms.MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
+            if (dialogResult == System.Windows.Forms.DialogResult.Cancel) return;
 
             CC_PC_frequency_Domain current1 = new CC_PC_frequency_Domain();
             Transfer_Entropy current2 = new Transfer_Entropy();
@@ -1545,16 +1541,16 @@ namespace ToolConnect
         {
             if (experiments2 != null) {
                 for (int i = 0; i < experiments2.Length; i++) {
-                    string t1 = experiments2[i];
-                    string block = sorted(System.IO.Directory.GetDirectories(t1))[0];
-                    string[] directories_paths1 = System.IO.Directory.GetDirectories(block);
-                    for (int j1 = 0, number_exper = directories_paths1.Length; j1 < number_exper; j1++) {
-                        var t12 = directories_paths1[j1].ToString();
+                    string experiment_folder = experiments2[i];
+                    string block = sorted(System.IO.Directory.GetDirectories(experiment_folder))[0];
+                    string[] set_folders = System.IO.Directory.GetDirectories(block);
+                    for (int j1 = 0, number_sets = set_folders.Length; j1 < number_sets; j1++) {
+                        string set_folder = set_folders[j1];
                         //faccio un ulteriore divisione in profondità, arrivando alla cartella dei canali
-                        string[] directories_paths2 = System.IO.Directory.GetFiles(t12);
-                        for (int j2 = 0; j2 < directories_paths2.Length; j2++)
+                        string[] channel_files = System.IO.Directory.GetFiles(set_folder);
+                        for (int j2 = 0; j2 < channel_files.Length; j2++)
                         {
-                            System.IO.File.Delete(directories_paths2[j2]);
+                            System.IO.File.Delete(channel_files[j2]);
                         }
                     }
                 }
@@ -1882,7 +1878,6 @@ namespace ToolConnect
 
         private void toolConnectWELSAREXDramedorVersion100BetaToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            string source_file = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\SpiCoDyn_Tutorial\\Tutorial_SpiCoDyn.pdf";
         }
 
         private void tutorialToolStripMenuItem_Click(object sender, EventArgs e)
