@@ -72,7 +72,7 @@ namespace ToolConnect
             // Define steps
             for (int exp = 0; exp < exp_detected; exp++)
             {
-                String exp2 = Directory.GetDirectories(namefile_check)[exp].ToString();
+                String exp2 = Directory.GetDirectories(namefile_check)[exp];
                 // Only the first subfolder of each experiment is converted.
                 String peak_det = Directory.GetDirectories(exp2)[0];
                 for (int l = 0; l < Directory.GetDirectories(peak_det).Length; l++)
@@ -86,7 +86,7 @@ namespace ToolConnect
                 // flag goes back to 0 for each experiment and is set to 1 at the end of a branch.
                 flag = 0;
                 Boolean join_separate_phases = false;
-                String exp2 = Directory.GetDirectories(namefile_check)[exp].ToString();
+                String exp2 = Directory.GetDirectories(namefile_check)[exp];
                 String peak_det = Form_main.sorted(Directory.GetDirectories(exp2))[0];
                 // The checks are case sensitive: lowercase "join" in the subfolder name, "Join" or
                 // "JOIN" in the experiment name.
@@ -138,7 +138,7 @@ namespace ToolConnect
 
             byte[] data = System.IO.File.ReadAllBytes(namefile_check[0]);
             int num_variables = 0;
-            int flag3 = 0;
+            int read_through_csmatio = 0;
             try
             {
                 // Walks the top-level data elements after the 128-byte MAT header. z points at
@@ -188,9 +188,8 @@ namespace ToolConnect
                     // Lancio il thread 
                     read.Start();
                     read.Join();
-                    // flag3 = 1 makes the grid branch read channels through csmatio instead of raw
-                    // bytes.
-                    flag3 = 1;
+                    // The grid branch then reads the channels through csmatio instead of the raw bytes.
+                    read_through_csmatio = 1;
                 }
                 catch
                 {
@@ -235,7 +234,6 @@ namespace ToolConnect
                     if (i == 0)
                         Directory.CreateDirectory(
                         mea_setup2);
-                    int h5 = flag3;
                     Byte[] data1 = new Byte[0];
                     int[] val = new int[0];
                     int spikes = 0;
@@ -250,7 +248,7 @@ namespace ToolConnect
 
                     double samples = 0;
                     int poz = 0;
-                    if (h5 == 0)
+                    if (read_through_csmatio == 0)
                     {
                         // Copies the last 8 bytes of the file in their original order and reads
                         // them as the double sample count of this file.
@@ -287,7 +285,7 @@ namespace ToolConnect
                                 else if (j > 9 && j2 < 10)
                                 {
                                     fileName = "Ch_" + j + "0" + j2;
-                                    floatname = "Ch" + j + "_0" + j2; ;
+                                    floatname = "Ch" + j + "_0" + j2;
                                 }
                                 else if (j > 9 && j2 > 9)
                                 {
@@ -304,7 +302,7 @@ namespace ToolConnect
                                 FileStream fws = new FileStream(path2, FileMode.Append);
                                 BinaryWriter bw = new BinaryWriter(fws);
 
-                                if (h5 == 0)
+                                if (read_through_csmatio == 0)
                                 {
                                     try
                                     {
@@ -352,7 +350,7 @@ namespace ToolConnect
                                                 if (val.Length == 0)
                                                     dimensions[poz-1] = dimensions[poz-1] - 1;
                                                 else
-                                                    bw.Write((int)(val[0] + 1 + (int)(samples_fin - samples)));
+                                                    bw.Write(val[0] + 1 + (int)(samples_fin - samples));
                                             });
                                             // Lancio il thread 
                                             read.Start();
@@ -372,7 +370,7 @@ namespace ToolConnect
                                             int l3 = 0;
                                             for (int j2a = 0; j2a < spikes; j2a++)
                                             {
-                                                bw.Write((int)(BitConverter.ToInt32(new byte[] { spikeval[l3], spikeval[l3 + 1], spikeval[l3 + 2], spikeval[l3 + 3] }, 0) + 1 + (int)(samples_fin - samples)));
+                                                bw.Write(BitConverter.ToInt32(new byte[] { spikeval[l3], spikeval[l3 + 1], spikeval[l3 + 2], spikeval[l3 + 3] }, 0) + 1 + (int)(samples_fin - samples));
                                                 l3 = l3 + 4;
                                             }
                                         }
@@ -425,7 +423,7 @@ namespace ToolConnect
 
                                             val = sparse.IR;
                                             dimensions[poz-1] = val.Length;
-                                            samples = (int)(sparse.Size);
+                                            samples = sparse.Size;
 
                                             if (i == 0)
                                             {
@@ -440,7 +438,7 @@ namespace ToolConnect
                                         }
                                         for (int j2a = 0; j2a < val.Length; j2a++)
                                         {
-                                            bw.Write((int)(val[j2a] + 1 + (int)(samples_fin - samples)));
+                                            bw.Write(val[j2a] + 1 + (int)(samples_fin - samples));
                                         }
                                     });
                                     // Lancio il thread 
@@ -484,7 +482,7 @@ namespace ToolConnect
                         {
                             // Example: step 3 of 8 steps gives 37. A value above the bar maximum
                             // of 100 throws, and the catch keeps the worker going.
-                            double percentage = ((double)step / steps) * 100;
+                            double percentage = (step / steps) * 100;
                             int percent_comp = (int)Math.Floor(percentage);
                             updateProgressbar(percent_comp, progressBar1);
                             updatetextbox(percent_comp + "%", textBox1);
@@ -539,7 +537,7 @@ namespace ToolConnect
                             sparse = (MLSparse)matreader.Data.Last();
                         else
                             sparse = (MLSparse)matreader.Data.First();
-                        samples_def = (int)(sparse.Size);
+                        samples_def = sparse.Size;
                         break;
                     }
                     catch
@@ -594,7 +592,7 @@ namespace ToolConnect
                                 sparse = (MLSparse)matreader2.Data.First();
                             val = sparse.IR;
                             spikes = val.Length;
-                            samples = (int)(sparse.Size);
+                            samples = sparse.Size;
                         }
                         catch
                         {
@@ -606,7 +604,7 @@ namespace ToolConnect
                             step++;
                             try
                             {
-                                double percentage = ((double)step / steps2) * 100;
+                                double percentage = (step / steps2) * 100;
                                 int percent_comp = (int)Math.Floor(percentage);
                                 updateProgressbar(percent_comp, progressBar1);
                                 updatetextbox(percent_comp + "%", textBox1);
@@ -646,7 +644,7 @@ namespace ToolConnect
                         add_previous_samples = (int)(samples_join - samples);
                     for (int j2a = 0; j2a < val.Length; j2a++)
                     {
-                        bw.Write((int)(val[j2a] + 1 + add_previous_samples));
+                        bw.Write(val[j2a] + 1 + add_previous_samples);
                     }
                     // A separate file gets its trailing 0 right away, with the header already
                     // final.
@@ -804,7 +802,7 @@ namespace ToolConnect
                             step++;
                             try
                             {
-                                double percentage = ((double)step / channel_numberd) * 100;
+                                double percentage = (step / channel_numberd) * 100;
                                 int percent_comp = (int)Math.Floor(percentage);
                                 updateProgressbar(percent_comp, progressBar1);
                                 updatetextbox(percent_comp + "%", textBox1);
