@@ -32,7 +32,7 @@ namespace ToolConnect
 
         private const string stream = "/Data/Recording_0/AnalogStream/Stream_0/";
 
-        /// <summary>The InfoChannel fields that data_prova holds, by name, in its order.</summary>
+        /// <summary>The InfoChannel fields that info_channel holds, by name, in its order.</summary>
         private static readonly string[,] fields = {
             { "channelID", "ChannelID" }, { "rowId", "RowIndex" }, { "groupId", "GroupID" }, { "label", "Label" },
             { "data_type", "RawDataType" }, { "unit", "Unit" }, { "exponent", "Exponent" }, { "AD", "ADZero" },
@@ -41,7 +41,6 @@ namespace ToolConnect
             { "lpf", "LowPassFilterType" }, { "lpf2", "LowPassFilterCutOffFrequency" }, { "lpf_order", "LowPassFilterOrder" } };
 
         public delegate void upbutton(Button button, bool state);
-        public delegate void uplabel(Label lab, bool state);
         public delegate void updateprogressbar(int step, ProgressBar progressbar);
 
         public RawData()
@@ -186,7 +185,7 @@ namespace ToolConnect
         {
             H5FileId file = H5F.open(recording, H5F.OpenMode.ACC_RDONLY);
             try {
-                data_prova[] channels = read_info(file);
+                info_channel[] channels = read_info(file);
                 H5DataSetId dataset = H5D.open(file, stream + "ChannelData");
                 H5DataSpaceId space = H5D.getSpace(dataset);
                 long[] dims = H5S.getSimpleExtentDims(space);
@@ -199,7 +198,7 @@ namespace ToolConnect
                 H5D.close(dataset);
 
                 string name = Path.GetFileNameWithoutExtension(recording);
-                foreach (data_prova channel in channels) {
+                foreach (info_channel channel in channels) {
                     double[] values = new double[samples];
                     for (int i = 0; i < samples; i++)
                         values[i] = scale(channel, raw[(long)channel.rowId * samples + i]);
@@ -218,15 +217,15 @@ namespace ToolConnect
             }
         }
 
-        /// <summary>The InfoChannel records, read field by field into data_prova by name.</summary>
-        private static data_prova[] read_info(H5FileId file)
+        /// <summary>The InfoChannel records, read field by field into info_channel by name.</summary>
+        private static info_channel[] read_info(H5FileId file)
         {
             H5DataSetId dataset = H5D.open(file, stream + "InfoChannel");
             H5DataTypeId fileType = H5D.getType(dataset);
-            H5DataTypeId memType = H5T.create(H5T.CreateClass.COMPOUND, Marshal.SizeOf(typeof(data_prova)));
+            H5DataTypeId memType = H5T.create(H5T.CreateClass.COMPOUND, Marshal.SizeOf(typeof(info_channel)));
             for (int f = 0; f < fields.GetLength(0); f++) {
                 H5DataTypeId member = H5T.getMemberType(fileType, H5T.getMemberIndex(fileType, fields[f, 1]));
-                Type field = typeof(data_prova).GetField(fields[f, 0]).FieldType;
+                Type field = typeof(info_channel).GetField(fields[f, 0]).FieldType;
                 H5DataTypeId memMember;
                 if (field == typeof(VariableLengthString))
                     memMember = H5T.copy(member);
@@ -234,18 +233,18 @@ namespace ToolConnect
                     memMember = H5T.getNativeType(member, H5T.Direction.DEFAULT);
                     H5T.setSize(memMember, Marshal.SizeOf(field));
                 }
-                H5T.insert(memType, fields[f, 1], (int)Marshal.OffsetOf(typeof(data_prova), fields[f, 0]), memMember);
+                H5T.insert(memType, fields[f, 1], (int)Marshal.OffsetOf(typeof(info_channel), fields[f, 0]), memMember);
             }
             H5DataSpaceId space = H5D.getSpace(dataset);
-            data_prova[] channels = new data_prova[H5S.getSimpleExtentDims(space)[0]];
+            info_channel[] channels = new info_channel[H5S.getSimpleExtentDims(space)[0]];
             H5S.close(space);
-            H5D.read(dataset, memType, new H5Array<data_prova>(channels));
+            H5D.read(dataset, memType, new H5Array<info_channel>(channels));
             H5D.close(dataset);
             return channels;
         }
 
         /// <summary>value = (raw - AD zero) x conversion factor x 10^exponent.</summary>
-        public static double scale(data_prova channel, int raw)
+        public static double scale(info_channel channel, int raw)
         {
             return (raw - channel.AD) * (double)channel.conversion_factor * Math.Pow(10, channel.exponent);
         }

@@ -21,7 +21,7 @@ namespace ToolConnect
     /// that match.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct data_prova
+    public struct info_channel
     {
         public int channelID;
         public int rowId;

@@ -40,7 +40,7 @@ namespace ToolConnect.Tests
         [Fact]
         public void Channels_are_scaled_by_AD_zero_conversion_factor_and_exponent_and_spikes_keep_a_dead_time()
         {
-            data_prova channel = new data_prova { AD = 1000, conversion_factor = 59605, exponent = -12 };
+            info_channel channel = new info_channel { AD = 1000, conversion_factor = 59605, exponent = -12 };
             Assert.Equal(-400 * 59605e-12, RawData.scale(channel, 600), 15);
 
             double[] values = Enumerable.Repeat(0.0, 100).ToArray();

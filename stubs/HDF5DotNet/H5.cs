@@ -26,10 +26,8 @@ namespace HDF5DotNet
         [DllImport(Library)] internal static extern int H5Tinsert(long type, string name, UIntPtr offset, long member);
         [DllImport(Library)] internal static extern int H5Tget_member_index(long type, string name);
         [DllImport(Library)] internal static extern long H5Tget_member_type(long type, uint index);
-        [DllImport(Library)] internal static extern int H5Tget_class(long type);
         [DllImport(Library)] internal static extern long H5Tget_native_type(long type, int direction);
         [DllImport(Library)] internal static extern int H5Tset_size(long type, UIntPtr size);
-        [DllImport(Library)] internal static extern int H5Tclose(long type);
 
         internal static long Check(long id)
         {
@@ -104,7 +102,6 @@ namespace HDF5DotNet
 
     public static class H5T
     {
-        public enum H5TClass { INTEGER = 0, FLOAT = 1, STRING = 3, COMPOUND = 6 }
         public enum CreateClass { COMPOUND = 6 }
         public enum Direction { DEFAULT = 0 }
 
@@ -113,9 +110,7 @@ namespace HDF5DotNet
         public static void insert(H5DataTypeId type, string name, int offset, H5DataTypeId member) { Native.Check(Native.H5Tinsert(type.Id, name, (UIntPtr)offset, member.Id)); }
         public static int getMemberIndex(H5DataTypeId type, string name) { return (int)Native.Check(Native.H5Tget_member_index(type.Id, name)); }
         public static H5DataTypeId getMemberType(H5DataTypeId type, int index) { return new H5DataTypeId(Native.H5Tget_member_type(type.Id, (uint)index)); }
-        public static H5TClass getClass(H5DataTypeId type) { return (H5TClass)Native.H5Tget_class(type.Id); }
         public static H5DataTypeId getNativeType(H5DataTypeId type, Direction direction) { return new H5DataTypeId(Native.H5Tget_native_type(type.Id, (int)direction)); }
         public static void setSize(H5DataTypeId type, int size) { Native.Check(Native.H5Tset_size(type.Id, (UIntPtr)size)); }
-        public static void close(H5DataTypeId type) { Native.H5Tclose(type.Id); }
     }
 }
