@@ -148,7 +148,6 @@ namespace ToolConnect
         {
             if (backgroundWorker1.IsBusy) backgroundWorker1.CancelAsync();
             this.Dispose();
-            Form_main main_form = form;
             if ((form.flag == 0) || (form.flag == 3))
             {
                 form.fullWindowToolStripMenuItem_CheckedChanged(form, e);
@@ -162,7 +161,7 @@ namespace ToolConnect
                 form.tileHorizzontallyToolStripMenuItem_Click(form, e);
             }
 
-            main_form.Activate();
+            form.Activate();
 
         }
 
@@ -206,11 +205,9 @@ namespace ToolConnect
                 {
                     if (form.correct_folder_selected == 2)
                     {
-                        // Comparing the string "Cancel" is the same as testing for
-                        // DialogResult.Cancel.
                         if (MessageBox.Show("The experimental Set-Up is Unknown, do you want to proceed?",
                             "Experimental set-up Unknown",
-                            MessageBoxButtons.OKCancel, MessageBoxIcon.Warning).ToString() == "Cancel")
+                            MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
                             return;
                     }
                     // A second click while the worker is busy does nothing. The parameter boxes
@@ -285,9 +282,6 @@ namespace ToolConnect
         /// </summary>
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
-
-            LibraryRalmetec.add_on_function add_function = new LibraryRalmetec.add_on_function();
-            BackgroundWorker worker = sender as BackgroundWorker;
             // en-US makes float.Parse accept '.' and makes ToString write '.'. The folder names
             // built from mfr, bin and window depend on this. For example 0.1, 0.1 and 150 give
             // "NormCorr_TD_0.1-0.1-150msec".
@@ -305,7 +299,7 @@ namespace ToolConnect
             double n_thresh;
             // An unparsable n_thresh becomes 0, so the optional threshold falls back to the plain
             // mean of the nonzero correlations.
-            try { n_thresh = (double)(double.Parse(textBox12.Text)); } catch { n_thresh = 0; }
+            try { n_thresh = double.Parse(textBox12.Text); } catch { n_thresh = 0; }
             float bin;
             // An empty or unparsable bin size falls back to one sample period in ms. At fs = 10000
             // Hz this gives 1000/10000 = 0.1 ms.
@@ -352,7 +346,7 @@ namespace ToolConnect
                 num_set = 0;
                 for (; num_set < number; num_set++)
                 {
-                    address = expset[num_set].ToString();
+                    address = expset[num_set];
 
                     string address_name = Path.GetFileName(address);
 
@@ -372,13 +366,13 @@ namespace ToolConnect
                     LibraryRalmetec.add_on_function to_sort_electrodes = new LibraryRalmetec.add_on_function();
                     for (int hj = 0; hj < files_sorted.Length; hj++)
                     {
-                        int nion = to_sort_electrodes.electrode_find_file_position(files, electrode_position[hj].ToString());
+                        int position = to_sort_electrodes.electrode_find_file_position(files, electrode_position[hj].ToString());
                         // When the lookup returns -1, the file at the same unsorted index is used
                         // instead.
-                        if (nion == -1)
+                        if (position == -1)
                             files_sorted[hj] = files[hj];
                         else
-                            files_sorted[hj] = files[nion];
+                            files_sorted[hj] = files[position];
                     }
 
                     // The first file decides the format for the whole set. m = 1 means binary
@@ -413,7 +407,7 @@ namespace ToolConnect
 
                     #region initializing non silent
 
-                    LibraryRalmetec.add_on_function coso = new LibraryRalmetec.add_on_function();
+                    LibraryRalmetec.add_on_function funcs = new LibraryRalmetec.add_on_function();
 
                     int[] non_silent = new int[number_electrodes];
                     int[] silenti = new int[number_electrodes];
@@ -424,7 +418,7 @@ namespace ToolConnect
                         if (m == 0)
                         {
                             StreamReader Mspiks = new StreamReader(fdspikes);
-                            string ans = Mspiks.ReadLine();
+                            Mspiks.ReadLine();
                             num_spikes = Int32.Parse(Mspiks.ReadLine());
                             Mspiks.Dispose();
                         }
@@ -435,7 +429,6 @@ namespace ToolConnect
                             num_spikes = riBin.ReadInt32();
                             riBin.Dispose();
                         }
-                        float kinos = 0;
                         // Mean firing rate in spikes/s. n_samples/fs is float division, so no
                         // seconds are lost. For example 600000 samples at 10000 Hz is 60 s, and 6
                         // spikes give 0.1 spikes/s, which meets the default mfr of 0.1.
@@ -449,7 +442,6 @@ namespace ToolConnect
                             // array, counting non-silent electrodes only.
                             electrode_matlab_position[ok] = found_spk + num_spikes;
                             found_spk = found_spk + num_spikes;
-                            kinos = num_spikes / (n_samples / fs);
                         }
                         else
                             silenti[ok] = ok + 1;
@@ -457,11 +449,11 @@ namespace ToolConnect
                     }
                     // After compaction, entry i refers to the i-th non-silent electrode in sorted
                     // order.
-                    electrode_matlab_position = coso.nonzeros(electrode_matlab_position);
-                    number_spikes_per_electrode = coso.nonzeros(number_spikes_per_electrode);
+                    electrode_matlab_position = funcs.nonzeros(electrode_matlab_position);
+                    number_spikes_per_electrode = funcs.nonzeros(number_spikes_per_electrode);
                     int[] j = new int[found_spk];
-                    non_silent = coso.nonzeros(non_silent);
-                    silenti = coso.nonzeros(silenti);
+                    non_silent = funcs.nonzeros(non_silent);
+                    silenti = funcs.nonzeros(silenti);
                     for (int kol = 0; kol < non_silent.Length; kol++)
                         non_silent[kol]--;
                     for (int kol = 0; kol < silenti.Length; kol++)
@@ -525,11 +517,11 @@ namespace ToolConnect
                             for (int hjin = 0; hjin < num_surr; hjin++)
                             {
 
-                                string xing = files_sorted[ujk].Substring(files_sorted[ujk].LastIndexOf(Path.DirectorySeparatorChar));
+                                string file_name = files_sorted[ujk].Substring(files_sorted[ujk].LastIndexOf(Path.DirectorySeparatorChar));
                                 // Surrogate files take the electrode's file name with a .bin
                                 // extension.
-                                xing = xing.Substring(0, xing.Length - 4) + ".bin";
-                                fd_surr[hjin] = new FileStream(string_to_find_surrogate_files + (hjin + 1) + "/Peak_Detection" + "/surr_" + (hjin + 1) + xing, FileMode.Create);
+                                file_name = file_name.Substring(0, file_name.Length - 4) + ".bin";
+                                fd_surr[hjin] = new FileStream(string_to_find_surrogate_files + (hjin + 1) + "/Peak_Detection" + "/surr_" + (hjin + 1) + file_name, FileMode.Create);
                                 spk_surr[hjin] = new BinaryWriter(fd_surr[hjin]);
                                 // Surrogates copy the real header: the same sample count here and
                                 // the same spike count below. Their rates therefore equal the real
@@ -639,9 +631,9 @@ namespace ToolConnect
                             for (int hjin = 0; hjin < num_surr; hjin++)
                             {
 
-                                string xing = files_sorted[ujk].Substring(files_sorted[ujk].LastIndexOf(Path.DirectorySeparatorChar));
-                                xing = xing.Substring(0, xing.Length - 4) + ".bin";
-                                fd_surr[hjin] = new FileStream(string_to_find_surrogate_files + (hjin + 1) + "/Peak_Detection" + "/surr_" + (hjin + 1) + xing, FileMode.Create);
+                                string file_name = files_sorted[ujk].Substring(files_sorted[ujk].LastIndexOf(Path.DirectorySeparatorChar));
+                                file_name = file_name.Substring(0, file_name.Length - 4) + ".bin";
+                                fd_surr[hjin] = new FileStream(string_to_find_surrogate_files + (hjin + 1) + "/Peak_Detection" + "/surr_" + (hjin + 1) + file_name, FileMode.Create);
                                 spk_surr[hjin] = new BinaryWriter(fd_surr[hjin]);
                                 spk_surr[hjin].Write(n_samples);
                             }
@@ -720,9 +712,7 @@ namespace ToolConnect
                                 // iterations are not lost.
                                 lock (this)
                                 {
-                                    double cont_par = count;
-
-                                    count = cont_par + 1;
+                                    count++;
                                     try
                                     {
                                         // Progress counts finished correlation runs. For example,
@@ -750,9 +740,8 @@ namespace ToolConnect
                     }
                     else
                     {
-                        // This string test is equivalent to m == 1: a binary set goes to
-                        // compute_cross_time_3 and a text set to compute_cross_time_2.
-                        if ((" " + m) == " 1")
+                        // A binary set goes to compute_cross_time_3 and a text set to compute_cross_time_2.
+                        if (m == 1)
                         {
                             compute_cross_time_3(e, (int)L, mfr, window, silenti, number_bins, bin_samples, addr[0], nchNS, bin, fs, n_samples, number_electrodes, to_sort_electrodes, non_silent, max_range_to_look_for_correlation_peak, n_thresh);
                         }
@@ -1029,7 +1018,7 @@ namespace ToolConnect
                 j[position_spikes_per_electrode_nonsilent[i]] = cont;
                 num_sp = cont;
                 // The loop bound is still the raw spike count; it is replaced by the distinct-bin
-                // count at 868.
+                // count below.
                 for (int re = 1; re < number_spikes_per_electrode[i]; re++)
                 {
                     cont = (ret_spk.ReadInt32() - 1) / bin_samples;
@@ -1233,8 +1222,7 @@ namespace ToolConnect
             // 0.09.
             if (checkBox2.Checked)
             {
-                LibraryRalmetec.add_on_function like_this = new LibraryRalmetec.add_on_function();
-                double[] to_feed_stat = like_this.nonzeros(cross);
+                double[] to_feed_stat = funcs.nonzeros(cross);
                 double thresh = MathNet.Numerics.Statistics.Statistics.Mean(to_feed_stat) + n_thresh * MathNet.Numerics.Statistics.Statistics.StandardDeviation(to_feed_stat);
                 for (int q = 0; q < nch * nch; q++)
                     if (cross[q] < thresh)
@@ -1534,8 +1522,7 @@ namespace ToolConnect
             BinaryWriter write_cross_dir_bin = new BinaryWriter(stream_cross_directed_bin);
             if (checkBox2.Checked)
             {
-                LibraryRalmetec.add_on_function like_this = new LibraryRalmetec.add_on_function();
-                double[] to_feed_stat = like_this.nonzeros(cross);
+                double[] to_feed_stat = funcs.nonzeros(cross);
                 double thresh = MathNet.Numerics.Statistics.Statistics.Mean(to_feed_stat) + n_thresh * MathNet.Numerics.Statistics.Statistics.StandardDeviation(to_feed_stat);
                 for (int q = 0; q < nch * nch; q++)
                     if (cross[q] < thresh)
@@ -1822,8 +1809,7 @@ namespace ToolConnect
             BinaryWriter write_cross_dir_bin = new BinaryWriter(stream_cross_directed_bin);
             if (checkBox2.Checked)
             {
-                LibraryRalmetec.add_on_function like_this = new LibraryRalmetec.add_on_function();
-                double[] to_feed_stat = like_this.nonzeros(cross);
+                double[] to_feed_stat = funcs.nonzeros(cross);
                 double thresh = MathNet.Numerics.Statistics.Statistics.Mean(to_feed_stat) + n_thresh * MathNet.Numerics.Statistics.Statistics.StandardDeviation(to_feed_stat);
                 for (int q = 0; q < nch * nch; q++)
                     if (cross[q] < thresh)
@@ -1896,10 +1882,6 @@ namespace ToolConnect
             Process.Start(@exp);
         }
 
-        /// <summary>
-        /// Shows the Shuffling inputs: textBox1 is the surrogate count, textBox3 the jitter width
-        /// in ms, and textBox13 alpha.
-        /// </summary>
         private void checkBox2_CheckedChanged(object sender, EventArgs e)
         {
             if (checkBox2.Checked)
@@ -1914,6 +1896,10 @@ namespace ToolConnect
             }
         }
 
+        /// <summary>
+        /// Shows the Shuffling inputs: textBox1 is the surrogate count, textBox3 the jitter width
+        /// in ms, and textBox13 alpha.
+        /// </summary>
         private void checkBox3_CheckedChanged(object sender, EventArgs e)
         {
             if (checkBox3.Checked)

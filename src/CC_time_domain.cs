@@ -165,7 +165,6 @@ namespace ToolConnect
             if (backgroundWorker1.IsBusy)
                 backgroundWorker1.CancelAsync();
             this.Dispose();
-            Form_main next_form = form;
             if (form.flag == 0 || form.flag == 3)// FlullWindows
             {
                 form.fullWindowToolStripMenuItem_CheckedChanged(form, e);
@@ -178,7 +177,7 @@ namespace ToolConnect
             {
                 form.tileHorizzontallyToolStripMenuItem_Click(form, e);
             }
-            next_form.Activate();
+            form.Activate();
         }
 
         /// <summary>
@@ -209,9 +208,7 @@ namespace ToolConnect
                 {
                     if (form.correct_folder_selected == 2)
                     {
-                        // DialogResult.Cancel.ToString() is "Cancel", so this returns when the
-                        // user declines an unknown set-up.
-                        if (MessageBox.Show("The experimental Set-Up is Unknown, do you want to proceed?", "Experimental set-up Unknown", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning).ToString() == "Cancel")
+                        if (MessageBox.Show("The experimental Set-Up is Unknown, do you want to proceed?", "Experimental set-up Unknown", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
                             return;
                     }
                     // IsBusy blocks a second concurrent run. RunWorkerAsync would throw while the
@@ -271,15 +268,12 @@ namespace ToolConnect
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
             float bin;
-            add_on_function program = new add_on_function();
-            BackgroundWorker worker = sender as BackgroundWorker;
             var culture = new CultureInfo("en-US");
             // Set before any Parse call below, so numbers in the text boxes are read with '.' as
             // the decimal separator. Numbers written by this thread also use '.'.
             Thread.CurrentThread.CurrentCulture = culture;
             int flagtobin = 0;
-            // aaa is the "Max range to look for correlation Peak (ms)" field.
-            float aaa = float.Parse(textBox6.Text);
+            float max_range_ms = float.Parse(textBox6.Text);
             float fs = float.Parse(textBox7.Text);
             float WINDOW = float.Parse(textBox4.Text);
             float MFR = float.Parse(textBox2.Text);
@@ -308,7 +302,7 @@ namespace ToolConnect
             updatetextbox(time_start.ToString(), textBox8);
             // Range in samples, rounded to nearest. Example: 1 ms at 10000 Hz gives 1*10000/1000 +
             // 0.5 = 10.5, truncated to 10 samples.
-            int max_range_to_look_for_correlation_peak = (int)Math.Truncate(aaa * fs / 1000 + 0.5);
+            int max_range_to_look_for_correlation_peak = (int)Math.Truncate(max_range_ms * fs / 1000 + 0.5);
             int exper = 0;
             //Calcoliamo il numero totale di set sperimentali 
             for (num_exp = 0; num_exp < form.number_experiments; num_exp++)
@@ -328,7 +322,7 @@ namespace ToolConnect
                 int number_experimental_set = dirs2.Length;
                 for (num_set = 0; num_set < number_experimental_set; num_set++)
                 {
-                    address = dirs2[num_set].ToString();
+                    address = dirs2[num_set];
                     String setname = System.IO.Path.GetFileName(address);
                     string[] dirs = Directory.GetFiles(address);
                     String[] eltodelete = new String[dirs.Length];
@@ -400,14 +394,14 @@ namespace ToolConnect
                         if (flagtobin == 0)
                         {
                             StreamReader reader = new StreamReader(input);
-                            string line1 = reader.ReadLine();
+                            reader.ReadLine();
                             numspikes_electr = int.Parse(reader.ReadLine());     //read the number of spikes of the i-th el
                             reader.Dispose();
                         }
                         else
                         {
                             BinaryReader reader = new BinaryReader(input);
-                            int readtotdatapoints = reader.ReadInt32();
+                            reader.ReadInt32();
                             numspikes_electr = reader.ReadInt32();     //read the number of spikes of the i-th el
                             reader.Dispose();
                         }
@@ -475,14 +469,14 @@ namespace ToolConnect
                         FileStream[] OutFile = new FileStream[num_surr];
                         BinaryWriter[] W = new BinaryWriter[num_surr];
                         String dir_addr_surr = Directory.GetParent(eltodelete[0]).ToString();
-                        String daanc = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
+                        String set_name = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
-                        String aeety = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
+                        String root_name = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
                         // Builds <parent of root>/Exp_surr/<root name>/<set name>/surr_. Surrogate
                         // k then lives in ...\surr_k\Peak_Detection\surr_k. That last folder name
                         // becomes its set name in the compute step.
-                        String appstr = Directory.GetParent(dir_addr_surr) + "/Exp_surr" + aeety + daanc + "/surr_";
+                        String appstr = Directory.GetParent(dir_addr_surr) + "/Exp_surr" + root_name + set_name + "/surr_";
                         for (int i = 0; i < num_surr; i++)
                         {
                             addr[i + 1] = appstr + (i + 1) + "/Peak_Detection" + "/surr_" + (i + 1);
@@ -513,7 +507,7 @@ namespace ToolConnect
                             
                             FileStream input = new FileStream(eltodelete[i], FileMode.Open);
                             StreamReader reader = new StreamReader(input);
-                            string line1 = reader.ReadLine();
+                            reader.ReadLine();
                             num_of_spikes = Int32.Parse(reader.ReadLine());
                             Win_new.Write(nsamples);
                             // The jittered trains are kept and written sorted, as the format asks.
@@ -583,11 +577,11 @@ namespace ToolConnect
                         FileStream[] OutFile = new FileStream[num_surr];
                         BinaryWriter[] W = new BinaryWriter[num_surr];
                         String dir_addr_surr = Directory.GetParent(eltodelete[0]).ToString();
-                        String daanc = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
+                        String set_name = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
-                        String aeety = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
-                        String appstr = Directory.GetParent(dir_addr_surr) + "/Exp_surr" + aeety + daanc + "/surr_";
+                        String root_name = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
+                        String appstr = Directory.GetParent(dir_addr_surr) + "/Exp_surr" + root_name + set_name + "/surr_";
                         for (int i = 0; i < num_surr; i++)
                         {
                             addr[i + 1] = appstr + (i + 1) + "/Peak_Detection" + "/surr_" + (i + 1);
@@ -605,7 +599,7 @@ namespace ToolConnect
                             }
                             FileStream input = new FileStream(eltodelete[i], FileMode.Open);
                             BinaryReader reader_bin = new BinaryReader(input);
-                            int readtotdatapoints = reader_bin.ReadInt32();
+                            reader_bin.ReadInt32();
                             num_of_spikes = reader_bin.ReadInt32();
                             // The jittered trains are kept and written sorted, as the format asks.
                             int[][] jittered = new int[num_surr][];
@@ -901,7 +895,7 @@ namespace ToolConnect
             input_6.Close();
             int numspikes_electr = 0;
             int n_tot_peaks = 0;
-            int[] ssss = new int[nelec_todelete];
+            int[] vec_of_summing_indeces = new int[nelec_todelete];
             add_on_function to_tr = new add_on_function();
             int[] removeunusedels = new int[nelec_todelete];
             
@@ -917,13 +911,13 @@ namespace ToolConnect
                 if (numspikes_electr / (nsamples_2 / fs) >= MFR)
                 {
                     removeunusedels[i] = numspikes_electr;
-                    ssss[i] = n_tot_peaks + numspikes_electr;   //create this vector of indices to have all the data inside a monodimensional vector
+                    vec_of_summing_indeces[i] = n_tot_peaks + numspikes_electr;   //create this vector of indices to have all the data inside a monodimensional vector
                     n_tot_peaks += numspikes_electr;
                 }
                 reader.Dispose();
                 input.Close();
             }
-            ssss = to_tr.nonzeros(ssss);
+            vec_of_summing_indeces = to_tr.nonzeros(vec_of_summing_indeces);
             int[] numspikes_non_silent = to_tr.nonzeros(removeunusedels);
             int[] row_col_peaks_of_neur2 = new int[n_tot_peaks];
             int[] shift_in_peak_vec_elec = new int[nchNS];
@@ -931,14 +925,14 @@ namespace ToolConnect
             // first_peak_index is the start of each electrode in the uncompacted peak array.
             // shift_in_peak_vec_elec is rebuilt below as the start in the compacted array.
             for (int h = 1; h < nchNS; h++)
-                first_peak_index[h] = ssss[h - 1];
+                first_peak_index[h] = vec_of_summing_indeces[h - 1];
             //ho risolto il problema t=0 non riscontrato. Imposto col if che il t=0 lo prendo dalla prima riga
             for (int i = 0; i < nchNS; i++)
             {
                 FileStream input = new FileStream(eltodelete[non_silent[i]], FileMode.Open);
                 BinaryReader reader = new BinaryReader(input);
-                int readtotdatapoints = reader.ReadInt32();
-                int t_tot = reader.ReadInt32();
+                reader.ReadInt32();
+                reader.ReadInt32();
                 // Sample index to bin index. With 1 sample per bin, sample 1 goes to bin 0 and
                 // sample 25 to bin 24. With 10 samples per bin, sample 25 goes to bin 2.
                 int int_of_peak = ((reader.ReadInt32() - 1) / binsamples);
@@ -1257,36 +1251,36 @@ namespace ToolConnect
             input_6.Close();
             int numspikes_electr = 0;
             int n_tot_peaks = 0;
-            int[] ssss = new int[nelec_todelete];
+            int[] vec_of_summing_indeces = new int[nelec_todelete];
             add_on_function to_tr = new add_on_function();
             int[] removeunusedels = new int[nelec_todelete];
             for (int i = 0; i < nelec_todelete; i++)
             {
                 FileStream input = new FileStream(eltodelete[i], FileMode.Open);
                 StreamReader reader = new StreamReader(input);
-                string line0 = reader.ReadLine();
+                reader.ReadLine();
                 numspikes_electr = int.Parse(reader.ReadLine());     //read the number of spikes of the i-th el
                 if (numspikes_electr / (nsamples_2 / fs) >= MFR)
                 {
                     removeunusedels[i] = numspikes_electr;
-                    ssss[i] = n_tot_peaks + numspikes_electr;
+                    vec_of_summing_indeces[i] = n_tot_peaks + numspikes_electr;
                     n_tot_peaks += numspikes_electr;
                 }
                 reader.Dispose();
                 input.Close();
             }
-            ssss = to_tr.nonzeros(ssss);
+            vec_of_summing_indeces = to_tr.nonzeros(vec_of_summing_indeces);
             int[] numspikes_non_silent = to_tr.nonzeros(removeunusedels);
             int[] row_col_peaks_of_neur2 = new int[n_tot_peaks];
             int[] shift_in_peak_vec_elec = new int[nchNS];
             int[] first_peak_index = new int[nchNS];
             for (int h = 1; h < nchNS; h++)
-                first_peak_index[h] = ssss[h - 1];
+                first_peak_index[h] = vec_of_summing_indeces[h - 1];
             for (int i = 0; i < nchNS; i++)
             {
                 FileStream input = new FileStream(eltodelete[non_silent[i]], FileMode.Open);
                 StreamReader reader = new StreamReader(input);
-                string line1 = reader.ReadLine();
+                reader.ReadLine();
                 int t_tot = Int32.Parse(reader.ReadLine());
                 // Same sample-to-bin mapping as the binary version. One spike time per line.
                 int int_of_peak = ((Int32.Parse(reader.ReadLine()) - 1) / binsamples);
@@ -1682,37 +1676,37 @@ namespace ToolConnect
             input_6.Close();
             int numspikes_electr = 0;
             int n_tot_peaks = 0;
-            int[] ssss = new int[nelec_todelete];
+            int[] vec_of_summing_indeces = new int[nelec_todelete];
             add_on_function to_tr = new add_on_function();
             int[] removeunusedels = new int[nelec_todelete];
             for (int i = 0; i < nelec_todelete; i++)
             {
                 FileStream input = new FileStream(eltodelete[i], FileMode.Open);
                 BinaryReader reader = new BinaryReader(input);
-                int readtotdatapoints =reader.ReadInt32();
+                reader.ReadInt32();
                 numspikes_electr = reader.ReadInt32();     //read the number of spikes of the i-th el
                 if (numspikes_electr / (nsamples_2 / fs) >= MFR)
                 {
                     removeunusedels[i] = numspikes_electr;
-                    ssss[i] = n_tot_peaks + numspikes_electr;
+                    vec_of_summing_indeces[i] = n_tot_peaks + numspikes_electr;
                     n_tot_peaks += numspikes_electr;
                 }
                 reader.Dispose();
                 input.Close();
             }
-            ssss = to_tr.nonzeros(ssss);
+            vec_of_summing_indeces = to_tr.nonzeros(vec_of_summing_indeces);
             int[] numspikes_non_silent = to_tr.nonzeros(removeunusedels);
             int[] row_col_peaks_of_neur2 = new int[n_tot_peaks];
             int[] shift_in_peak_vec_elec = new int[nchNS];
             int[] first_peak_index = new int[nchNS];
             for (int h = 1; h < nchNS; h++)
-                first_peak_index[h] = ssss[h - 1];
+                first_peak_index[h] = vec_of_summing_indeces[h - 1];
             for (int i = 0; i < nchNS; i++)
             {
                 FileStream input = new FileStream(eltodelete[non_silent[i]], FileMode.Open);
                 BinaryReader reader = new BinaryReader(input);
-                int readtotdatapoints = reader.ReadInt32();
-                int t_tot = reader.ReadInt32();
+                reader.ReadInt32();
+                reader.ReadInt32();
                 int int_of_peak = ((reader.ReadInt32() - 1) / binsamples);
                 row_col_peaks_of_neur2[first_peak_index[i]] = int_of_peak;
                 int med_dt = int_of_peak;
@@ -2070,11 +2064,6 @@ namespace ToolConnect
             Process.Start(add_to_open);
         }
 
-        /// <summary>
-        /// Shows the surrogate count, jitter width and alpha fields only while Shuffling is
-        /// checked. DoWork reads count and width only when it is checked, but it parses alpha on
-        /// every run.
-        /// </summary>
         private void checkBox2_CheckedChanged(object sender, EventArgs e)
         {
             if (checkBox2.Checked)
@@ -2089,6 +2078,11 @@ namespace ToolConnect
             }
         }
 
+        /// <summary>
+        /// Shows the surrogate count, jitter width and alpha fields only while Shuffling is
+        /// checked. DoWork reads count and width only when it is checked, but it parses alpha on
+        /// every run.
+        /// </summary>
         private void checkBox3_CheckedChanged(object sender, EventArgs e)
         {
             if (checkBox3.Checked == true)
