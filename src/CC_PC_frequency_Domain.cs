@@ -194,11 +194,10 @@ namespace ToolConnect
                 int n = sorted.Length;
 
                 // Active trains, binned into 0/1 bins.
-                int samples = 0;
                 int[][] values = sorted.Select(library.read_spike_file).ToArray();
                 int[] nonsilent = Enumerable.Range(0, n).Where(i => values[i][1] / (values[i][0] / fs) >= mfr).ToArray();
                 int nchNS = nonsilent.Length;
-                samples = values[0][0];
+                int samples = values[0][0];
                 int number_bins = samples / bin_samples;
                 double[][] trains = new double[nchNS][];
                 double[] counts = new double[nchNS];

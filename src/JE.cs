@@ -149,7 +149,6 @@ namespace ToolConnect
             if (backgroundWorker1.IsBusy)
                 backgroundWorker1.CancelAsync();
             Dispose();
-            Form_main f = form;
 
             if (form.flag == 0 || form.flag == 3)
             {
@@ -169,7 +168,7 @@ namespace ToolConnect
                     }
                 }
             }
-            f.Activate();
+            form.Activate();
 
         }
         private void button1_Click(object sender, EventArgs e)
@@ -200,8 +199,7 @@ namespace ToolConnect
             if (form.correct_folder_selected == 2)
             {
                 if (MessageBox.Show(@"The experimental Set-Up is Unknown, do you want to proceed?",
-                    @"Experimental set-up Unknown", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning).ToString() ==
-                    "Cancel")
+                    @"Experimental set-up Unknown", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
                     return;
             }
 
@@ -268,7 +266,7 @@ namespace ToolConnect
             {
                 bin_selected = double.Parse(textBox3.Text);
             }
-            catch (Exception d1)
+            catch
             {
                 // If the bin text does not parse, the bin falls back to one sample period in ms.
                 // At 10000 Hz that is 0.1 ms.
@@ -300,7 +298,7 @@ namespace ToolConnect
                 {
 
 
-                    address = experiments[num_set].ToString();
+                    address = experiments[num_set];
                     int Columns;
                     int Rows;
                     string[] el = Directory.GetFiles(address);
@@ -318,11 +316,11 @@ namespace ToolConnect
                     {
                        // If no file is found for an electrode number, the file at the same
                        // position in the directory listing is used instead.
-                       int nnn = f.electrode_find_file_position(el, elnum[all].ToString());
-                       if (nnn == -1)
+                       int position = f.electrode_find_file_position(el, elnum[all].ToString());
+                       if (position == -1)
                            el1[all] = el[all];
                        else
-                       el1[all] = el[nnn];
+                       el1[all] = el[position];
                     }
 
                     FileStream f_in = new FileStream(el1[0], FileMode.Open);
@@ -367,7 +365,7 @@ namespace ToolConnect
                         {
 
                         StreamReader str_ = new StreamReader(file_In);
-                        string first = str_.ReadLine();
+                        str_.ReadLine();
                             // The second value is the spike count, followed by the spike
                             // positions. The positions are stored 1-based, hence the -1 when
                             // marking the matrix.
@@ -397,7 +395,7 @@ namespace ToolConnect
                         else
                         {
                             BinaryReader Binary_In = new BinaryReader(file_In);
-                            int first = Binary_In.ReadInt32();
+                            Binary_In.ReadInt32();
 
                             int totspikes = Binary_In.ReadInt32();
                             int[] peakspikestrain = new int[totspikes];
@@ -457,7 +455,7 @@ namespace ToolConnect
                 // 1,200,000 samples that makes 400,000 bins, and any samples after the last full
                 // bin are ignored.
                 int k1 = (int)Math.Truncate((decimal)bin_selected * (decimal)frequency_recording / 1000);
-                int apply_bin = (int)Math.Truncate((double)Columns / (double)k1);
+                int apply_bin = (int)Math.Truncate((double)Columns / k1);
                 ActivityMatrix_2 = new SparseMatrix(channels, apply_bin);
 
                 for (int all = 0; all < channels; all++)
@@ -509,18 +507,16 @@ namespace ToolConnect
                     int[] indici1 = new int[2];
                     int[] dim1 = {channels,channels};
 
-                    int k2 = (int)Math.Round((bin_selected * frequency_recording / 1000), 0);
-
-                    for (int ciacia1 = 0; ciacia1 < channels*channels; ciacia1++)
+                    for (int pair_index = 0; pair_index < channels*channels; pair_index++)
                     {
                         if (backgroundWorker1.CancellationPending)
                         {
                             e.Cancel = true;
                             return;
                         }
-                        // The linear pair index is passed to ind2sub as ciacia1 + 1, not ciacia1.
+                        // The linear pair index is passed to ind2sub as pair_index + 1, not pair_index.
                         // The two results are then used as channel rows of ActivityMatrix_2.
-                        indici1 = z.ind2sub(dim1, ciacia1 + 1);
+                        indici1 = z.ind2sub(dim1, pair_index + 1);
                         int i2 = indici1[0];
                         int j2 = indici1[1];
                         if (z.contains(channelsselected, j2) && z.contains(channelsselected, i2))
@@ -531,7 +527,7 @@ namespace ToolConnect
 
                                 if (j2 != i2)
                                 {
-                                for (int ciacia5 = 0; ciacia5 < dec; ciacia5++) wri[ciacia5] = 0;
+                                for (int wait_bin = 0; wait_bin < dec; wait_bin++) wri[wait_bin] = 0;
                                         for (int lv = 0; lv < apply_bin; lv++)
                                     {
 
@@ -569,11 +565,11 @@ namespace ToolConnect
                                 {                                                                                                      
 
                                     if (wri[pc] != 0)
-                                        ShannonEntropy = ShannonEntropy - (double)wri[pc] / (double)n *
-                                                         Math.Log((double)wri[pc] / (double)n, 2);
+                                        ShannonEntropy = ShannonEntropy - (double)wri[pc] / n *
+                                                         Math.Log((double)wri[pc] / n, 2);
                                 }
 
-                                cc[ciacia1] = ShannonEntropy;
+                                cc[pair_index] = ShannonEntropy;
                                 }
                             }
                             else
@@ -581,7 +577,7 @@ namespace ToolConnect
                             // A pair where either electrode is below the firing-rate threshold is
                             // marked +Inf and written as "Inf". A diagonal pair of selected
                             // electrodes is never assigned, so it keeps the 0 of the new array.
-                            cc[ciacia1] = double.PositiveInfinity;
+                            cc[pair_index] = double.PositiveInfinity;
                         }
 
 
@@ -591,8 +587,7 @@ namespace ToolConnect
 
                         try
                         {
-                            double percentage = ((double)(ciacia1 + 1) / ((double)channels * (double)channels)) *
-                                                (double)100;
+                            double percentage = ((double)(pair_index + 1) / ((double)channels * channels)) * 100;
                             int perc = (int)Math.Floor(percentage);
                             updateProgressbar(perc, progressBar1);
                             updatetextbox(perc + "%", this.perc);
@@ -615,12 +610,12 @@ namespace ToolConnect
                         // Row jk of the file holds pairs jk*channels to jk*channels + channels -
                         // 1. Values are tab-separated, and commas are replaced by dots so the
                         // decimal separator does not depend on the culture.
-                        for (int ciacia6 = jk * channels; ciacia6 < jk * channels + channels; ciacia6++)
+                        for (int cell = jk * channels; cell < jk * channels + channels; cell++)
                         {                          
-                            if (cc[ciacia6] == double.PositiveInfinity)
+                            if (cc[cell] == double.PositiveInfinity)
                                 w.Write("Inf" + '\t');
                             else
-                            w.Write((cc[ciacia6].ToString() + '\t').Replace(",", "."));
+                            w.Write((cc[cell].ToString() + '\t').Replace(",", "."));
                         }
                         w.WriteLine();
                     }
@@ -630,7 +625,7 @@ namespace ToolConnect
                     k = k + 1;
                     try
                     {
-                        double percentage = ((double)k / (double)total_number_of_experimental_set) * (double)100;
+                        double percentage = ((double)k / total_number_of_experimental_set) * 100;
                         int perc = (int)Math.Floor(percentage);
                         updateProgressbar(perc, progressBar2);
                         // The text box shows the unrounded percentage, while the bar gets the
@@ -653,9 +648,9 @@ namespace ToolConnect
            
             // The log goes to the parent of the first experiment folder. The folder and electrode
             // list it records come from the last set processed.
-            string miaa1 = Directory.GetParent(form.experiments2[0]).ToString();
-            Directory.CreateDirectory(miaa1);
-            FileStream f1 = new FileStream(miaa1 + @"\Log_JE.txt", FileMode.Create);
+            string log_folder = Directory.GetParent(form.experiments2[0]).ToString();
+            Directory.CreateDirectory(log_folder);
+            FileStream f1 = new FileStream(log_folder + @"\Log_JE.txt", FileMode.Create);
             StreamWriter w1 = new StreamWriter(f1);
             w1.WriteLine("Parameters used in the correlation analysis");
             w1.WriteLine();
@@ -729,7 +724,7 @@ namespace ToolConnect
             {
                 t_bin = float.Parse(textBox3.Text);
             }
-            catch (Exception d1)
+            catch
             {
                 t_bin = 1000 / fre;
             }
