@@ -5,7 +5,6 @@ using csmatio.io;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Drawing;
-using System.Diagnostics.Eventing.Reader;
 using MathNet.Numerics;
 using MathNet.Numerics.LinearAlgebra;
 
@@ -19,8 +18,8 @@ namespace ToolConnect
         /// from the UI thread or through the Invoke helpers.
         /// </summary>
         private String flag = "";
-        private Pen[] myBrush2;
-        private Pen[] myBrush3;
+        private Pen[] pens;
+        private Pen[] pens_inib;
         /// <summary>
         /// This is the significance threshold, defaulting to 0.05.
         /// </summary>
@@ -253,7 +252,7 @@ namespace ToolConnect
                 {
                     // Positions are taken from the form size at the time of the call, so they do
                     // not follow later resizes.
-                    panel.Location = new Point(this.Width / 2 + 80, (int)(this.Height / 2) + 20);
+                    panel.Location = new Point(this.Width / 2 + 80, this.Height / 2 + 20);
                     panel.Size = new Size(500, 320);
                 }
                 else if (panel == pictureBox3)
@@ -289,7 +288,7 @@ namespace ToolConnect
                 {
                     // This mirrors pictureBox1 with the same size, placed left of centre so the
                     // two sit side by side below the matrix.
-                    panel.Location = new Point(this.Width / 2 - 450, (int)(this.Height / 2) + 20);
+                    panel.Location = new Point(this.Width / 2 - 450, this.Height / 2 + 20);
                     panel.Size = new Size(500, 320);    
                 }
             }

@@ -25,7 +25,6 @@ namespace ToolConnect
         {
             ColorMap colormap = new ColorMap();
             int[,] color = new int[500,4];
-            Pen   negative  = new  Pen(Color.Black);
             SolidBrush brush = new SolidBrush(Color.Black);
             if (!checkBox1.Checked)
                 flag = "1";
@@ -46,7 +45,6 @@ namespace ToolConnect
             SolidBrush brush2;
             Pen line = new Pen(Color.Black);
             double col = 0;
-            double col2 = 0;
             for (int k = 0; k < 1001; k++)
             {
                 // Runs col from 1 at k = 0 down to -1 at k = 1000, the range GetColour and
@@ -539,7 +537,7 @@ namespace ToolConnect
             OpenFileDialog open = new OpenFileDialog();
             // The CM_existent flag marks that a computed file was loaded. File names containing
             // "FCCH" enable the second-scale controls.
-            if (open.ShowDialog().ToString() != "Cancel")
+            if (open.ShowDialog() != DialogResult.Cancel)
             {
                 address = open.FileName.ToString();
                 checkBox5.Visible = address.Contains("JE");
@@ -670,9 +668,8 @@ namespace ToolConnect
 
 
                     }
-                    if (save.ToString() != "Cancel")
+                    if (save != DialogResult.Cancel)
                     {
-                        Chart temp = new Chart();
                         String filename = saveFileDialog1.FileName;
                         // Derives extra names from the chosen name, for example "a.png" gives
                         // "a_thresh.png", "a_Connectivity_Map.png" and "a_Delay_Histogram.png". A

@@ -111,7 +111,7 @@ namespace ToolConnect
             double[] distance = new double[numchannels * numchannels];
 
             int w;
-            double meregne1;
+            double electrode_spacing;
 
             // Delays are only loaded for files whose path contains "CC" or "delay". Otherwise
             // delay_one stays all zero, so exp2 below is 0 and every link falls into the single
@@ -145,13 +145,12 @@ namespace ToolConnect
                 }
             }
 
-            // meregne1 is the electrode spacing multiplier. It stays 0 when checkBox4 is off, and
-            // in that case every computed distance is 0.
-            meregne1 = 0;
+            // The electrode spacing stays 0 when checkBox4 is off, and then every computed distance is 0.
+            electrode_spacing = 0;
             if (checkBox4.Checked == true)
             {
 
-                meregne1 = double.Parse(textBox13.Text);
+                electrode_spacing = double.Parse(textBox13.Text);
             }
             // A path containing ".bin" is read as raw doubles in sequence. Any other path is read
             // as tab-separated text with one matrix row per line.
@@ -346,11 +345,11 @@ namespace ToolConnect
                 }
 
                 double[] nextg = k1.nonzeros(TCM1);
-                double ucmes2 = double.Parse(textBox10.Text);
+                double n_dev_inhibitory = double.Parse(textBox10.Text);
                 // The inhibitory cut-off is the mean plus textBox10 standard deviations of the
                 // nonzero inhibitory magnitudes. It is the same rule as limit1, but with its own
                 // multiplier.
-                limit11 = Statistics.Mean(nextg) + ucmes2 * Statistics.StandardDeviation(nextg);
+                limit11 = Statistics.Mean(nextg) + n_dev_inhibitory * Statistics.StandardDeviation(nextg);
                 dMax = TCM1.Max();
                 dMin = k.nonzeros(TCM1).Min();
             }
@@ -468,16 +467,16 @@ namespace ToolConnect
 
             upLabel(label4, true, new Point(pictureBox2.Location.X + (int)Math.Truncate((double)pictureBox2.Size.Width / 2), pictureBox2.Location.Y - 20));
 
-            // ucmes converts delay bins to time. It is used as |delay|*ucmes/1000 in the speed
-            // ratio and as sum*ucmes for mean delays.
-            double ucmes = double.Parse(textBox5.Text);
+            // bin_ms converts delay bins to time. It is used as |delay|*bin_ms/1000 in the speed
+            // ratio and as sum*bin_ms for mean delays.
+            double bin_ms = double.Parse(textBox5.Text);
             float prop_sign, prop_length;
             prop_length = 0;
             prop_sign = 0;
-            int oks = 0;
+            int links_filtered = 0;
             int MPL = 0;
-            int US = 0;
-            double meregn = 0;
+            int links_examined = 0;
+            double link_length = 0;
             int exp2 = 0;
             // exp2 is the largest delay magnitude, and the profile arrays span -exp2..+exp2. For
             // example, delays from -3 to 5 give exp2 = 5 and 11 bins, with delay -3 stored at
@@ -521,7 +520,7 @@ namespace ToolConnect
                     {
                         if (TCM1[w] != 0)
                         {
-                            US = US + 1;
+                            links_examined = links_examined + 1;
                             // r_inh is the row (w / numchannels) and c_inh the column (w %
                             // numchannels) of flat index w.
                             r_inh[w] = (int)(w / numchannels); c_inh[w] = (int)(w - r_inh[w] * numchannels);
@@ -538,18 +537,18 @@ namespace ToolConnect
                                 // The link length is the grid distance between the two electrodes
                                 // times the spacing. For example, steps of 3 and 4 give 5; with
                                 // spacing 200 the length is 1000.
-                                meregn = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * meregne1;
+                                link_length = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * electrode_spacing;
                                 // prop_ratio is length divided by delay time in seconds. For
-                                // example, length 1000 with delay 10 and ucmes 0.1 gives
+                                // example, length 1000 with delay 10 and bin_ms 0.1 gives
                                 // 1000/0.001 = 1e6. Links faster than 400 are dropped and counted
-                                // in oks.
-                                prop_ratio = meregn / (Math.Abs(delay_one[w]) * ucmes / 1000);
+                                // in links_filtered.
+                                prop_ratio = link_length / (Math.Abs(delay_one[w]) * bin_ms / 1000);
                                 if (prop_ratio > 400)
                                 {
-                                    TCM1[w] = 0; r_inh[w] = -1; c_inh[w] = -1; oks = oks + 1; ov_inh[w] = -1;
+                                    TCM1[w] = 0; r_inh[w] = -1; c_inh[w] = -1; links_filtered = links_filtered + 1; ov_inh[w] = -1;
                                 }
                                 else
-                                { distance[r_inh[w] + c_inh[w] * numchannels] = meregn; }
+                                { distance[r_inh[w] + c_inh[w] * numchannels] = link_length; }
                             }
                         }
                     }
@@ -557,8 +556,8 @@ namespace ToolConnect
                     // The inhibitory cut-off is recomputed after the speed filter, so dropped
                     // links do not shift the mean and standard deviation.
                     nonz = k.nonzeros(TCM1);
-                    double ucmes2 = double.Parse(textBox10.Text);
-                    limit11 = Statistics.Mean(nonz) + ucmes2 * Statistics.StandardDeviation(nonz);
+                    double n_dev_inhibitory = double.Parse(textBox10.Text);
+                    limit11 = Statistics.Mean(nonz) + n_dev_inhibitory * Statistics.StandardDeviation(nonz);
                     // Links above mean + 10 standard deviations are also discarded, so only the
                     // band between limit11 and limit_up survives.
                     double limit_up = Statistics.Mean(nonz) + 10 * Statistics.StandardDeviation(nonz);
@@ -577,12 +576,12 @@ namespace ToolConnect
                             mat = k.ind2sub(ix, grid_index(c_inh[i]));
                             es = mat[0];
                             q = mat[1];
-                            meregn = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * meregne1;
+                            link_length = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * electrode_spacing;
 
                             // These accumulate totals for the mean inhibitory delay (sum_del2) and
                             // mean inhibitory distance (Sum_del) over the MPL kept links.
                             sum_del2 += Math.Abs(delay_one[i]);
-                            Sum_del += meregn;
+                            Sum_del += link_length;
                             // This histograms the signed delay of each kept inhibitory link,
                             // offset by exp2 so that negative delays land at non-negative indices.
                             profile_pos[(int)delay_one[i] + exp2] = profile_pos[(int)delay_one[i] + exp2] + 1;
@@ -592,7 +591,7 @@ namespace ToolConnect
                 }
                 else
                 {
-                    // Without the speed filter, inhibitory links are kept on limit11 alone; US and
+                    // Without the speed filter, inhibitory links are kept on limit11 alone; links_examined and
                     // MPL count them.
                     for (w = 0; w < numchannels * numchannels; w++)
                     {
@@ -601,7 +600,7 @@ namespace ToolConnect
                             r_inh[w] = (int)(w / numchannels);
                             c_inh[w] = (int)(w - r_inh[w] * numchannels);
                             ov_inh[w] = w;
-                            US = US + 1;
+                            links_examined = links_examined + 1;
                             MPL = MPL + 1;
                             sum_del2 += Math.Abs(delay_one[w]);
                             profile_pos[(int)delay_one[w] + exp2] = profile_pos[(int)delay_one[w] + exp2] + 1;
@@ -618,11 +617,11 @@ namespace ToolConnect
             // This is the percentage of inhibitory links dropped by the speed filter. The counters
             // are reset on the next line so the excitatory pass can reuse them.
             // With no link examined or kept the shares and means are 0, not 0/0.
-            prop_sign = US > 0 ? (float)oks / (float)US * 100 : 0;
-            // The mean inhibitory delay is converted to time units by ucmes.
-            mean_length_ex = MPL > 0 ? sum_del2 / MPL * ucmes : 0;
+            prop_sign = links_examined > 0 ? (float)links_filtered / (float)links_examined * 100 : 0;
+            // The mean inhibitory delay is converted to time units by bin_ms.
+            mean_length_ex = MPL > 0 ? sum_del2 / MPL * bin_ms : 0;
             Sum_del = MPL > 0 ? Sum_del / MPL : 0;
-            oks = 0; MPL = 0; US = 0; sum_del2 = 0;
+            links_filtered = 0; MPL = 0; links_examined = 0; sum_del2 = 0;
 
             // For JE matrices a smaller value is the stronger link. Kept cells are those below
             // limit1, and rejected cells are marked with the matrix maximum instead of 0.
@@ -632,7 +631,7 @@ namespace ToolConnect
                 {
                     for (w = 0; w < numchannels * numchannels; w++)
                     {
-                        US = US + 1;
+                        links_examined = links_examined + 1;
                         r[w] = (int)(w / numchannels); c[w] = (int)(w - r[w] * numchannels);
                         mat = k.ind2sub(ix, grid_index(r[w]));
                         r1 = mat[0];
@@ -642,14 +641,14 @@ namespace ToolConnect
                         q = mat[1];
                         if (checkBox4.Checked == true)
                         {
-                            meregn = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * meregne1;
-                            prop_ratio = meregn / (Math.Abs(delay_one[w]) * ucmes / 1000);
+                            link_length = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * electrode_spacing;
+                            prop_ratio = link_length / (Math.Abs(delay_one[w]) * bin_ms / 1000);
                             // In JE mode, links that are too fast or have a delay of one bin or
                             // less become +infinity, so nonINFINITE leaves them out of the
                             // statistics on the next step.
-                            if (prop_ratio > 400 || Math.Abs(delay_one[w]) <= 1) { TCM[w] = Double.PositiveInfinity; r[w] = -1; c[w] = -1; oks = oks + 1; ov[w] = -1; }
+                            if (prop_ratio > 400 || Math.Abs(delay_one[w]) <= 1) { TCM[w] = Double.PositiveInfinity; r[w] = -1; c[w] = -1; links_filtered = links_filtered + 1; ov[w] = -1; }
                             else
-                            { distance[r[w] + c[w] * numchannels] = meregn; }
+                            { distance[r[w] + c[w] * numchannels] = link_length; }
                         }
                     }
 
@@ -713,14 +712,14 @@ namespace ToolConnect
                                     es = mat[0];
                                     q = mat[1];
 
-                                    meregn = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * meregne1;
-                                    prop_ratio = meregn / (Math.Abs(delay_one[w]) * ucmes / 1000);
+                                    link_length = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * electrode_spacing;
+                                    prop_ratio = link_length / (Math.Abs(delay_one[w]) * bin_ms / 1000);
                                     // Too-fast links are marked with valMax, the maximum taken
                                     // before this loop started.
                                     if (prop_ratio > 400)
-                                    { TCM[w] = valMax; r[w] = -1; c[w] = -1; oks = oks + 1; ov[w] = -1; }
+                                    { TCM[w] = valMax; r[w] = -1; c[w] = -1; links_filtered = links_filtered + 1; ov[w] = -1; }
                                     else
-                                    { distance[r[w] + c[w] * numchannels] = meregn; }
+                                    { distance[r[w] + c[w] * numchannels] = link_length; }
                                 }
                                 else
                                 {
@@ -761,7 +760,7 @@ namespace ToolConnect
                     for (w = 0; w < numchannels * numchannels; w++)
                     {
 
-                        US = US + 1;
+                        links_examined = links_examined + 1;
                         r[w] = (int)(w / numchannels); c[w] = (int)(w - r[w] * numchannels);
                         mat = k.ind2sub(ix, grid_index(r[w]));
                         r1 = mat[0];
@@ -771,13 +770,13 @@ namespace ToolConnect
                         q = mat[1];
                         if (checkBox4.Checked == true)
                         {
-                            meregn = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * meregne1;
-                            prop_ratio = meregn / (Math.Abs(delay_one[w]) * ucmes / 1000);
+                            link_length = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * electrode_spacing;
+                            prop_ratio = link_length / (Math.Abs(delay_one[w]) * bin_ms / 1000);
                             // Links with a delay of one bin or less are dropped as well, because
                             // near-zero delays give unreliable speeds.
-                            if (prop_ratio > 400 || Math.Abs(delay_one[w]) <= 1) { TCM[w] = 0; r[w] = -1; c[w] = -1; oks = oks + 1; ov[w] = -1; }
+                            if (prop_ratio > 400 || Math.Abs(delay_one[w]) <= 1) { TCM[w] = 0; r[w] = -1; c[w] = -1; links_filtered = links_filtered + 1; ov[w] = -1; }
                             else
-                            { distance[r[w] + c[w] * numchannels] = meregn; }
+                            { distance[r[w] + c[w] * numchannels] = link_length; }
                         }
                     }
 
@@ -798,11 +797,11 @@ namespace ToolConnect
                             mat = k.ind2sub(ix, grid_index(c[i]));
                             es = mat[0];
                             q = mat[1];
-                            meregn = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * meregne1;
+                            link_length = Math.Sqrt((q - c1) * (q - c1) + (es - r1) * (es - r1)) * electrode_spacing;
                             // The distance is stored at the column-major position r +
                             // c*numchannels, which matches the order used to write Distance.bin.
-                            distance[r[i] + c[i] * numchannels] = meregn;
-                            Sum_del_ex += meregn;
+                            distance[r[i] + c[i] * numchannels] = link_length;
+                            Sum_del_ex += link_length;
                             profile[(int)delay_one[i] + exp2] = profile[(int)delay_one[i] + exp2] + 1;
 
                         }
@@ -822,7 +821,7 @@ namespace ToolConnect
                             r[w] = (int)(w / numchannels);
                             c[w] = (int)(w - r[w] * numchannels);
                             ov[w] = w;
-                            US = US + 1;
+                            links_examined = links_examined + 1;
                             MPL = MPL + 1;
                             sum_del2 += Math.Abs(delay_one[w]);
                             profile[(int)delay_one[w] + exp2] = profile[(int)delay_one[w] + exp2] + 1;
@@ -991,10 +990,10 @@ namespace ToolConnect
             f2.Dispose();
             file2.Close();
 
-            // This is the percentage of excitatory links dropped by the speed filter. US counts
+            // This is the percentage of excitatory links dropped by the speed filter. links_examined counts
             // every cell examined in that pass.
-            prop_length = US > 0 ? (float)oks / (float)US * 100 : 0;
-            sum_del2 = MPL > 0 ? sum_del2 / MPL * ucmes : 0;
+            prop_length = links_examined > 0 ? (float)links_filtered / (float)links_examined * 100 : 0;
+            sum_del2 = MPL > 0 ? sum_del2 / MPL * bin_ms : 0;
             Sum_del_ex = MPL > 0 ? Sum_del_ex / MPL : 0;
 
             if (numchannels == 4095 || numchannels == 60)
@@ -1095,7 +1094,7 @@ namespace ToolConnect
                 profile[exp2] = profile[exp2] / (profile[exp2] / 200);
             }
 
-            updatechart(CHART, profile, ucmes, delay_one.Min(), delay_one.Max(), exp2);
+            updatechart(CHART, profile, bin_ms, delay_one.Min(), delay_one.Max(), exp2);
 
             // Equal maximum and minimum mean no excitatory link survived the threshold: with no
             // inhibitory link either, nothing is drawn.
@@ -1205,14 +1204,14 @@ namespace ToolConnect
                     // There is one pen per surviving excitatory link and one per inhibitory link.
                     // They are filled in by draw for large arrays and by the 4095-channel graph
                     // below.
-                    myBrush2 = new Pen[k.nonzeros(TCM).Length];
-                    myBrush3 = new Pen[k.nonzeros(TCM1).Length];
+                    pens = new Pen[k.nonzeros(TCM).Length];
+                    pens_inib = new Pen[k.nonzeros(TCM1).Length];
 
                     if (k.nonzeros(TCM1).Length > 3)
                     {
                         Graphics gt = this.CreateGraphics();
                         buffer2_HR = new Bitmap((int)(450 * resolution / gt.DpiX), (int)(320 * resolution / gt.DpiY));
-                        draw(bmp, TCM, TCM1, ref myBrush2, ref myBrush3);
+                        draw(bmp, TCM, TCM1, ref pens, ref pens_inib);
 
                     }
 
@@ -1761,9 +1760,9 @@ namespace ToolConnect
                             // width 3.5.
                             value_col = 2 * (TCM[xt] - nonzTCM_min) / (nonzTCM_max - nonzTCM_min) - 1;
                             colour_rgb = C2.GetColour2(value_col, -1, 1);
-                            myBrush2[xt] = new Pen(Color.FromArgb(255, (int)(255 * colour_rgb[0]), (int)(255 * colour_rgb[1]), (int)(255 * colour_rgb[2])), (float)(3 * (TCM[xt] - nonzTCM_min) / (nonzTCM_max - nonzTCM_min) + 2));
-                            myBrush2[xt].StartCap = System.Drawing.Drawing2D.LineCap.Round;
-                            myBrush2[xt].EndCap = System.Drawing.Drawing2D.LineCap.Round;
+                            pens[xt] = new Pen(Color.FromArgb(255, (int)(255 * colour_rgb[0]), (int)(255 * colour_rgb[1]), (int)(255 * colour_rgb[2])), (float)(3 * (TCM[xt] - nonzTCM_min) / (nonzTCM_max - nonzTCM_min) + 2));
+                            pens[xt].StartCap = System.Drawing.Drawing2D.LineCap.Round;
+                            pens[xt].EndCap = System.Drawing.Drawing2D.LineCap.Round;
                         }
                     }
                     else
@@ -1779,9 +1778,9 @@ namespace ToolConnect
                             value_col = 2 * (TCM[xt] - nonzTCM_min) / (nonzTCM_max - nonzTCM_min) - 1;
                             value_col = 1 - value_col;
                             colour_rgb = C2.GetColour2(value_col, -1, 1);
-                            myBrush2[xt] = new Pen(Color.FromArgb(255, (int)(255 * colour_rgb[0]), (int)(255 * colour_rgb[1]), (int)(255 * colour_rgb[2])), (float)(3 * (TCM[xt] - nonzTCM_min) / (nonzTCM_max - nonzTCM_min) + 2));
-                            myBrush2[xt].StartCap = System.Drawing.Drawing2D.LineCap.Round;
-                            myBrush2[xt].EndCap = System.Drawing.Drawing2D.LineCap.Round;
+                            pens[xt] = new Pen(Color.FromArgb(255, (int)(255 * colour_rgb[0]), (int)(255 * colour_rgb[1]), (int)(255 * colour_rgb[2])), (float)(3 * (TCM[xt] - nonzTCM_min) / (nonzTCM_max - nonzTCM_min) + 2));
+                            pens[xt].StartCap = System.Drawing.Drawing2D.LineCap.Round;
+                            pens[xt].EndCap = System.Drawing.Drawing2D.LineCap.Round;
                         }
                     }
                     // This tests TCM1's current length, which after compaction is its count of
@@ -1795,9 +1794,9 @@ namespace ToolConnect
                             // Inhibitory pens use GetColour while excitatory pens use GetColour2,
                             // so the two link kinds are coloured from different scales.
                             colour_rgb = C2.GetColour(value_col, -1, 1);
-                            myBrush3[xz] = new Pen(Color.FromArgb(255, (int)(255 * colour_rgb[0]), (int)(255 * colour_rgb[1]), (int)(255 * colour_rgb[2])), (float)(3 * (TCM1[xz] - dMin) / (dMax - dMin) + 2));
-                            myBrush3[xz].StartCap = System.Drawing.Drawing2D.LineCap.Round;
-                            myBrush3[xz].EndCap = System.Drawing.Drawing2D.LineCap.Round;
+                            pens_inib[xz] = new Pen(Color.FromArgb(255, (int)(255 * colour_rgb[0]), (int)(255 * colour_rgb[1]), (int)(255 * colour_rgb[2])), (float)(3 * (TCM1[xz] - dMin) / (dMax - dMin) + 2));
+                            pens_inib[xz].StartCap = System.Drawing.Drawing2D.LineCap.Round;
+                            pens_inib[xz].EndCap = System.Drawing.Drawing2D.LineCap.Round;
                         }
                     }
                     Bitmap big_map = new Bitmap(2000, 1600);
@@ -1843,7 +1842,7 @@ namespace ToolConnect
                                 int node_to = ov[za] - node_from * numchannels;
                                 if (node_from != node_to)
                                 {
-                                    graphics_map.DrawLine(myBrush2[za], new Point((pos_x[node_from] - 1) * 25 + 15, (pos_y[node_from] - 1) * 25 + 15), new Point((pos_x[node_to] - 1) * 25 + 15, (pos_y[node_to] - 1) * 25 + 15));
+                                    graphics_map.DrawLine(pens[za], new Point((pos_x[node_from] - 1) * 25 + 15, (pos_y[node_from] - 1) * 25 + 15), new Point((pos_x[node_to] - 1) * 25 + 15, (pos_y[node_to] - 1) * 25 + 15));
                                 }
                             }
                         }
@@ -1858,7 +1857,7 @@ namespace ToolConnect
                                 int node_to = ov_inh[ze] - node_from * numchannels;
                                 if (node_from != node_to)
                                 {
-                                    graphics_map.DrawLine(myBrush3[ze], new Point((pos_x[node_from] - 1) * 25 + 15, (pos_y[node_from] - 1) * 25 + 15), new Point((pos_x[node_to] - 1) * 25 + 15, (pos_y[node_to] - 1) * 25 + 15));
+                                    graphics_map.DrawLine(pens_inib[ze], new Point((pos_x[node_from] - 1) * 25 + 15, (pos_y[node_from] - 1) * 25 + 15), new Point((pos_x[node_to] - 1) * 25 + 15, (pos_y[node_to] - 1) * 25 + 15));
                                 }
                             }
                         }
