@@ -51,23 +51,23 @@ namespace LibraryRalmetec
             return myNSignal;
         }
         //*************************************************************************************************
-        public Matrix<Complex> Inverse (Matrix<Complex> prova)
+        public Matrix<Complex> Inverse (Matrix<Complex> matrix)
         {
-            if (prova.RowCount == prova.ColumnCount)
+            if (matrix.RowCount == matrix.ColumnCount)
             {
                 // A zero determinant goes to the LU inverse. Otherwise the inverse is the
                 // transpose of the QR solution of the transposed matrix against the identity.
                 // Non-square input returns null.
-                if (prova.Determinant() == 0)
+                if (matrix.Determinant() == 0)
                 {
-                    MathNet.Numerics.LinearAlgebra.Factorization.LU<Complex> myLU = prova.LU();
+                    MathNet.Numerics.LinearAlgebra.Factorization.LU<Complex> myLU = matrix.LU();
                     return myLU.Inverse();
                 }
                 else
                 {
-                    Matrix<Complex> prova1 = prova.Transpose();
-                    Matrix<Complex> identity = MathNet.Numerics.LinearAlgebra.Complex.DenseMatrix.CreateIdentity(prova.ColumnCount);
-                    MathNet.Numerics.LinearAlgebra.Factorization.QR<Complex> mypinv = prova1.QR(MathNet.Numerics.LinearAlgebra.Factorization.QRMethod.Thin);
+                    Matrix<Complex> transposed = matrix.Transpose();
+                    Matrix<Complex> identity = MathNet.Numerics.LinearAlgebra.Complex.DenseMatrix.CreateIdentity(matrix.ColumnCount);
+                    MathNet.Numerics.LinearAlgebra.Factorization.QR<Complex> mypinv = transposed.QR(MathNet.Numerics.LinearAlgebra.Factorization.QRMethod.Thin);
                     return mypinv.Solve(identity).Transpose();
                 }
             }
@@ -75,22 +75,22 @@ namespace LibraryRalmetec
                 return null;
         }
 
-        public Matrix<Complex> PinvPast(Matrix<Complex> prova)
+        public Matrix<Complex> PinvPast(Matrix<Complex> matrix)
         {
-            MathNet.Numerics.LinearAlgebra.Factorization.Svd<Complex> sv = prova.Svd(true);
+            MathNet.Numerics.LinearAlgebra.Factorization.Svd<Complex> sv = matrix.Svd(true);
             Vector<Complex> W = sv.S;
-            Matrix<Complex> WColMatrix = new MathNet.Numerics.LinearAlgebra.Complex.DenseMatrix(prova.RowCount, prova.ColumnCount);
-            Matrix<Complex> V = sv.U;
-            Matrix<Complex> W1 = sv.VT;
+            Matrix<Complex> WColMatrix = new MathNet.Numerics.LinearAlgebra.Complex.DenseMatrix(matrix.RowCount, matrix.ColumnCount);
+            Matrix<Complex> U = sv.U;
+            Matrix<Complex> VT = sv.VT;
             // Singular values at or below max(rows, columns) times the largest one times the double
             // precision are treated as zero when counting the rank r.
-            double tol = Math.Max(prova.RowCount, prova.ColumnCount) * W[0].Magnitude * MathNet.Numerics.Precision.DoublePrecision;
+            double tol = Math.Max(matrix.RowCount, matrix.ColumnCount) * W[0].Magnitude * MathNet.Numerics.Precision.DoublePrecision;
 
             int r = 0;
 
-            for (int j = 0; j < prova.RowCount; j++)
+            for (int j = 0; j < matrix.RowCount; j++)
             {
-                for (int k = 0; k < prova.ColumnCount; k++)
+                for (int k = 0; k < matrix.ColumnCount; k++)
                 {
                     // Only nonzero singular values are reciprocated and placed on the diagonal.
                     if (k == j )
@@ -112,19 +112,17 @@ namespace LibraryRalmetec
                 S1[i, i] = d[i];
             }
 
-            // Rank 1 multiplies by a complex scalar instead of a 1x1 diagonal matrix. The V block
+            // Rank 1 multiplies by a complex scalar instead of a 1x1 diagonal matrix. The U block
             // is RowCount rows tall, as in the general case.
             if (r == 1)
             {
                 Complex S = S1[0, 0];
-                Matrix<Complex> res4 = W1.SubMatrix(0, r, 0, prova.ColumnCount).ConjugateTranspose() * V.SubMatrix(0, prova.RowCount, 0, r).ConjugateTranspose() * S;  
-                return res4;
+                return VT.SubMatrix(0, r, 0, matrix.ColumnCount).ConjugateTranspose() * U.SubMatrix(0, matrix.RowCount, 0, r).ConjugateTranspose() * S;
             }
 
             else
             {
-                Matrix<Complex> res = W1.SubMatrix(0, r, 0, prova.ColumnCount).ConjugateTranspose() * S1 * V.SubMatrix(0, prova.RowCount, 0, r).ConjugateTranspose();
-                return res;
+                return VT.SubMatrix(0, r, 0, matrix.ColumnCount).ConjugateTranspose() * S1 * U.SubMatrix(0, matrix.RowCount, 0, r).ConjugateTranspose();
             }
         }
 
@@ -144,8 +142,6 @@ namespace LibraryRalmetec
             double cc_peak;
             
             int where_is_max_cc = 0;
-
-            add_on_function library = new add_on_function();
 
             // Each row file holds the correlograms of this channel against itself and every later
             // channel, in order. Each block is one header line followed by 2L+1 values. Only the
@@ -196,26 +192,26 @@ namespace LibraryRalmetec
                         // With L = 50, bin 0.5 and the peak at index 56, the delay is 3. A peak
                         // left of centre stores -1 in both directions, so the delay matrix always
                         // comes out symmetric.
-                        if (flag == 2 == true && where_is_max_cc >= (int)L)
+                        if (flag == 2 && where_is_max_cc >= (int)L)
                         {
                             rc[nchNS * check_rotta + check_colonna] = (where_is_max_cc - (int)L) * bin;
                             rc[nchNS * check_colonna + check_rotta] = (where_is_max_cc - (int)L) * bin;
                         }
                         else
-                            if (flag == 2 == true && where_is_max_cc < (int)L)
+                            if (flag == 2 && where_is_max_cc < (int)L)
                         {
                             rc[nchNS * check_rotta + check_colonna] = -1;
                             rc[nchNS * check_colonna + check_rotta] = -1;
                         }
                         else
-                            if (flag == 0 == true)
+                            if (flag == 0)
                             {
                                 // flag 0 makes a directed entry: a peak at or after the centre lag
                                 // puts the value in row check_rotta, otherwise in row
                                 // check_colonna, and the opposite cell is zeroed. find returns the
                                 // first index equal to cc_peak, so a tie earlier in the window
                                 // sets the direction.
-                                if (library.find(Pru, cc_peak) >= (int)L)
+                                if (find(Pru, cc_peak) >= (int)L)
                                 {
                                     rc[nchNS * check_rotta + check_colonna] = cc_peak; //Se il picco di correlazione è a destra mi sta dicendo che va da sinistra a destra
                                     rc[nchNS * check_colonna + check_rotta] = 0;
@@ -1371,7 +1367,6 @@ namespace LibraryRalmetec
             double[] to_return = new double[7];
 
             SparseMatrix TCM_symmetric = new SparseMatrix(numchannels, numchannels);
-            add_on_function library = new add_on_function();
 
             SparseMatrix TCM_directed = new SparseMatrix(numchannels, numchannels);
 
@@ -1416,7 +1411,7 @@ namespace LibraryRalmetec
                 );
                 to_return[0] = cc.Average();
                 // The second mean leaves out nodes whose coefficient is exactly 0 (0 when no node has one).
-                to_return[4]=library.nonzeros(cc).DefaultIfEmpty(0).Average();
+                to_return[4]=nonzeros(cc).DefaultIfEmpty(0).Average();
             }
 
 
@@ -1439,7 +1434,6 @@ namespace LibraryRalmetec
 
                 if (degree_selected == true || hubs_selected==true)
                 {
-                    add_on_function library1 = new add_on_function();
                     // degree_plot is a histogram of total degree, indexed by degree. Its length is
                     // max in plus max out plus 1, which is enough because no node's total can
                     // exceed that.
@@ -1484,11 +1478,11 @@ namespace LibraryRalmetec
                     {
                         int number_hubs = 0;
 
-                        double thr_hub = library1.nonzeros(K).StandardDeviation();
+                        double thr_hub = nonzeros(K).StandardDeviation();
 
                         FileStream Hubs_file = new FileStream(Directory.GetParent(address) + "\\Hub" + ".txt", FileMode.Create);
                         StreamWriter Hubs = new StreamWriter(Hubs_file);
-                        double average = library1.nonzeros(K).Mean();
+                        double average = nonzeros(K).Mean();
                         for (int i = 0; i < K.Length; i++)
                         {
                             // A hub is a node whose total degree exceeds the mean plus one SD of
