@@ -22,8 +22,8 @@ namespace ToolConnect
             this.blueToolStripMenuItem = new ToolStripMenuItem(); this.cyanToolStripMenuItem = new ToolStripMenuItem();
             this.circleToolStripMenuItem = new ToolStripMenuItem(); this.triangleToolStripMenuItem = new ToolStripMenuItem();
             this.starToolStripMenuItem = new ToolStripMenuItem(); this.squareToolStripMenuItem = new ToolStripMenuItem();
-            this.toolStripMenuItem2 = new ToolStripMenuItem(); this.toolStripMenuItem3 = new ToolStripMenuItem();
-            this.toolStripMenuItem4 = new ToolStripMenuItem(); this.toolStripMenuItem5 = new ToolStripMenuItem();
+            this.size1ToolStripMenuItem = new ToolStripMenuItem(); this.size2ToolStripMenuItem = new ToolStripMenuItem();
+            this.size3ToolStripMenuItem = new ToolStripMenuItem(); this.analysisToolStripMenuItem = new ToolStripMenuItem();
             this.toolStripMenuRaster = new ToolStripMenuItem(); this.bursAnalysisToolStripMenuItem = new ToolStripMenuItem();
             this.splitPhasesToolStripMenuItem = new ToolStripMenuItem(); this.saveToolStripMenuItem = new ToolStripMenuItem();
             this.exportSetupToolStripMenuItem = new ToolStripMenuItem(); this.autoToolStripMenuItem = new ToolStripMenuItem();
@@ -59,13 +59,13 @@ namespace ToolConnect
             // menuStrip1: Open Folder; the analyses; Options
             // 
             this.menuStrip1.BackColor = Color.FloralWhite;
-            this.menuStrip1.Items.AddRange(new ToolStripItem[] { this.openToolStripMenuItem, this.toolStripMenuItem5, this.optionsToolStripMenuItem });
+            this.menuStrip1.Items.AddRange(new ToolStripItem[] { this.openToolStripMenuItem, this.analysisToolStripMenuItem, this.optionsToolStripMenuItem });
             this.openToolStripMenuItem.Text = "Open";
             this.openToolStripMenuItem.DropDownItems.Add(this.openToolStripMenuItem1);
             this.openToolStripMenuItem1.Text = "Open Folder";
             this.openToolStripMenuItem1.Click += new EventHandler(this.openToolStripMenuItem1_Click);
-            this.toolStripMenuItem5.Text = "Analysis";
-            this.toolStripMenuItem5.DropDownItems.AddRange(new ToolStripItem[] { this.toolStripMenuRaster, this.bursAnalysisToolStripMenuItem, this.splitPhasesToolStripMenuItem });
+            this.analysisToolStripMenuItem.Text = "Analysis";
+            this.analysisToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.toolStripMenuRaster, this.bursAnalysisToolStripMenuItem, this.splitPhasesToolStripMenuItem });
             this.toolStripMenuRaster.Checked = true;
             this.toolStripMenuRaster.CheckOnClick = true;
             this.toolStripMenuRaster.Text = "Raster Plot";
@@ -99,14 +99,14 @@ namespace ToolConnect
             this.squareToolStripMenuItem.Text = "Square";
             this.squareToolStripMenuItem.Click += new EventHandler(this.squareToolStripMenuItem_Click);
             this.markerSizeToolStripMenuItem.Text = "Marker Size";
-            this.markerSizeToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.toolStripMenuItem2, this.toolStripMenuItem3, this.toolStripMenuItem4 });
-            this.toolStripMenuItem2.Text = "1";
-            this.toolStripMenuItem2.Click += new EventHandler(this.toolStripMenuItem2_Click);
-            this.toolStripMenuItem3.Checked = true;
-            this.toolStripMenuItem3.Text = "2";
-            this.toolStripMenuItem3.Click += new EventHandler(this.toolStripMenuItem3_Click);
-            this.toolStripMenuItem4.Text = "3";
-            this.toolStripMenuItem4.Click += new EventHandler(this.toolStripMenuItem4_Click);
+            this.markerSizeToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.size1ToolStripMenuItem, this.size2ToolStripMenuItem, this.size3ToolStripMenuItem });
+            this.size1ToolStripMenuItem.Text = "1";
+            this.size1ToolStripMenuItem.Click += new EventHandler(this.toolStripMenuItem2_Click);
+            this.size2ToolStripMenuItem.Checked = true;
+            this.size2ToolStripMenuItem.Text = "2";
+            this.size2ToolStripMenuItem.Click += new EventHandler(this.toolStripMenuItem3_Click);
+            this.size3ToolStripMenuItem.Text = "3";
+            this.size3ToolStripMenuItem.Click += new EventHandler(this.toolStripMenuItem4_Click);
             this.exportSetupToolStripMenuItem.Text = "Export Resolution Setup";
             this.exportSetupToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.autoToolStripMenuItem, this.manualToolStripMenuItem });
             this.autoToolStripMenuItem.Checked = true;
@@ -237,7 +237,7 @@ namespace ToolConnect
             // the workers
             // 
             this.backgroundWorker1.DoWork += new DoWorkEventHandler(this.backgroundWorker1_DoWork);
-            this.backgroundWorker1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.backgroundWorker1_RunWorkCompleted);
+            this.backgroundWorker1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.backgroundWorker1_RunWorkerCompleted);
             this.backgroundWorker2.WorkerSupportsCancellation = true;
             this.backgroundWorker2.DoWork += new DoWorkEventHandler(this.backgroundWorker2_DoWork);
             this.backgroundWorker2.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.backgroundWorker2_RunWorkerCompleted);
@@ -496,10 +496,10 @@ namespace ToolConnect
             {
                 if (textBox24.Text == i.Name)
                 {
-                    i.CheckedChanged -= new EventHandler(this.checkBox1_CheckedChanged);
+                    i.CheckedChanged -= new EventHandler(this.electrode_CheckedChanged);
                     i.Checked = true;
                     i.FlatAppearance.BorderColor = System.Drawing.Color.Red;
-                    i.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+                    i.CheckedChanged += new System.EventHandler(this.electrode_CheckedChanged);
                 }
             }
         }

@@ -37,9 +37,9 @@ namespace ToolConnect
         private ToolStripMenuItem triangleToolStripMenuItem;
         private ToolStripMenuItem starToolStripMenuItem;
         private ToolStripMenuItem squareToolStripMenuItem;
-        private ToolStripMenuItem toolStripMenuItem2;
-        private ToolStripMenuItem toolStripMenuItem3;
-        private ToolStripMenuItem toolStripMenuItem4;
+        private ToolStripMenuItem size1ToolStripMenuItem;
+        private ToolStripMenuItem size2ToolStripMenuItem;
+        private ToolStripMenuItem size3ToolStripMenuItem;
         private TextBox textBox3;
         private ToolStripMenuItem saveToolStripMenuItem;
         private SaveFileDialog saveFileDialog1;
@@ -91,7 +91,7 @@ namespace ToolConnect
         private BackgroundWorker backgroundWorker2;
         private Label label14;
         private ToolStripMenuItem toolStripMenuRaster;
-        private ToolStripMenuItem toolStripMenuItem5;
+        private ToolStripMenuItem analysisToolStripMenuItem;
         private Label label5;
         private Label label6;
         private Label label20;

@@ -114,7 +114,7 @@ namespace ToolConnect
             // of the check above.
             int bin = (int)(isi_bin * (fs / 1000));
             int current_isi = 0;
-            int bian = 0;
+            int bin_index = 0;
 
             add_on_function add1 = new add_on_function();
            
@@ -154,18 +154,18 @@ namespace ToolConnect
                 if (spike_files_format == "txt")
                 {
                     FileStream fs11 = new FileStream(files[0], FileMode.Open);
-                    StreamReader sw33 = new StreamReader(fs11);
-                    n_samples = int.Parse(sw33.ReadLine());
-                    sw33.Dispose();
+                    StreamReader header_reader = new StreamReader(fs11);
+                    n_samples = int.Parse(header_reader.ReadLine());
+                    header_reader.Dispose();
                     fs11.Close();
 
                 }
                 else if (spike_files_format == "bin")
                 {
                     FileStream fs11 = new FileStream(files[0], FileMode.Open);
-                    BinaryReader sw33 = new BinaryReader(fs11);
-                    n_samples = sw33.ReadInt32();
-                    sw33.Dispose();
+                    BinaryReader header_reader = new BinaryReader(fs11);
+                    n_samples = header_reader.ReadInt32();
+                    header_reader.Dispose();
                     fs11.Close();
                 }
 
@@ -213,9 +213,9 @@ namespace ToolConnect
                 // Text format: line 1 is the recording length in samples, line 2 the spike count,
                 // then one spike sample index per line.
                 FileStream fs11 = new FileStream(files[0], FileMode.Open);
-                StreamReader sw33 = new StreamReader(fs11);
-                n_samples = int.Parse(sw33.ReadLine());
-                sw33.Dispose();
+                StreamReader header_reader = new StreamReader(fs11);
+                n_samples = int.Parse(header_reader.ReadLine());
+                header_reader.Dispose();
                 fs11.Close();
 
                 // Clamps the window to the recording; an end of 0 means the last sample, and if the
@@ -236,9 +236,9 @@ namespace ToolConnect
                 for (int k = 0; k < nr_channels; k++)
                 {
                     FileStream fs1 = new FileStream(files[k], FileMode.Open);
-                    StreamReader sw3 = new StreamReader(fs1);
-                    sw3.ReadLine();
-                    n_spikes = int.Parse(sw3.ReadLine());
+                    StreamReader spike_reader = new StreamReader(fs1);
+                    spike_reader.ReadLine();
+                    n_spikes = int.Parse(spike_reader.ReadLine());
 
                     for (int j = 0; j < del_el.Length; j++)
                     {
@@ -262,22 +262,22 @@ namespace ToolConnect
                     {
                         int[] spikes_elektrode = new int[n_spikes];
 
-                        spikes_elektrode[0] = int.Parse(sw3.ReadLine());
+                        spikes_elektrode[0] = int.Parse(spike_reader.ReadLine());
                         // Holds the ISIs in seconds; with a single spike it is empty and Average
                         // throws, which the catch below reports.
                         double[] supp = new double[n_spikes - 1];
 
                         for (int spike = 1; spike < n_spikes; spike++)
                         {
-                            spikes_elektrode[spike] = int.Parse(sw3.ReadLine());
+                            spikes_elektrode[spike] = int.Parse(spike_reader.ReadLine());
                             current_isi = spikes_elektrode[spike] - spikes_elektrode[spike - 1];
                             supp[spike - 1] = current_isi / fs;
                             if (current_isi < max_isi_samples)
                             {
                                 // Histogram cell of this ISI in samples, e.g. an ISI of 45 samples
                                 // with 20-sample bins goes to cell 2.
-                                bian = current_isi / bin;
-                                ISI_all[bian] = ISI_all[bian] + 1;
+                                bin_index = current_isi / bin;
+                                ISI_all[bin_index] = ISI_all[bin_index] + 1;
 
                             }
 
@@ -348,7 +348,7 @@ namespace ToolConnect
 
 
 
-                    sw3.Dispose();
+                    spike_reader.Dispose();
                     fs1.Close();
                     // Progress is refreshed every 10 channels and on the last one to limit
                     // cross-thread UI calls; failures there are ignored so the analysis goes on.
@@ -410,9 +410,9 @@ namespace ToolConnect
                 // Binary format matches the text one: Int32 length in samples, Int32 spike count,
                 // then Int32 spike indices.
                 FileStream fs111 = new FileStream(files[0], FileMode.Open);
-                BinaryReader sw333 = new BinaryReader(fs111);
-                n_samples = sw333.ReadInt32();
-                sw333.Dispose();
+                BinaryReader header_reader = new BinaryReader(fs111);
+                n_samples = header_reader.ReadInt32();
+                header_reader.Dispose();
                 fs111.Close();
 
                 if (n1 >= n_samples) n1 = n_samples - 1;
@@ -424,14 +424,14 @@ namespace ToolConnect
                 ISI_all = new double[((int)Math.Ceiling((double)max_isi_samples / (double)bin))];
 
                 FileStream fs1 = null;
-                BinaryReader sw3 = null;
+                BinaryReader spike_reader = null;
 
                 for (int k = 0; k < nr_channels; k++)
                 {
                     fs1 = new FileStream(files[k], FileMode.Open);
-                    sw3 = new BinaryReader(fs1);
-                    sw3.ReadInt32();
-                    n_spikes = sw3.ReadInt32();
+                    spike_reader = new BinaryReader(fs1);
+                    spike_reader.ReadInt32();
+                    n_spikes = spike_reader.ReadInt32();
                     for (int j = 0; j < del_el.Length; j++)
                     {
                         if (Path.GetFileName(files[k]).Contains(del_el[j]))
@@ -449,18 +449,18 @@ namespace ToolConnect
 
                         int[] spikes_elektrode = new int[n_spikes];
 
-                        spikes_elektrode[0] = sw3.ReadInt32();
+                        spikes_elektrode[0] = spike_reader.ReadInt32();
                         double[] supp = new double[n_spikes - 1];
 
                         for (int spike = 1; spike < n_spikes; spike++)
                         {
-                            spikes_elektrode[spike] = sw3.ReadInt32();
+                            spikes_elektrode[spike] = spike_reader.ReadInt32();
                             current_isi = spikes_elektrode[spike] - spikes_elektrode[spike - 1];
                             supp[spike - 1] = current_isi / fs;
                             if (current_isi < max_isi_samples)
                             {
-                                bian = current_isi / bin;
-                                ISI_all[bian] = ISI_all[bian] + 1;
+                                bin_index = current_isi / bin;
+                                ISI_all[bin_index] = ISI_all[bin_index] + 1;
 
                             }
 
@@ -516,7 +516,7 @@ namespace ToolConnect
 
                     }
 
-                    sw3.Dispose();
+                    spike_reader.Dispose();
                     fs1.Close();
 
                     if ((k % 10 == 0) || (k == nr_channels - 1))
@@ -691,7 +691,7 @@ namespace ToolConnect
 
             check_array.BackColor = System.Drawing.Color.Empty;
 
-            check_array.MouseMove += new MouseEventHandler(this.Form1_MouseMove);
+            check_array.MouseMove += new MouseEventHandler(this.check_array_MouseMove);
 
 
             temp.BackColor = System.Drawing.Color.LightBlue;
@@ -753,7 +753,7 @@ namespace ToolConnect
                                 mea60[n_ele].Enabled = false;
                             }
                             else mea60[n_ele].BackColor = System.Drawing.Color.Black;      // BACK COLOR
-                            mea60[n_ele].CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+                            mea60[n_ele].CheckedChanged += new EventHandler(this.electrode_CheckedChanged);
                             check_array.Controls.Add(mea60[n_ele]);
                             check_array.BringToFront();
                             n_ele++;             // do the sum of the current electrode to series
@@ -774,7 +774,7 @@ namespace ToolConnect
         /// Shows the name of the electrode under or right next to the cursor: probes the 3 x 3
         /// pixels around it because the checkboxes are only 5 x 5 pixels.
         /// </summary>
-        private void Form1_MouseMove(object sender, MouseEventArgs e)
+        private void check_array_MouseMove(object sender, MouseEventArgs e)
         {
 
 
@@ -798,7 +798,7 @@ namespace ToolConnect
                              temp.Location = new Point(mousePos.X - 25, mousePos.Y - 25);
                              temp.BackColor = System.Drawing.Color.LightBlue;
 
-                             temp.Text = c.Name.ToString();
+                             temp.Text = c.Name;
                              temp.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.1F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
                              temp.Size = new System.Drawing.Size(20, 15);
 
@@ -824,7 +824,7 @@ namespace ToolConnect
         /// Makes the grid act as a single selection: checking one unchecks the others and copies
         /// its name into textBox24.
         /// </summary>
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void electrode_CheckedChanged(object sender, EventArgs e)
         {
 
             CheckBox b = sender as CheckBox;              //sender rappresent your checkbox
@@ -841,10 +841,10 @@ namespace ToolConnect
                             // Handlers are detached while Checked or Text is changed
                             // programmatically so this method and textBox24_TextChanged do not
                             // re-enter.
-                            mea.CheckedChanged -= this.checkBox1_CheckedChanged;
+                            mea.CheckedChanged -= this.electrode_CheckedChanged;
                             mea.Checked = false;
                             mea.FlatAppearance.BorderColor = System.Drawing.Color.Black;
-                            mea.CheckedChanged += this.checkBox1_CheckedChanged;
+                            mea.CheckedChanged += this.electrode_CheckedChanged;
                         }
                     }
                     else    // si fa la replica dell'indirizzo sulla relativa casella
@@ -852,10 +852,10 @@ namespace ToolConnect
                         textBox24.TextChanged -= this.textBox24_TextChanged;
                         textBox24.Text = b.Name;
                         textBox24.TextChanged += this.textBox24_TextChanged;
-                        mea.CheckedChanged -= this.checkBox1_CheckedChanged;
+                        mea.CheckedChanged -= this.electrode_CheckedChanged;
                         mea.FlatAppearance.BorderColor = System.Drawing.Color.Red;
                         mea.Checked = true;
-                        mea.CheckedChanged += this.checkBox1_CheckedChanged;
+                        mea.CheckedChanged += this.electrode_CheckedChanged;
 
                     }
 
@@ -864,10 +864,10 @@ namespace ToolConnect
             }
             else
             {
-                b.CheckedChanged -= this.checkBox1_CheckedChanged;
+                b.CheckedChanged -= this.electrode_CheckedChanged;
                 b.FlatAppearance.BorderColor = System.Drawing.Color.Black;
                 b.Checked = false;
-                b.CheckedChanged += this.checkBox1_CheckedChanged;
+                b.CheckedChanged += this.electrode_CheckedChanged;
                 
                 
                
@@ -1090,7 +1090,7 @@ namespace ToolConnect
         private void openToolStripMenuItem1_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog FBD = new FolderBrowserDialog();    //new directory where the files should be saved
-            if (FBD.ShowDialog().ToString() != "Cancel")
+            if (FBD.ShowDialog() != DialogResult.Cancel)
             {
                 address_files = FBD.SelectedPath;                       //get file path
                 textBox1.Text = address_files;
@@ -1211,7 +1211,7 @@ namespace ToolConnect
 
 
 
-        private void backgroundWorker1_RunWorkCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             button2.Visible = true;
             chart_isi.Visible = false;

@@ -445,9 +445,9 @@ namespace ToolConnect
         /// </summary>
         private void toolStripMenuItem2_Click(object sender, EventArgs e)
         {
-            toolStripMenuItem2.Checked = true;
-            toolStripMenuItem3.Checked = false;
-            toolStripMenuItem4.Checked = false;
+            size1ToolStripMenuItem.Checked = true;
+            size2ToolStripMenuItem.Checked = false;
+            size3ToolStripMenuItem.Checked = false;
             if(chart1.Series.Count > 0)
                 chart1.Series[0].MarkerSize = 1;
             sizepointer = 1;
@@ -455,9 +455,9 @@ namespace ToolConnect
 
         private void toolStripMenuItem3_Click(object sender, EventArgs e)
         {
-            toolStripMenuItem2.Checked = false;
-            toolStripMenuItem3.Checked = true;
-            toolStripMenuItem4.Checked = false;
+            size1ToolStripMenuItem.Checked = false;
+            size2ToolStripMenuItem.Checked = true;
+            size3ToolStripMenuItem.Checked = false;
             if(chart1.Series.Count > 0)
                 chart1.Series[0].MarkerSize = 2;
             sizepointer = 2;
@@ -465,9 +465,9 @@ namespace ToolConnect
 
         private void toolStripMenuItem4_Click(object sender, EventArgs e)
         {
-            toolStripMenuItem2.Checked = false;
-            toolStripMenuItem3.Checked = false;
-            toolStripMenuItem4.Checked = true;
+            size1ToolStripMenuItem.Checked = false;
+            size2ToolStripMenuItem.Checked = false;
+            size3ToolStripMenuItem.Checked = true;
             if(chart1.Series.Count > 0)
                 chart1.Series[0].MarkerSize = 3;
             sizepointer = 3;
