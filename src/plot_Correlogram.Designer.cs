@@ -590,7 +590,7 @@ namespace ToolConnect
             this.picture.TabStop = false;
             this.picture.Visible = false;
             this.picture.Click += new System.EventHandler(this.picture_Click);
-            this.picture.MouseClick += new System.Windows.Forms.MouseEventHandler(this.pictureBox_MouseClick);
+            this.picture.MouseClick += new System.Windows.Forms.MouseEventHandler(this.picture_MouseClick);
             // 
             // Lab
             // 
@@ -636,8 +636,8 @@ namespace ToolConnect
             this.MinimizeBox = false;
             this.Name = "plot_Correlogram";
             this.Text = "Plot Correlograms";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.draw_FormClosed);
-            this.Load += new System.EventHandler(this.draw_Load);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.plot_Correlogram_FormClosed);
+            this.Load += new System.EventHandler(this.plot_Correlogram_Load);
             this.menuStrip1.ResumeLayout(false);
             this.menuStrip1.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.chart1)).EndInit();

@@ -20,7 +20,7 @@ namespace ToolConnect
         private System.Windows.Forms.Panel check_array = new System.Windows.Forms.Panel();
         private int first = 0;
         private System.Windows.Forms.TextBox temp = new System.Windows.Forms.TextBox();
-        private Bitmap re;
+        private Bitmap electrode_map;
         private int width;
         private int height;
         public int wid = 0;
@@ -62,7 +62,7 @@ namespace ToolConnect
         private string address = "";
         private int old_wid = 0;
         private int old_heig = 0;
-        private Bitmap gg = new Bitmap(256, 256);
+        private Bitmap blank_map = new Bitmap(256, 256);
         /// <summary>
         /// Electrodes picked on the 64×64 map, 0 when none is picked.
         /// </summary>
@@ -473,7 +473,7 @@ namespace ToolConnect
         /// of its width minus 25 and height is its height minus 72, so 2000 by 1200 gives 1575 by
         /// 1128. width places the chart at the right edge and sizes the map panel.
         /// </summary>
-        private void draw_Load(object sender, EventArgs e)
+        private void plot_Correlogram_Load(object sender, EventArgs e)
         {
 
             if (form.flag == 0 || form.flag == 3)
@@ -493,7 +493,7 @@ namespace ToolConnect
 
         }
 
-        private void draw_FormClosed(object sender, FormClosedEventArgs e)
+        private void plot_Correlogram_FormClosed(object sender, FormClosedEventArgs e)
         {
             Dispose();
             if (backgroundWorker1.IsBusy)
@@ -532,8 +532,8 @@ namespace ToolConnect
                         // draws, so Save refuses until this run's chart is on screen.
                         flag = 0;
                         // Subscribed once, however often Plot is pressed.
-                        chart1.MouseWheel -= new System.Windows.Forms.MouseEventHandler(chData_MouseWheel);
-                        chart1.MouseWheel += new System.Windows.Forms.MouseEventHandler(chData_MouseWheel);
+                        chart1.MouseWheel -= new System.Windows.Forms.MouseEventHandler(chart1_MouseWheel);
+                        chart1.MouseWheel += new System.Windows.Forms.MouseEventHandler(chart1_MouseWheel);
                         backgroundWorker1.RunWorkerAsync();
                     }
                     else
@@ -948,7 +948,7 @@ namespace ToolConnect
             {
                 saveFileDialog1.Filter = picture_filter;
                 DialogResult result = saveFileDialog1.ShowDialog();
-                if (result.ToString() != "Cancel")
+                if (result != DialogResult.Cancel)
                 {
                     Size size = save_chart(chart1, resolution, saveFileDialog1.FileName, saveFileDialog1.FilterIndex);
                     wid = size.Width;
@@ -983,7 +983,7 @@ namespace ToolConnect
         /// saved by manualToolStripMenuItem_Click. On wheel up, wid and heig are set to 0 and the
         /// chart zooms. Exceptions from these calls are ignored.
         /// </summary>
-        private void chData_MouseWheel(object sender, MouseEventArgs e)
+        private void chart1_MouseWheel(object sender, MouseEventArgs e)
         {
             chart1.ChartAreas[0].AxisX.ScaleView.Zoomable = true;
             chart1.ChartAreas[0].AxisY.ScaleView.Zoomable = true;
@@ -1073,7 +1073,7 @@ namespace ToolConnect
         private void openCorrelogramToolStripMenuItem_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog fld_browser = new FolderBrowserDialog();
-            if (fld_browser.ShowDialog().ToString() == "Cancel") return;
+            if (fld_browser.ShowDialog() == DialogResult.Cancel) return;
             if (fld_browser.SelectedPath != "" && fld_browser.SelectedPath.Contains("Corr"))
             {
                 textBox3.Text = fld_browser.SelectedPath;
@@ -1103,11 +1103,11 @@ namespace ToolConnect
                 check_array.TabIndex = 22;
                 Controls.Add(check_array);
                 // The map panel sits a quarter of height down, one fifth of width wide and half of
-                // height tall, with both sizes taken in draw_Load.
+                // height tall, with both sizes taken in plot_Correlogram_Load.
                 check_array.Location = new System.Drawing.Point(0, (Int32)Math.Round(((Int32)height / 4.0)));
                 check_array.Size = new System.Drawing.Size((Int32)Math.Round(((Int32)widz / 5.0), MidpointRounding.AwayFromZero), (Int32)Math.Round(((Int32)height / 2.0), MidpointRounding.AwayFromZero));
                 check_array.BackColor = System.Drawing.Color.Empty;
-                check_array.MouseMove += new System.Windows.Forms.MouseEventHandler(Form1_MouseMove);
+                check_array.MouseMove += new System.Windows.Forms.MouseEventHandler(check_array_MouseMove);
                 temp.BackColor = System.Drawing.Color.LightBlue;
                 temp.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
                 temp.Location = new System.Drawing.Point(589, 391);
@@ -1331,10 +1331,10 @@ namespace ToolConnect
                     textBox1.TextChanged -= new System.EventHandler(this.textBox1_TextChanged);
                     textBox2.TextChanged -= new System.EventHandler(this.textBox2_TextChanged);
                     picture.Visible = true;
-                    picture.Size = new Size(gg.Width - 1, gg.Height - 1);
+                    picture.Size = new Size(blank_map.Width - 1, blank_map.Height - 1);
                     picture.BringToFront();
-                    picture.BackgroundImage = gg;
-                    re = new Bitmap(gg);
+                    picture.BackgroundImage = blank_map;
+                    electrode_map = new Bitmap(blank_map);
                     int hb = 0;
                     // Each electrode is a 3×3 square on a 4 px pitch within the 256×256 bitmap. hb
                     // counts row by row, so electrode hb + 1 sits at row i/4, column j/4, and
@@ -1346,32 +1346,32 @@ namespace ToolConnect
                         {  
                             if (obj1.electrode_find_file_position(corre_files, (hb+1).ToString()) == -1)
                             {
-                                re.SetPixel(j, i, System.Drawing.Color.LightBlue);
-                                re.SetPixel(j, i + 1, System.Drawing.Color.LightBlue);
-                                re.SetPixel(j, i + 2, System.Drawing.Color.LightBlue);
-                                re.SetPixel(j + 1, i, System.Drawing.Color.LightBlue);
-                                re.SetPixel(j + 1, i + 1, System.Drawing.Color.LightBlue);
-                                re.SetPixel(j + 1, i + 2, System.Drawing.Color.LightBlue);
-                                re.SetPixel(j + 2, i, System.Drawing.Color.LightBlue);
-                                re.SetPixel(j + 2, i + 1, System.Drawing.Color.LightBlue);
-                                re.SetPixel(j + 2, i + 2, System.Drawing.Color.LightBlue);
+                                electrode_map.SetPixel(j, i, System.Drawing.Color.LightBlue);
+                                electrode_map.SetPixel(j, i + 1, System.Drawing.Color.LightBlue);
+                                electrode_map.SetPixel(j, i + 2, System.Drawing.Color.LightBlue);
+                                electrode_map.SetPixel(j + 1, i, System.Drawing.Color.LightBlue);
+                                electrode_map.SetPixel(j + 1, i + 1, System.Drawing.Color.LightBlue);
+                                electrode_map.SetPixel(j + 1, i + 2, System.Drawing.Color.LightBlue);
+                                electrode_map.SetPixel(j + 2, i, System.Drawing.Color.LightBlue);
+                                electrode_map.SetPixel(j + 2, i + 1, System.Drawing.Color.LightBlue);
+                                electrode_map.SetPixel(j + 2, i + 2, System.Drawing.Color.LightBlue);
                             }
                             else
                             {
-                                re.SetPixel(j, i, System.Drawing.Color.DarkBlue);
-                                re.SetPixel(j, i + 1, System.Drawing.Color.DarkBlue);
-                                re.SetPixel(j, i + 2, System.Drawing.Color.DarkBlue);
-                                re.SetPixel(j + 1, i, System.Drawing.Color.DarkBlue);
-                                re.SetPixel(j + 1, i + 1, System.Drawing.Color.DarkBlue);
-                                re.SetPixel(j + 1, i + 2, System.Drawing.Color.DarkBlue);
-                                re.SetPixel(j + 2, i, System.Drawing.Color.DarkBlue);
-                                re.SetPixel(j + 2, i + 1, System.Drawing.Color.DarkBlue);
-                                re.SetPixel(j + 2, i + 2, System.Drawing.Color.DarkBlue);
+                                electrode_map.SetPixel(j, i, System.Drawing.Color.DarkBlue);
+                                electrode_map.SetPixel(j, i + 1, System.Drawing.Color.DarkBlue);
+                                electrode_map.SetPixel(j, i + 2, System.Drawing.Color.DarkBlue);
+                                electrode_map.SetPixel(j + 1, i, System.Drawing.Color.DarkBlue);
+                                electrode_map.SetPixel(j + 1, i + 1, System.Drawing.Color.DarkBlue);
+                                electrode_map.SetPixel(j + 1, i + 2, System.Drawing.Color.DarkBlue);
+                                electrode_map.SetPixel(j + 2, i, System.Drawing.Color.DarkBlue);
+                                electrode_map.SetPixel(j + 2, i + 1, System.Drawing.Color.DarkBlue);
+                                electrode_map.SetPixel(j + 2, i + 2, System.Drawing.Color.DarkBlue);
                             }
                             hb++;
                         }
                     }
-                    picture.BackgroundImage = re;
+                    picture.BackgroundImage = electrode_map;
                     picture.Refresh();
                 }
 
@@ -1705,7 +1705,7 @@ namespace ToolConnect
         /// name is shown in a text box 40 px up and left of the cursor, and that text box is
         /// removed when no probe hits.
         /// </summary>
-        private void Form1_MouseMove(object sender, MouseEventArgs e)
+        private void check_array_MouseMove(object sender, MouseEventArgs e)
         {
             Point pos = check_array.PointToClient(Cursor.Position);
             Int32[] arr1 = new int[3] { -1, 0, 1 };
@@ -1719,7 +1719,7 @@ namespace ToolConnect
                     {
                         temp.Location = new Point(pos.X - 40, pos.Y - 40);
                         temp.BackColor = System.Drawing.Color.LightBlue;
-                        temp.Text = a.Name.ToString();
+                        temp.Text = a.Name;
                         temp.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.1F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)(0));
                         temp.Size = new System.Drawing.Size(30, 25);
                         check_array.Controls.Add(temp);
@@ -1744,7 +1744,7 @@ namespace ToolConnect
         /// deselects it. Otherwise both are cleared when two are already chosen, and an electrode
         /// with a file is painted red and put in the first empty text box.
         /// </summary>
-        private void pictureBox_MouseClick(object sender, MouseEventArgs e)
+        private void picture_MouseClick(object sender, MouseEventArgs e)
         {
             // The text boxes are first reset from aps_el1_selected and aps_el2_selected, so typed
             // values give way to the map selection.
@@ -1769,16 +1769,16 @@ namespace ToolConnect
                 // The clamp keeps the 3×3 square inside the 256×256 bitmap.
                 if (X > 252) X=252;
                 if (Y > 252) Y=252;
-                re.SetPixel(X, Y, red);
-                re.SetPixel(X, Y + 1, red);
-                re.SetPixel(X, Y + 2, red);
-                re.SetPixel(X + 1, Y, red);
-                re.SetPixel(X + 1, Y + 1, red);
-                re.SetPixel(X + 1, Y + 2, red);
-                re.SetPixel(X + 2, Y, red);
-                re.SetPixel(X + 2, Y + 1, red);
-                re.SetPixel(X + 2, Y + 2, red);
-                picture.BackgroundImage = re;
+                electrode_map.SetPixel(X, Y, red);
+                electrode_map.SetPixel(X, Y + 1, red);
+                electrode_map.SetPixel(X, Y + 2, red);
+                electrode_map.SetPixel(X + 1, Y, red);
+                electrode_map.SetPixel(X + 1, Y + 1, red);
+                electrode_map.SetPixel(X + 1, Y + 2, red);
+                electrode_map.SetPixel(X + 2, Y, red);
+                electrode_map.SetPixel(X + 2, Y + 1, red);
+                electrode_map.SetPixel(X + 2, Y + 2, red);
+                picture.BackgroundImage = electrode_map;
                 picture.Refresh();
                 textBox1.Text = "";
                 aps_el1_selected = 0;
@@ -1789,16 +1789,16 @@ namespace ToolConnect
                 X = X*4;
                 if (X > 252) X = 252;
                 if (Y > 252) Y = 252;
-                re.SetPixel(X, Y, red);
-                re.SetPixel(X, Y + 1, red);
-                re.SetPixel(X, Y + 2, red);
-                re.SetPixel(X + 1, Y, red);
-                re.SetPixel(X + 1, Y + 1, red);
-                re.SetPixel(X + 1, Y + 2, red);
-                re.SetPixel(X + 2, Y, red);
-                re.SetPixel(X + 2, Y + 1, red);
-                re.SetPixel(X + 2, Y + 2, red);
-                picture.BackgroundImage = re;
+                electrode_map.SetPixel(X, Y, red);
+                electrode_map.SetPixel(X, Y + 1, red);
+                electrode_map.SetPixel(X, Y + 2, red);
+                electrode_map.SetPixel(X + 1, Y, red);
+                electrode_map.SetPixel(X + 1, Y + 1, red);
+                electrode_map.SetPixel(X + 1, Y + 2, red);
+                electrode_map.SetPixel(X + 2, Y, red);
+                electrode_map.SetPixel(X + 2, Y + 1, red);
+                electrode_map.SetPixel(X + 2, Y + 2, red);
+                picture.BackgroundImage = electrode_map;
                 picture.Refresh();
                 textBox2.Text = "";
                 aps_el2_selected = 0;
@@ -1813,29 +1813,29 @@ namespace ToolConnect
                     Y = ((aps_el1_selected - 1) / 64) * 4;
                     X2 = ((aps_el2_selected - 1) % 64) * 4;
                     Y2 = ((aps_el2_selected - 1) / 64) * 4;
-                    re.SetPixel(X, Y, red);
-                    re.SetPixel(X, Y + 1, red);
-                    re.SetPixel(X, Y + 2, red);
-                    re.SetPixel(X + 1, Y, red);
-                    re.SetPixel(X + 1, Y + 1, red);
-                    re.SetPixel(X + 1, Y + 2, red);
-                    re.SetPixel(X + 2, Y, red);
-                    re.SetPixel(X + 2, Y + 1, red);
-                    re.SetPixel(X + 2, Y + 2, red);
+                    electrode_map.SetPixel(X, Y, red);
+                    electrode_map.SetPixel(X, Y + 1, red);
+                    electrode_map.SetPixel(X, Y + 2, red);
+                    electrode_map.SetPixel(X + 1, Y, red);
+                    electrode_map.SetPixel(X + 1, Y + 1, red);
+                    electrode_map.SetPixel(X + 1, Y + 2, red);
+                    electrode_map.SetPixel(X + 2, Y, red);
+                    electrode_map.SetPixel(X + 2, Y + 1, red);
+                    electrode_map.SetPixel(X + 2, Y + 2, red);
                     textBox1.Text = "";
                     aps_el1_selected = 0;
-                    re.SetPixel(X2, Y2, red);
-                    re.SetPixel(X2, Y2 + 1, red);
-                    re.SetPixel(X2, Y2 + 2, red);
-                    re.SetPixel(X2 + 1, Y2, red);
-                    re.SetPixel(X2 + 1, Y2 + 1, red);
-                    re.SetPixel(X2 + 1, Y2 + 2, red);
-                    re.SetPixel(X2 + 2, Y2, red);
-                    re.SetPixel(X2 + 2, Y2 + 1, red);
-                    re.SetPixel(X2 + 2, Y2 + 2, red);
+                    electrode_map.SetPixel(X2, Y2, red);
+                    electrode_map.SetPixel(X2, Y2 + 1, red);
+                    electrode_map.SetPixel(X2, Y2 + 2, red);
+                    electrode_map.SetPixel(X2 + 1, Y2, red);
+                    electrode_map.SetPixel(X2 + 1, Y2 + 1, red);
+                    electrode_map.SetPixel(X2 + 1, Y2 + 2, red);
+                    electrode_map.SetPixel(X2 + 2, Y2, red);
+                    electrode_map.SetPixel(X2 + 2, Y2 + 1, red);
+                    electrode_map.SetPixel(X2 + 2, Y2 + 2, red);
                     textBox2.Text = "";
                     aps_el2_selected = 0;
-                    picture.BackgroundImage = re;
+                    picture.BackgroundImage = electrode_map;
                     picture.Refresh();
                 }
                 LibraryRalmetec.add_on_function obj1 = new LibraryRalmetec.add_on_function();
@@ -1851,16 +1851,16 @@ namespace ToolConnect
                     X = X*4;
                     if (X > 252) X = 252;
                     if (Y > 252) Y = 252;
-                    re.SetPixel(X, Y, Color.Red);
-                    re.SetPixel(X, Y + 1, Color.Red);
-                    re.SetPixel(X, Y + 2, Color.Red);
-                    re.SetPixel(X + 1, Y, Color.Red);
-                    re.SetPixel(X + 1, Y + 1, Color.Red);
-                    re.SetPixel(X + 1, Y + 2, Color.Red);
-                    re.SetPixel(X + 2, Y, Color.Red);
-                    re.SetPixel(X + 2, Y + 1, Color.Red);
-                    re.SetPixel(X + 2, Y + 2, Color.Red);
-                    picture.BackgroundImage = re;
+                    electrode_map.SetPixel(X, Y, Color.Red);
+                    electrode_map.SetPixel(X, Y + 1, Color.Red);
+                    electrode_map.SetPixel(X, Y + 2, Color.Red);
+                    electrode_map.SetPixel(X + 1, Y, Color.Red);
+                    electrode_map.SetPixel(X + 1, Y + 1, Color.Red);
+                    electrode_map.SetPixel(X + 1, Y + 2, Color.Red);
+                    electrode_map.SetPixel(X + 2, Y, Color.Red);
+                    electrode_map.SetPixel(X + 2, Y + 1, Color.Red);
+                    electrode_map.SetPixel(X + 2, Y + 2, Color.Red);
+                    picture.BackgroundImage = electrode_map;
                     picture.Refresh();
                     if (textBox1.Text == "")
                     {
