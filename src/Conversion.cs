@@ -121,20 +121,18 @@ namespace ToolConnect
 
 
             String dir = Form_main.sorted(Directory.GetDirectories(peak_det))[l];
-            string[] dir2 = Form_main.sorted(Directory.GetFiles(dir));
-            string headers = dir2[0].Substring((dir2[0].Length) - 4, 4);
-            string[] namefile_check = dir2;
+            string[] namefile_check = Form_main.sorted(Directory.GetFiles(dir));
             int file_to_check = namefile_check.Length;
             // Walks up from the phase folder. Each name keeps its leading separator, so joining
             // them rebuilds the tree under a sibling "_bin" root. Example: root\E1\P\Ph1\x.mat
-            // gives seed "\Ph1", stimsize "\P" and mea_setup "\E1", and the output lands in
+            // gives set_name "\Ph1", block_name "\P" and experiment_name "\E1", and the output lands in
             // root_bin\E1\P\Ph1.
             String FileLocation = Directory.GetParent(namefile_check[0]).ToString();
-            String seed = FileLocation.Substring(FileLocation.LastIndexOf(Path.DirectorySeparatorChar));
+            String set_name = FileLocation.Substring(FileLocation.LastIndexOf(Path.DirectorySeparatorChar));
             FileLocation = Directory.GetParent(FileLocation).ToString();
-            String stimsize = FileLocation.Substring(FileLocation.LastIndexOf(Path.DirectorySeparatorChar));
+            String block_name = FileLocation.Substring(FileLocation.LastIndexOf(Path.DirectorySeparatorChar));
             FileLocation = Directory.GetParent(FileLocation).ToString();
-            String mea_setup = FileLocation.Substring(FileLocation.LastIndexOf(Path.DirectorySeparatorChar));
+            String experiment_name = FileLocation.Substring(FileLocation.LastIndexOf(Path.DirectorySeparatorChar));
 
             byte[] data = System.IO.File.ReadAllBytes(namefile_check[0]);
             int num_variables = 0;
@@ -224,16 +222,16 @@ namespace ToolConnect
                         }
                         return;
                     }
-                    String mea_setup2 = "";
+                    String output_folder = "";
                     // Several files in one folder go to a single folder whose name ends in the
                     // file count.
                     if (file_to_check > 1)
-                        mea_setup2 = Directory.GetParent(FileLocation) + "_bin" + mea_setup + stimsize + seed + "_JOIN_ptrain_phases" + file_to_check;
-                    else mea_setup2 = Directory.GetParent(FileLocation) + "_bin" + mea_setup + stimsize + seed;
+                        output_folder = Directory.GetParent(FileLocation) + "_bin" + experiment_name + block_name + set_name + "_JOIN_ptrain_phases" + file_to_check;
+                    else output_folder = Directory.GetParent(FileLocation) + "_bin" + experiment_name + block_name + set_name;
 
                     if (i == 0)
                         Directory.CreateDirectory(
-                        mea_setup2);
+                        output_folder);
                     Byte[] data1 = new Byte[0];
                     int[] val = new int[0];
                     int spikes = 0;
@@ -292,7 +290,7 @@ namespace ToolConnect
                                     fileName = "Ch_" + j + j2;
                                     floatname = "Ch" + j + "_" + j2;
                                 }
-                                String path2 = mea_setup2 + "\\" + fileName + ".bin";
+                                String path2 = output_folder + "\\" + fileName + ".bin";
                                 // poz is the 1-based channel count. It is increased before any
                                 // read, so dimensions[poz-1] still matches the channel when a read
                                 // fails.
@@ -508,21 +506,21 @@ namespace ToolConnect
             else if (num_variables > 10 && num_variables < 4095)
             {
                 double steps2 = steps;
-                String mea_setup2 = "";
+                String output_folder = "";
                 if (join_separate_phases == false)
                 {
-                    mea_setup2 = Directory.GetParent(FileLocation) + "_bin" + mea_setup + stimsize + seed;
-                    Directory.CreateDirectory(mea_setup2);
+                    output_folder = Directory.GetParent(FileLocation) + "_bin" + experiment_name + block_name + set_name;
+                    Directory.CreateDirectory(output_folder);
                 }
                 else if (join_separate_phases == true)
                 {
                     // Joined output goes to root_bin\exp\peak\JOIN_ptrain_phases<N>, where N is
                     // the number of phase folders. It is created only on the first phase.
-                    String path1 = Directory.GetParent(FileLocation) + "_bin" + mea_setup + stimsize;
-                    String path2 = Directory.GetParent(FileLocation) + mea_setup + stimsize;
-                    mea_setup2 = path1 + "\\JOIN_ptrain_phases" + Directory.GetDirectories(path2).Length;
+                    String path1 = Directory.GetParent(FileLocation) + "_bin" + experiment_name + block_name;
+                    String path2 = Directory.GetParent(FileLocation) + experiment_name + block_name;
+                    output_folder = path1 + "\\JOIN_ptrain_phases" + Directory.GetDirectories(path2).Length;
                     if (l == 0)
-                        Directory.CreateDirectory(mea_setup2);
+                        Directory.CreateDirectory(output_folder);
                 }
                 // The default sample count applies when no file yields a sparse matrix. Files are
                 // tried in order until one reads.
@@ -571,13 +569,13 @@ namespace ToolConnect
                         // The two characters before ".mat" name the joined file. Example:
                         // "\ptrain_12.mat" gives "channel_JOIN_phases_12.bin", so same-suffix
                         // files of every phase merge.
-                        path4s = mea_setup2 + "\\" + "channel_JOIN_phases_" + path4s.Substring(path4s.Length - 6, 2) + ".bin";
+                        path4s = output_folder + "\\" + "channel_JOIN_phases_" + path4s.Substring(path4s.Length - 6, 2) + ".bin";
                     }
                     else
                     {
                         // Drops the 4-character extension and keeps the file name.
                         path4s = path4s.Substring(0, path4s.Length - 4);
-                        path4s = mea_setup2 + path4s + ".bin";
+                        path4s = output_folder + path4s + ".bin";
                     }
                     FileStream fs5 = new FileStream(path4s, FileMode.Append);
                     BinaryWriter bw = new BinaryWriter(fs5);
@@ -682,23 +680,22 @@ namespace ToolConnect
             {
                 MatFileReader matreader;// file reading channel from file
 
-                String mea_setup2 = "";
+                String output_folder = "";
                 if (join_separate_phases == false)
                 {
-                    mea_setup2 = Directory.GetParent(FileLocation) + "_bin" + mea_setup + stimsize + seed;
-                    Directory.CreateDirectory(mea_setup2);
+                    output_folder = Directory.GetParent(FileLocation) + "_bin" + experiment_name + block_name + set_name;
+                    Directory.CreateDirectory(output_folder);
                 }
                 else if (join_separate_phases == true)
                 {
-                    String path1 = Directory.GetParent(FileLocation) + "_bin" + mea_setup + stimsize;
-                    String path2 = Directory.GetParent(FileLocation) + mea_setup + stimsize;
-                    mea_setup2 = path1 + "\\JOIN_ptrain_phases" + Directory.GetDirectories(path2).Length;
+                    String path1 = Directory.GetParent(FileLocation) + "_bin" + experiment_name + block_name;
+                    String path2 = Directory.GetParent(FileLocation) + experiment_name + block_name;
+                    output_folder = path1 + "\\JOIN_ptrain_phases" + Directory.GetDirectories(path2).Length;
                     if (l == 0)
-                        Directory.CreateDirectory(mea_setup2);
+                        Directory.CreateDirectory(output_folder);
                 }
 
                 MLCell cell = new MLCell("", new int[10]);
-                MLDouble frequency = new MLDouble("", new int[2], 0, 0);
                 // This sample count is used when the file gives no leading double.
                 int samples = samples_def_other_setup;
                 Thread read = new Thread(delegate () {
@@ -737,9 +734,9 @@ namespace ToolConnect
                     String namefile_temp = namefile_check[0];
                     String path4s = namefile_temp.Substring(namefile_temp.LastIndexOf(Path.DirectorySeparatorChar));
                     if (join_separate_phases == true)
-                        path4s = mea_setup2 + "\\" + "channel_JOIN_phases_" + (obs + 1) + ".bin";
+                        path4s = output_folder + "\\" + "channel_JOIN_phases_" + (obs + 1) + ".bin";
                     else
-                        path4s = mea_setup2 + "\\" + "channel_" + (obs + 1) + ".bin";
+                        path4s = output_folder + "\\" + "channel_" + (obs + 1) + ".bin";
                     FileStream fs5 = new FileStream(path4s, FileMode.Append);
                     BinaryWriter bw = new BinaryWriter(fs5);
 
