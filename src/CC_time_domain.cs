@@ -325,9 +325,9 @@ namespace ToolConnect
                     address = dirs2[num_set];
                     String setname = System.IO.Path.GetFileName(address);
                     string[] dirs = Directory.GetFiles(address);
-                    String[] eltodelete = new String[dirs.Length];
-                    int nelec_todelete = eltodelete.Length;
-                    int[] id_int = new int[eltodelete.Length];
+                    String[] files_sorted = new String[dirs.Length];
+                    int nelec_todelete = files_sorted.Length;
+                    int[] id_int = new int[files_sorted.Length];
                     //adesso ordiniamo la lista in maniera crescente in base all'id dell'elettrodo come numero
                     for (int i = 0; i < nelec_todelete; i++)
                         id_int[i] = Int32.Parse(Path.GetFileNameWithoutExtension(dirs[i].Substring(dirs[i].LastIndexOf("_") + 1)));
@@ -338,7 +338,7 @@ namespace ToolConnect
                     id_el = id_int;
                     //a questo punto ricalcoliamo correttamente i dir per l'aggiornamento corretto del file dei tempi finale.
                     add_on_function to_sort_electrodes = new add_on_function();
-                    // eltodelete ends up holding the file paths in ascending numeric id order.
+                    // files_sorted ends up holding the file paths in ascending numeric id order.
                     // Every later index i, including the matrix row and column, follows this
                     // order. When no file is found for an id, the path at the same unsorted
                     // position is used.
@@ -346,17 +346,17 @@ namespace ToolConnect
                     {
                         int dirpos = to_sort_electrodes.electrode_find_file_position(dirs, id_int[i].ToString());
                         if (dirpos == -1)
-                            eltodelete[i] = dirs[i];
+                            files_sorted[i] = dirs[i];
                         else
-                            eltodelete[i] = dirs[dirpos];
+                            files_sorted[i] = dirs[dirpos];
                     }
                     // The first file sets both the format and nsamples for the whole set. Every
                     // electrode file in the set is expected to share them.
-                    FileStream input_1 = new FileStream(eltodelete[0], FileMode.Open);
+                    FileStream input_1 = new FileStream(files_sorted[0], FileMode.Open);
                     int nsamples = 0;
                     // Contains tests the whole path, not just the extension. A folder name
                     // containing ".bin" also selects the binary reader.
-                    if (eltodelete[0].Contains(".bin"))
+                    if (files_sorted[0].Contains(".bin"))
                     {
                         flagtobin = 1;
                         // Binary layout: int32 sample count, int32 spike count, then one int32
@@ -373,7 +373,7 @@ namespace ToolConnect
                         nsamples = int.Parse(reader_1.ReadLine());
                         reader_1.Dispose();
                     }
-                    int n = eltodelete.Length;
+                    int n = files_sorted.Length;
                     input_1.Close();
                     int numspikes_electr = 0;
                     int n_tot_peaks = 0;
@@ -390,7 +390,7 @@ namespace ToolConnect
                     int[] numspikes_non_silent = new int[nelec_todelete];
                     for (int i = 0; i < nelec_todelete; i++)
                     {
-                        FileStream input = new FileStream(eltodelete[i], FileMode.Open);
+                        FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                         if (flagtobin == 0)
                         {
                             StreamReader reader = new StreamReader(input);
@@ -468,7 +468,7 @@ namespace ToolConnect
                         int num_of_spikes;
                         FileStream[] OutFile = new FileStream[num_surr];
                         BinaryWriter[] W = new BinaryWriter[num_surr];
-                        String dir_addr_surr = Directory.GetParent(eltodelete[0]).ToString();
+                        String dir_addr_surr = Directory.GetParent(files_sorted[0]).ToString();
                         String set_name = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
@@ -489,7 +489,7 @@ namespace ToolConnect
                         {
                             for (int j = 0; j < num_surr; j++)
                             {
-                                String name_to_add_stw = eltodelete[i].Substring(eltodelete[i].LastIndexOf(Path.DirectorySeparatorChar));
+                                String name_to_add_stw = files_sorted[i].Substring(files_sorted[i].LastIndexOf(Path.DirectorySeparatorChar));
                                 // Removes a four-character extension such as ".txt" and writes the
                                 // surrogate as ".bin". Compute_cross_time reads binary files only.
                                 name_to_add_stw = name_to_add_stw.Substring(0, name_to_add_stw.Length - 4) + ".bin";
@@ -502,10 +502,10 @@ namespace ToolConnect
                             // The text recording is rewritten as a binary file under the same base
                             // name and the text file is deleted. After this step the set folder
                             // holds only .bin files, which compute_cross_time needs.
-                            FileStream Input_new = new FileStream(eltodelete[i].Substring(0,eltodelete[i].Length-4) + ".bin", FileMode.Create);
+                            FileStream Input_new = new FileStream(files_sorted[i].Substring(0,files_sorted[i].Length-4) + ".bin", FileMode.Create);
                             BinaryWriter Win_new = new BinaryWriter(Input_new);
                             
-                            FileStream input = new FileStream(eltodelete[i], FileMode.Open);
+                            FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                             StreamReader reader = new StreamReader(input);
                             reader.ReadLine();
                             num_of_spikes = Int32.Parse(reader.ReadLine());
@@ -554,7 +554,7 @@ namespace ToolConnect
                             input.Close();
                             Win_new.Dispose();
                             Input_new.Close();
-                            File.Delete(eltodelete[i]);
+                            File.Delete(files_sorted[i]);
                             try
                             {
                                 double percentage = ((i + 1.0) / n) * 100.0;
@@ -576,7 +576,7 @@ namespace ToolConnect
                         int num_of_spikes;
                         FileStream[] OutFile = new FileStream[num_surr];
                         BinaryWriter[] W = new BinaryWriter[num_surr];
-                        String dir_addr_surr = Directory.GetParent(eltodelete[0]).ToString();
+                        String dir_addr_surr = Directory.GetParent(files_sorted[0]).ToString();
                         String set_name = dir_addr_surr.Substring(dir_addr_surr.LastIndexOf(Path.DirectorySeparatorChar));
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
                         dir_addr_surr = Directory.GetParent(dir_addr_surr).ToString();
@@ -591,13 +591,13 @@ namespace ToolConnect
                         {
                             for (int j = 0; j < num_surr; j++)
                             {
-                                String name_to_add_stw = eltodelete[i].Substring(eltodelete[i].LastIndexOf(Path.DirectorySeparatorChar));
+                                String name_to_add_stw = files_sorted[i].Substring(files_sorted[i].LastIndexOf(Path.DirectorySeparatorChar));
                                 name_to_add_stw = name_to_add_stw.Substring(0, name_to_add_stw.Length - 4) + ".bin";
                                 OutFile[j] = new FileStream(appstr + (j + 1) + "/Peak_Detection" + "/surr_" + (j + 1) + name_to_add_stw, FileMode.Create);
                                 W[j] = new BinaryWriter(OutFile[j]);
                                 W[j].Write(nsamples);
                             }
-                            FileStream input = new FileStream(eltodelete[i], FileMode.Open);
+                            FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                             BinaryReader reader_bin = new BinaryReader(input);
                             reader_bin.ReadInt32();
                             num_of_spikes = reader_bin.ReadInt32();
@@ -870,24 +870,24 @@ namespace ToolConnect
             Thread.CurrentThread.CurrentCulture = culture;
             String setname = System.IO.Path.GetFileName(address);
             string[] dirs = Directory.GetFiles(address);
-            String[] eltodelete = new String[dirs.Length];
-            int nelec_todelete = eltodelete.Length;
-            int[] id_int = new int[eltodelete.Length];
+            String[] files_sorted = new String[dirs.Length];
+            int nelec_todelete = files_sorted.Length;
+            int[] id_int = new int[files_sorted.Length];
             for (int i = 0; i < nelec_todelete; i++)
                 id_int[i] = Int32.Parse(Path.GetFileNameWithoutExtension(dirs[i].Substring(dirs[i].LastIndexOf("_") + 1)));
             Array.Sort(id_int);
             id_el = id_int;
-            for (int i = 0; i < eltodelete.Length; i++)
+            for (int i = 0; i < files_sorted.Length; i++)
             {
                 int dirpos = to_sort_electrodes.electrode_find_file_position(dirs, id_int[i].ToString());
                 if (dirpos == -1)
-                    eltodelete[i] = dirs[i];
+                    files_sorted[i] = dirs[i];
                 else
-                    eltodelete[i] = dirs[dirpos];
+                    files_sorted[i] = dirs[dirpos];
             }
-            FileStream input_6 = new FileStream(eltodelete[0], FileMode.Open);
+            FileStream input_6 = new FileStream(files_sorted[0], FileMode.Open);
             BinaryReader reader_6 = new BinaryReader(input_6);
-            int n_2 = eltodelete.Length;
+            int n_2 = files_sorted.Length;
             // The sample count in this folder's first file is used for this folder's rate test,
             // not the caller's nsamples.
             int nsamples_2 = reader_6.ReadInt32();
@@ -902,7 +902,7 @@ namespace ToolConnect
             
             for (int i = 0; i < nelec_todelete; i++)
             {
-                FileStream input = new FileStream(eltodelete[i], FileMode.Open);
+                FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                 BinaryReader reader = new BinaryReader(input);
                 reader.ReadInt32();
                 numspikes_electr = reader.ReadInt32();     //read the number of spikes of the i-th el
@@ -929,7 +929,7 @@ namespace ToolConnect
             //ho risolto il problema t=0 non riscontrato. Imposto col if che il t=0 lo prendo dalla prima riga
             for (int i = 0; i < nchNS; i++)
             {
-                FileStream input = new FileStream(eltodelete[non_silent[i]], FileMode.Open);
+                FileStream input = new FileStream(files_sorted[non_silent[i]], FileMode.Open);
                 BinaryReader reader = new BinaryReader(input);
                 reader.ReadInt32();
                 reader.ReadInt32();
@@ -981,8 +981,8 @@ namespace ToolConnect
             double[] corr = new double[2 * L + 1];
             for (int iteration = 0; iteration < nchNS; iteration++)
                 auto_id[iteration] = Int32.Parse(Path.GetFileNameWithoutExtension(
-                    eltodelete[non_silent[iteration]].Substring(
-                    eltodelete[non_silent[iteration]].LastIndexOf("_") + 1)));
+                    files_sorted[non_silent[iteration]].Substring(
+                    files_sorted[non_silent[iteration]].LastIndexOf("_") + 1)));
             for (int l = 0; l < nchNS; l++)
             {
                 if (backgroundWorker1.CancellationPending)
@@ -1226,24 +1226,24 @@ namespace ToolConnect
             Thread.CurrentThread.CurrentCulture = culture;
             String setname = System.IO.Path.GetFileName(address);
             string[] dirs = Directory.GetFiles(address);
-            String[] eltodelete = new String[dirs.Length];
-            int nelec_todelete = eltodelete.Length;
-            int[] id_int = new int[eltodelete.Length];
+            String[] files_sorted = new String[dirs.Length];
+            int nelec_todelete = files_sorted.Length;
+            int[] id_int = new int[files_sorted.Length];
             for (int i = 0; i < nelec_todelete; i++)
                 id_int[i] = Int32.Parse(Path.GetFileNameWithoutExtension(dirs[i].Substring(dirs[i].LastIndexOf("_") + 1)));
             Array.Sort(id_int);
             id_el = id_int;
-            for (int i = 0; i < eltodelete.Length; i++)
+            for (int i = 0; i < files_sorted.Length; i++)
             {
                 int dirpos = to_sort_electrodes.electrode_find_file_position(dirs, id_int[i].ToString());
                 if (dirpos == -1)
-                    eltodelete[i] = dirs[i];
+                    files_sorted[i] = dirs[i];
                 else
-                    eltodelete[i] = dirs[dirpos];
+                    files_sorted[i] = dirs[dirpos];
             }
-            FileStream input_6 = new FileStream(eltodelete[0], FileMode.Open);
+            FileStream input_6 = new FileStream(files_sorted[0], FileMode.Open);
             StreamReader reader_6 = new StreamReader(input_6);
-            int n_2 = eltodelete.Length;
+            int n_2 = files_sorted.Length;
             // First line of the first file is the sample count, used for the rate test of every
             // electrode.
             int nsamples_2 = int.Parse(reader_6.ReadLine());
@@ -1256,7 +1256,7 @@ namespace ToolConnect
             int[] removeunusedels = new int[nelec_todelete];
             for (int i = 0; i < nelec_todelete; i++)
             {
-                FileStream input = new FileStream(eltodelete[i], FileMode.Open);
+                FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                 StreamReader reader = new StreamReader(input);
                 reader.ReadLine();
                 numspikes_electr = int.Parse(reader.ReadLine());     //read the number of spikes of the i-th el
@@ -1278,7 +1278,7 @@ namespace ToolConnect
                 first_peak_index[h] = vec_of_summing_indeces[h - 1];
             for (int i = 0; i < nchNS; i++)
             {
-                FileStream input = new FileStream(eltodelete[non_silent[i]], FileMode.Open);
+                FileStream input = new FileStream(files_sorted[non_silent[i]], FileMode.Open);
                 StreamReader reader = new StreamReader(input);
                 reader.ReadLine();
                 int t_tot = Int32.Parse(reader.ReadLine());
@@ -1329,8 +1329,8 @@ namespace ToolConnect
             }
             for (int iteration = 0; iteration < nchNS; iteration++)
                 auto_id[iteration] = Int32.Parse(Path.GetFileNameWithoutExtension(
-                    eltodelete[non_silent[iteration]].Substring(
-                    eltodelete[non_silent[iteration]].LastIndexOf("_") + 1)));
+                    files_sorted[non_silent[iteration]].Substring(
+                    files_sorted[non_silent[iteration]].LastIndexOf("_") + 1)));
             // Declared outside the pair loops and reset before each use.
             double mean_2nd_window_snippet=0.0;
             for (int l = 0; l < nchNS; l++)
@@ -1650,25 +1650,25 @@ namespace ToolConnect
             Thread.CurrentThread.CurrentCulture = culture;
             String setname = System.IO.Path.GetFileName(address);
             string[] dirs = Directory.GetFiles(address);
-            String[] eltodelete = new String[dirs.Length];
-            int nelec_todelete = eltodelete.Length;
-            int[] id_int = new int[eltodelete.Length];
+            String[] files_sorted = new String[dirs.Length];
+            int nelec_todelete = files_sorted.Length;
+            int[] id_int = new int[files_sorted.Length];
             for (int i = 0; i < nelec_todelete; i++)
                 id_int[i] = Int32.Parse(Path.GetFileNameWithoutExtension(dirs[i].Substring(dirs[i].LastIndexOf("_") + 1)));
             Array.Sort(id_int);
             id_el = id_int;
-            for (int i = 0; i < eltodelete.Length; i++)
+            for (int i = 0; i < files_sorted.Length; i++)
             {
                 int dirpos = to_sort_electrodes.electrode_find_file_position(dirs, id_int[i].ToString());
                 if (dirpos == -1)
-                    eltodelete[i] = dirs[i];
+                    files_sorted[i] = dirs[i];
                 else
-                    eltodelete[i] = dirs[dirpos];
+                    files_sorted[i] = dirs[dirpos];
             }
-            FileStream input_6 = new FileStream(eltodelete[0], FileMode.Open);
+            FileStream input_6 = new FileStream(files_sorted[0], FileMode.Open);
 
             BinaryReader reader_6 = new BinaryReader(input_6);
-            int n_2 = eltodelete.Length;
+            int n_2 = files_sorted.Length;
             // First int32 of the first file is the sample count, used for the rate test of every
             // electrode.
             int nsamples_2 = reader_6.ReadInt32();
@@ -1681,7 +1681,7 @@ namespace ToolConnect
             int[] removeunusedels = new int[nelec_todelete];
             for (int i = 0; i < nelec_todelete; i++)
             {
-                FileStream input = new FileStream(eltodelete[i], FileMode.Open);
+                FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                 BinaryReader reader = new BinaryReader(input);
                 reader.ReadInt32();
                 numspikes_electr = reader.ReadInt32();     //read the number of spikes of the i-th el
@@ -1703,7 +1703,7 @@ namespace ToolConnect
                 first_peak_index[h] = vec_of_summing_indeces[h - 1];
             for (int i = 0; i < nchNS; i++)
             {
-                FileStream input = new FileStream(eltodelete[non_silent[i]], FileMode.Open);
+                FileStream input = new FileStream(files_sorted[non_silent[i]], FileMode.Open);
                 BinaryReader reader = new BinaryReader(input);
                 reader.ReadInt32();
                 reader.ReadInt32();
@@ -1752,8 +1752,8 @@ namespace ToolConnect
             }
             for (int iteration = 0; iteration < nchNS; iteration++)
                 auto_id[iteration] = Int32.Parse(Path.GetFileNameWithoutExtension(
-                    eltodelete[non_silent[iteration]].Substring(
-                    eltodelete[non_silent[iteration]].LastIndexOf("_") + 1)));
+                    files_sorted[non_silent[iteration]].Substring(
+                    files_sorted[non_silent[iteration]].LastIndexOf("_") + 1)));
 
             double mean_2nd_window_snippet=0.0;
             for (int l = 0; l < nchNS; l++)
