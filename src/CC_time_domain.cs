@@ -326,10 +326,10 @@ namespace ToolConnect
                     String setname = System.IO.Path.GetFileName(address);
                     string[] dirs = Directory.GetFiles(address);
                     String[] files_sorted = new String[dirs.Length];
-                    int nelec_todelete = files_sorted.Length;
+                    int number_electrodes = files_sorted.Length;
                     int[] id_int = new int[files_sorted.Length];
                     //adesso ordiniamo la lista in maniera crescente in base all'id dell'elettrodo come numero
-                    for (int i = 0; i < nelec_todelete; i++)
+                    for (int i = 0; i < number_electrodes; i++)
                         id_int[i] = Int32.Parse(Path.GetFileNameWithoutExtension(dirs[i].Substring(dirs[i].LastIndexOf("_") + 1)));
                     // Ids are the number after the last '_' in the file name, without extension.
                     // Example: "..._12.bin" gives 12. A name whose suffix is not an integer throws
@@ -380,15 +380,15 @@ namespace ToolConnect
                     mfr_nonsilent = 0;
                     mfr_max_fr = 0;
                     most_active = 0;
-                    int[] vec_of_summing_indeces = new int[nelec_todelete];
+                    int[] vec_of_summing_indeces = new int[number_electrodes];
                     // Half-width of the correlogram in bins. Example: 150 ms / 0.1 ms = 1500,
                     // giving 2*1500+1 = 3001 lags.
                     float Lbins = (float)Math.Truncate(WINDOW / bin + 0.5); //quanti bin devo slittare
                     add_on_function remove_unused_els = new add_on_function();
-                    int[] non_silent = new int[nelec_todelete];
-                    int[] silent = new int[nelec_todelete];
-                    int[] numspikes_non_silent = new int[nelec_todelete];
-                    for (int i = 0; i < nelec_todelete; i++)
+                    int[] non_silent = new int[number_electrodes];
+                    int[] silent = new int[number_electrodes];
+                    int[] numspikes_non_silent = new int[number_electrodes];
+                    for (int i = 0; i < number_electrodes; i++)
                     {
                         FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                         if (flagtobin == 0)
@@ -871,9 +871,9 @@ namespace ToolConnect
             String setname = System.IO.Path.GetFileName(address);
             string[] dirs = Directory.GetFiles(address);
             String[] files_sorted = new String[dirs.Length];
-            int nelec_todelete = files_sorted.Length;
+            int number_electrodes = files_sorted.Length;
             int[] id_int = new int[files_sorted.Length];
-            for (int i = 0; i < nelec_todelete; i++)
+            for (int i = 0; i < number_electrodes; i++)
                 id_int[i] = Int32.Parse(Path.GetFileNameWithoutExtension(dirs[i].Substring(dirs[i].LastIndexOf("_") + 1)));
             Array.Sort(id_int);
             id_el = id_int;
@@ -895,12 +895,12 @@ namespace ToolConnect
             input_6.Close();
             int numspikes_electr = 0;
             int n_tot_peaks = 0;
-            int[] vec_of_summing_indeces = new int[nelec_todelete];
+            int[] vec_of_summing_indeces = new int[number_electrodes];
             add_on_function to_tr = new add_on_function();
-            int[] removeunusedels = new int[nelec_todelete];
+            int[] removeunusedels = new int[number_electrodes];
             
             
-            for (int i = 0; i < nelec_todelete; i++)
+            for (int i = 0; i < number_electrodes; i++)
             {
                 FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                 BinaryReader reader = new BinaryReader(input);
@@ -1227,9 +1227,9 @@ namespace ToolConnect
             String setname = System.IO.Path.GetFileName(address);
             string[] dirs = Directory.GetFiles(address);
             String[] files_sorted = new String[dirs.Length];
-            int nelec_todelete = files_sorted.Length;
+            int number_electrodes = files_sorted.Length;
             int[] id_int = new int[files_sorted.Length];
-            for (int i = 0; i < nelec_todelete; i++)
+            for (int i = 0; i < number_electrodes; i++)
                 id_int[i] = Int32.Parse(Path.GetFileNameWithoutExtension(dirs[i].Substring(dirs[i].LastIndexOf("_") + 1)));
             Array.Sort(id_int);
             id_el = id_int;
@@ -1251,10 +1251,10 @@ namespace ToolConnect
             input_6.Close();
             int numspikes_electr = 0;
             int n_tot_peaks = 0;
-            int[] vec_of_summing_indeces = new int[nelec_todelete];
+            int[] vec_of_summing_indeces = new int[number_electrodes];
             add_on_function to_tr = new add_on_function();
-            int[] removeunusedels = new int[nelec_todelete];
-            for (int i = 0; i < nelec_todelete; i++)
+            int[] removeunusedels = new int[number_electrodes];
+            for (int i = 0; i < number_electrodes; i++)
             {
                 FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                 StreamReader reader = new StreamReader(input);
@@ -1651,9 +1651,9 @@ namespace ToolConnect
             String setname = System.IO.Path.GetFileName(address);
             string[] dirs = Directory.GetFiles(address);
             String[] files_sorted = new String[dirs.Length];
-            int nelec_todelete = files_sorted.Length;
+            int number_electrodes = files_sorted.Length;
             int[] id_int = new int[files_sorted.Length];
-            for (int i = 0; i < nelec_todelete; i++)
+            for (int i = 0; i < number_electrodes; i++)
                 id_int[i] = Int32.Parse(Path.GetFileNameWithoutExtension(dirs[i].Substring(dirs[i].LastIndexOf("_") + 1)));
             Array.Sort(id_int);
             id_el = id_int;
@@ -1676,10 +1676,10 @@ namespace ToolConnect
             input_6.Close();
             int numspikes_electr = 0;
             int n_tot_peaks = 0;
-            int[] vec_of_summing_indeces = new int[nelec_todelete];
+            int[] vec_of_summing_indeces = new int[number_electrodes];
             add_on_function to_tr = new add_on_function();
-            int[] removeunusedels = new int[nelec_todelete];
-            for (int i = 0; i < nelec_todelete; i++)
+            int[] removeunusedels = new int[number_electrodes];
+            for (int i = 0; i < number_electrodes; i++)
             {
                 FileStream input = new FileStream(files_sorted[i], FileMode.Open);
                 BinaryReader reader = new BinaryReader(input);
