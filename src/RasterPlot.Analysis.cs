@@ -38,7 +38,6 @@ namespace ToolConnect
 
             upChart(chart1,false);
 
-            add_on_function add = new add_on_function();
             string address = address_files;
             double[] v = new double[2];
             float m = 0;
@@ -116,7 +115,7 @@ namespace ToolConnect
             int current_isi = 0;
             int bin_index = 0;
 
-            add_on_function add1 = new add_on_function();
+            add_on_function add = new add_on_function();
            
 
             // Parses the silenced-electrode list: commas are dropped, the remaining characters are
@@ -128,7 +127,7 @@ namespace ToolConnect
             {
                 if (silent[i] != ',') silentchar[i] = silent[i];
             }
-            silentchar = add1.nonzeros(silentchar);
+            silentchar = add.nonzeros(silentchar);
             string[] del_el = new string[silentchar.Length / 2];
             int second_ele = 0;
             for (int k1 = 0; k1 < del_el.Length; k1++)
@@ -706,7 +705,6 @@ namespace ToolConnect
 
 
 
-            add_on_function add = new add_on_function();
             string[] files = Directory.GetFiles(address_files); //address contieni la directory inserita dall'utente
             CheckBox[] mea60 = new CheckBox[nr_channels];
 
@@ -1232,7 +1230,7 @@ namespace ToolConnect
             this.SuspendLayout();
             CultureInfo customCulture = new CultureInfo("en-US");
             Thread.CurrentThread.CurrentCulture = customCulture;
-            add_on_function add1 = new add_on_function();
+            add_on_function add = new add_on_function();
 
             //calculate IBI    
             FileStream fs = new FileStream(Directory.GetParent(address_files) + "/" + Path.GetFileName(address_files) + "IBI_bin=" + ibi_bin.ToString() + "ms_max=" + max_ibi.ToString() + "ms" + ".txt", FileMode.Create);
@@ -1267,7 +1265,7 @@ namespace ToolConnect
                 temp_duration = temp_durations.Sum();
                 // Only nonzero burst times count as bursts, so a burst starting at time 0 is not
                 // counted.
-                bursts_single = add1.nonzeros(temp_times).Length;
+                bursts_single = add.nonzeros(temp_times).Length;
 
 
                 // Bursts per second over the whole recording, e.g. 30 bursts in 600000 samples at
