@@ -476,19 +476,19 @@ namespace ToolConnect
                     }
                     }
 
-                    string spikes_a_post;
+                    string je_folder;
                    try
                    {
                         // The folder name keeps the first three characters of the bin text, e.g.
                         // "JE10000Hz-0.3msec". A shorter text such as "1" makes Substring throw,
                         // and the catch then uses the whole text.
-                        spikes_a_post = address + "/JE"+frequency_recording.ToString()+@"Hz-"+(bin_selected.ToString()).Substring(0,3)+@"msec";
+                        je_folder = address + "/JE"+frequency_recording.ToString()+@"Hz-"+(bin_selected.ToString()).Substring(0,3)+@"msec";
                    }
                    catch 
                    {
-                       spikes_a_post = address + "/JE" + frequency_recording.ToString() + @"Hz-" + bin_selected.ToString() + @"msec";
+                       je_folder = address + "/JE" + frequency_recording.ToString() + @"Hz-" + bin_selected.ToString() + @"msec";
                    }
-                    Directory.CreateDirectory(spikes_a_post);
+                    Directory.CreateDirectory(je_folder);
 
 
 
@@ -603,7 +603,7 @@ namespace ToolConnect
 
                     }
 
-                    FileStream g = new FileStream(spikes_a_post + "\\JE.txt", FileMode.Create);
+                    FileStream g = new FileStream(je_folder + "\\JE.txt", FileMode.Create);
                     StreamWriter w = new StreamWriter(g);
                     for (int jk = 0; jk < channels; jk++)
                     {
