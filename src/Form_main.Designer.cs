@@ -1459,26 +1459,26 @@ namespace ToolConnect
             DialogResult dialogResult = System.Windows.Forms.MessageBox.Show("Are you sure you want to change your selection? \n All the active algorithm will be stopped", "Confirm new selection", System.Windows.Forms.MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
             if (dialogResult == System.Windows.Forms.DialogResult.Cancel) return;
 
-            CC_PC_frequency_Domain current1 = new CC_PC_frequency_Domain();
-            Transfer_Entropy current2 = new Transfer_Entropy();
-            JE current3 = new JE();
+            CC_PC_frequency_Domain frequency_domain = new CC_PC_frequency_Domain();
+            Transfer_Entropy transfer_entropy = new Transfer_Entropy();
+            JE joint_entropy = new JE();
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
                 child_form.Close();
-                if (child_form.GetType() == current1.GetType()) {
-                    current1.form = this;
-                    current1.MdiParent = this;
-                    current1.Activate();
-                    current1.Show();
-                } else if (child_form.GetType() == current2.GetType()) {
-                    current2.form = this;
-                    current2.MdiParent = this;
-                    current2.Activate();
-                    current2.Show();
-                } else if (child_form.GetType() == current3.GetType()) {
-                    current3.form = this;
-                    current3.MdiParent = this;
-                    current3.Activate();
-                    current3.Show();
+                if (child_form.GetType() == frequency_domain.GetType()) {
+                    frequency_domain.form = this;
+                    frequency_domain.MdiParent = this;
+                    frequency_domain.Activate();
+                    frequency_domain.Show();
+                } else if (child_form.GetType() == transfer_entropy.GetType()) {
+                    transfer_entropy.form = this;
+                    transfer_entropy.MdiParent = this;
+                    transfer_entropy.Activate();
+                    transfer_entropy.Show();
+                } else if (child_form.GetType() == joint_entropy.GetType()) {
+                    joint_entropy.form = this;
+                    joint_entropy.MdiParent = this;
+                    joint_entropy.Activate();
+                    joint_entropy.Show();
                 }
             }
             //change the text into preSelected mode
@@ -1731,149 +1731,149 @@ namespace ToolConnect
 
         private void drawCorrelogramToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            plot_Correlogram current3 = new plot_Correlogram();
+            plot_Correlogram window = new plot_Correlogram();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current3.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
 
-            current3.MdiParent = this;
-            current3.form = this;
-            current3.Activate();
-            current3.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
         private void computeThreshCMToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Connectivity_Matrix current3 = new Connectivity_Matrix();
+            Connectivity_Matrix window = new Connectivity_Matrix();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current3.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
 
-            current3.MdiParent = this;
-            current3.form = this;
-            current3.Activate();
-            current3.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
         private void graphTheoryAnalysisToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Graph_Theory current3 = new Graph_Theory();
+            Graph_Theory window = new Graph_Theory();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current3.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
 
-            current3.MdiParent = this;
-            current3.form = this;
-            current3.Activate();
-            current3.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
         private void rasterPlotToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            RasterPlot current3 = new RasterPlot();
+            RasterPlot window = new RasterPlot();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current3.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
 
-            current3.MdiParent = this;
-            current3.form = this;
-            current3.Activate();
-            current3.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
         private void jointEntropyToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            JE current3 = new JE();
+            JE window = new JE();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current3.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
 
-            current3.MdiParent = this;
-            current3.form = this;
-            current3.Activate();
-            current3.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
 
 
         private void cCPCFrequencyDomainToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            CC_PC_frequency_Domain current1 = new CC_PC_frequency_Domain();
+            CC_PC_frequency_Domain window = new CC_PC_frequency_Domain();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current1.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
 
             }
-            current1.MdiParent = this;
-            current1.form = this;
-            current1.Activate();
-            current1.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
         private void cCTimeDomainToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            CC_time_domain current2 = new CC_time_domain();
+            CC_time_domain window = new CC_time_domain();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current2.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
 
-            current2.MdiParent = this;
-            current2.form = this;
-            current2.Activate();
-            current2.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
 
 
         private void mutualInformationTransferEntropyToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Transfer_Entropy current3 = new Transfer_Entropy();
+            Transfer_Entropy window = new Transfer_Entropy();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current3.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
-            current3.MdiParent = this;
-            current3.form = this;
-            current3.Activate();
-            current3.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
         private void crossCorrelationClassicToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            CC_classic current3 = new CC_classic();
+            CC_classic window = new CC_classic();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
 
-                if (child_form.GetType() == current3.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
-            current3.MdiParent = this;
-            current3.form = this;
-            current3.Activate();
-            current3.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
         private void toolConnectWELSAREXDramedorVersion100BetaToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1886,31 +1886,31 @@ namespace ToolConnect
             System.Diagnostics.Process.Start(source_file);
         }
         private void open_raw_data() {
-            RawData current3 = new RawData();
+            RawData window = new RawData();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current3.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
 
-            current3.MdiParent = this;
-            current3.form = this;
-            current3.Activate();
-            current3.Show();
+            window.MdiParent = this;
+            window.form = this;
+            window.Activate();
+            window.Show();
         }
 
         private void conversion_procedure() {
-            Conversion current3 = new Conversion();
+            Conversion window = new Conversion();
 
             foreach (System.Windows.Forms.Form child_form in this.MdiChildren) {
-                if (child_form.GetType() == current3.GetType()) {
+                if (child_form.GetType() == window.GetType()) {
                     return;
                 }
             }
-            current3.form = this;
-            current3.Activate();
-            current3.ShowDialog();
+            window.form = this;
+            window.Activate();
+            window.ShowDialog();
         }
     }
 }
